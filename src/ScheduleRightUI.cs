@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ScheduleRightUI : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
