@@ -213,7 +213,7 @@ public class ContractRowEntry : ScheduleRowEntry
 
         public void UpdatePrediction(GameStateDayPrediction dayPrediction)
         {
-            if (contractRow.ContractType == ContractType.Onderaannemer)
+            if (contractRow.ContractType == ContractType.Arbeidskracht)
             {
                 workResult = dayPrediction.GetWorkResult(contractRow.BuildingMaterial);
                 UpdateScheduleHelper();
@@ -239,7 +239,7 @@ public class ContractRowEntry : ScheduleRowEntry
 
             if (GameClock.I.Date == date)
             {
-                if (contractRow.ContractType == ContractType.Onderaannemer &&
+                if (contractRow.ContractType == ContractType.Arbeidskracht &&
                     GameClock.I.IsMorningAnnounced ||
                     (contractRow.ContractType == ContractType.Leverancier && GameState.I.Scenario.leveranciersHandleTransport && GameClock.I.IsEveningAnnounced) ||
                     (contractRow.ContractType == ContractType.Transporteur && GameClock.I.IsEveningAnnounced))
@@ -252,7 +252,7 @@ public class ContractRowEntry : ScheduleRowEntry
             warningPreventsFlow = scheduled > 0;
 
             string materialName = GameLocalization.I.Localize(contractRow.BuildingMaterial).Value;
-            if (workResult != null && contractRow.ContractType == ContractType.Onderaannemer)
+            if (workResult != null && contractRow.ContractType == ContractType.Arbeidskracht)
             {
                 if (workResult.errorAlreadyPlacedAll > 0)
                 {

@@ -97,7 +97,7 @@ public class ContractRowRight : MonoBehaviour
         {
             materialsScheduled = contractState.GetFullSchedule().Sum() - contractState.GetFullUnsuccessfulSchedule().Sum();
 
-            if (contractState.Contract.contractType != ContractType.Semiem)
+            if (contractState.Contract.contractType != ContractType.Arbeidskracht)
             {
                 materialsScheduled -= GTSingletonBehaviour<GameState>.I.StorageState.GetDestroyedMaterials(contractState.Contract.buildingMaterial);
             }

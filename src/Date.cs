@@ -6,6 +6,9 @@ public struct Date : IComparable {
 
 	public const int DaysInAWeek = 5;
 
+	// Days since the first build day (Monday of week 0): negative in the startup weeks
+	public int asDayNumber => date;
+
 	public int Week {
 		get => UnityEngine.Mathf.FloorToInt((float) date / DaysInAWeek);
 		set {

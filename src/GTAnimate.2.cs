@@ -20,16 +20,6 @@ public enum AnimationState {
 	PausedAtEnd,
 	Stopped
 }
-/// <summary>
-/// Wether an animation is an intro animation, an "all-the-way-through" animation, an outro animation or all.
-/// This is used to filter which type of animations should be played when a command is issued, for instance it allows to play all RegularAnimation in a component without playing the TransitionIn and TransitionOut animations.
-/// </summary>
-public enum AnimationType { 
-	RegularAnimation, 
-	TransitionIn, 
-	TransitionOut, 
-	Any
-}
 
 /// <summary>
 /// The OnEnableBehaviour property for every GTAnimateRoot defines the behaviour the animated element will have when it is turned on.

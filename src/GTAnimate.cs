@@ -23,7 +23,7 @@ public static class GTAnimate
         // type use RegularAnimation.
         return SendAnimationRequest(
             gameObject,
-            new AnimationRequest(command, AnimationType.Any));
+            new AnimationRequest(command, AnimationType.Any, null, null));
     }
 
     public static AnimationRequest SendAnimationRequest(this Component component, AnimationRequest request, bool componentsOnGivenObjectOnly = false)

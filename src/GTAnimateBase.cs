@@ -151,7 +151,7 @@ public abstract class GTAnimateBase<T>: GTAnimateManaged, IScalableTime, IDelaya
 			case OnEnableBehaviour.DoNothing: break;
 			// These commands go straight to RunAnimationCommand, so the type and category filters
 			// do not apply to onEnableBehaviour.
-			case OnEnableBehaviour.PlayAnimation: RunAnimationCommand(AnimationCommand.PlayAnimation); break;
+			case OnEnableBehaviour.Play: RunAnimationCommand(AnimationCommand.PlayAnimation); break;
 			case OnEnableBehaviour.PauseAtStart: RunAnimationCommand(AnimationCommand.PauseAnimationAtStart); break;
 			case OnEnableBehaviour.PauseAtEnd: RunAnimationCommand(AnimationCommand.PauseAnimationAtEnd); break;
 		}

@@ -114,7 +114,7 @@ public abstract class GTAnimateManaged : GTAnimateFiltered
 		for (int i = 0; i < requests.Count; i++) {
 			var request = requests[i];
 			if (IsAnimationRequestAllowed(request)) {
-				if (advancedSettings.commandReading == AdvancedAnimationSettings.CommandReading.FirstValidCommandIsServedAndTheRestAreDiscarded) {
+				if (advancedSettings.commandReading == AdvancedAnimationSettings.CommandReading.ExecuteAndIgnoreTheRest) {
 					if (advancedSettings.debugLogging) { Debug.Log($"@FRAME {Time.frameCount}: Executing the following request: {request}"); }
 					this.ExecuteRequest(request); break;
 				}

@@ -212,6 +212,14 @@ public class GTPerformance : GTSingletonBehaviour<GTPerformance>
 		return this.renderSpeed;
 	}
 
+	/// <summary>
+	/// Debug button: switches between maximum and low adaptive render speed.
+	/// </summary>
+	public void ToggleLowQuality()
+	{
+		SetRenderSpeed(renderSpeed == GTRenderSpeed.MAXIMUM ? GTRenderSpeed.LOW_ADAPTIVE : GTRenderSpeed.MAXIMUM);
+	}
+
 	Vector3 lastMousePosition;
 	public void FixedUpdate()
 	{

@@ -832,7 +832,7 @@ public class GTPopup : GTSingletonBehaviour<GTPopup>, IGTNavigationAllowedChecke
         /// <summary>
         /// Adds a submission button with the specified text that closes the popup upon pressing it
         /// </summary>
-        public void AddSubmitButton(GTFormattedLocalizedText label, Action onClick)
+        public void AddSubmitButton(GTFormattedLocalizedText label, Action onClick = null)
         {
             formHelper.AddSubmitButton(label, () =>
             {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GameToolkit;
 using GameToolkit.Localization;
-using GameToolkit.Extensions;
 
 public class GameLocalization : GTSingletonBehaviour<GameLocalization>
 {

@@ -181,7 +181,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
                 {
                     var addResult = buildingState.TryToPlace(buildingMaterial);
                     
-                    if (addResult != BuildingState.PlacementStatus.Success)
+                    if (addResult != BuildingState.PlacementStatus.Placed)
                     {
                         storageState.Add(buildingMaterial, 1);
                         

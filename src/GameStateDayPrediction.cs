@@ -116,17 +116,17 @@ public class GameStateDayPrediction
         {
             StoredAfterBuilding.SetBlockedSlots(blockedSlots);
 
-            workResult = GameSimulation.I.WorkOnBuilding(Date, StoredAfterBuilding, BuildingState, simulateAsPrediction: true);
+            workResult = GameSimulation.I.WorkOnBuilding(Date, StoredAfterBuilding, BuildingState, isPrediction: true);
         }
 
-        producedAtLeverancier = GameSimulation.I.ProduceGoods(Date, StoredAtLeverancierAfterProduction, simulateAsPrediction: true);
+        producedAtLeverancier = GameSimulation.I.ProduceGoods(Date, StoredAtLeverancierAfterProduction, isPrediction: true);
 
         // 5. Copy storage to record the after state in the prediction, so we can compare the day later
         StoredAfterDelivery = StoredAfterBuilding.Copy();
         StoredAtLeverancierAfterDelivery = StoredAtLeverancierAfterProduction.Copy();
 
         // 6. Transportation predictions 
-        transportResult = GameSimulation.I.TransportGoods(Date, StoredAtLeverancierAfterDelivery, StoredAfterDelivery, simulateAsPrediction: true);
+        transportResult = GameSimulation.I.TransportGoods(Date, StoredAtLeverancierAfterDelivery, StoredAfterDelivery, isPrediction: true);
 
         // Notify listeners
         GameEvents.I.onPredictionChanged?.Invoke(this);

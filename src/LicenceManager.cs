@@ -1,9 +1,4 @@
 using GameToolkit;
-using GameToolkit.Audio;
-using GameToolkit.Extensions;
-using GameToolkit.Misc;
-using GameToolkit.Selector;
-using GameToolkit.Utilities;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -174,7 +174,7 @@ public class StorageSlotUI : MonoBehaviour
         int quantity = currentContent.quantity;
 
         // material visuals
-        ToggleWithAnimation(prefabWandenVisual, currentContent.buildingMaterial == BuildingMaterial.Wandenset && quantity > 0);
+        ToggleWithAnimation(prefabWandenVisual, currentContent.buildingMaterial == BuildingMaterial.PrefabWanden && quantity > 0);
         isolatieVisual.SetActive(currentContent.buildingMaterial == BuildingMaterial.Isolatie && quantity > 0);
         gevelstenenVisual.SetActive(currentContent.buildingMaterial == BuildingMaterial.Gevelstenen && quantity > 0);
         if (currentContent.buildingMaterial == BuildingMaterial.Isolatie)

@@ -1,4 +1,3 @@
-using GorillaTag.MeshModifiers;
 using UnityEngine;
 
 public class Triangle2

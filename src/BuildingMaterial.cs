@@ -1,0 +1,5 @@
+public enum BuildingMaterial {
+	PrefabWanden,
+	Isolatie,
+	Gevelstenen
+}

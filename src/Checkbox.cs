@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Checkbox : MonoBehaviour
+{
+    public bool interactable = true;
+}

@@ -1,0 +1,5 @@
+public enum ContractType {
+	Arbeidskracht,
+	Leverancier,
+	Transporteur
+}

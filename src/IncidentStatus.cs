@@ -1,0 +1,8 @@
+public enum IncidentStatus {
+	NotActive,
+	Scheduled,
+	Announced,
+	Started,
+	Ended,
+	EndEmailSent
+}

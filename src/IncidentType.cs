@@ -1,0 +1,7 @@
+public enum IncidentType {
+	NoDelivery,
+	DelayedDelivery,
+	EarlyDelivery,
+	BlockedStorage,
+	Multiple
+}

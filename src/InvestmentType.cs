@@ -1,0 +1,5 @@
+public enum InvestmentType {
+	InformatieBron,
+	HelpdeskContact,
+	Ketensamenwerking
+}

@@ -1,0 +1,10 @@
+public enum KPI {
+	StaffCost,
+	TransportCost,
+	ProductionCost,
+	Rides,
+	Workload,
+	NotDelivered,
+	DeliveredEarly,
+	DeliveredLate
+}

@@ -1,0 +1,7 @@
+public enum Weekday {
+	Monday,
+	Tuesday,
+	Wednesday,
+	Thursday,
+	Friday
+}

@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine (Unity is not rebuilt here): Cursor as data (there is no pointer).
+namespace UnityEngine
+{
+	public enum CursorMode
+	{
+		Auto = 0,
+		ForceSoftware = 1
+	}
+
+	public enum CursorLockMode
+	{
+		None = 0,
+		Locked = 1,
+		Confined = 2
+	}
+
+	public static class Cursor
+	{
+		public static bool visible { get; set; } = true;
+
+		public static CursorLockMode lockState { get; set; }
+
+		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+		{
+		}
+	}
+}

@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine (Unity is not rebuilt here): Gizmos, Graphics and ScreenCapture draw nothing
+// (there is no renderer).
+namespace UnityEngine
+{
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawWireCube(Vector3 center, Vector3 size)
+		{
+		}
+	}
+
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest, Material mat)
+		{
+		}
+	}
+
+	public static class ScreenCapture
+	{
+		// No frame is rendered, so no screenshot file is written.
+		public static void CaptureScreenshot(string filename)
+		{
+		}
+
+		// A blank texture the size of the screen.
+		public static Texture2D CaptureScreenshotAsTexture()
+		{
+			return new Texture2D(Screen.width, Screen.height);
+		}
+	}
+}

@@ -1,0 +1,83 @@
+// Stand-in for UnityEngine (Unity is not rebuilt here): Matrix4x4, a 4x4 transform matrix (fields named m<row><column>).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Matrix4x4 : IEquatable<Matrix4x4>
+	{
+		public float m00, m10, m20, m30;
+		public float m01, m11, m21, m31;
+		public float m02, m12, m22, m32;
+		public float m03, m13, m23, m33;
+
+		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+		{
+			m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
+			m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
+			m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
+			m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
+		}
+
+		public static Matrix4x4 identity
+		{
+			get { return new Matrix4x4(new Vector4(1f, 0f, 0f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 1f, 0f), new Vector4(0f, 0f, 0f, 1f)); }
+		}
+
+		public float this[int row, int column]
+		{
+			get
+			{
+				switch (row + column * 4)
+				{
+					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
+					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
+					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
+					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+			set
+			{
+				switch (row + column * 4)
+				{
+					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
+					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
+					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
+					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+		}
+
+		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) { return lhs.Equals(rhs); }
+		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !lhs.Equals(rhs); }
+
+		public override bool Equals(object other) { return other is Matrix4x4 m && Equals(m); }
+
+		public bool Equals(Matrix4x4 other)
+		{
+			for (int i = 0; i < 16; i++) if (this[i % 4, i / 4] != other[i % 4, i / 4]) return false;
+			return true;
+		}
+
+		public override int GetHashCode()
+		{
+			int h = 0;
+			for (int i = 0; i < 16; i++) h = h * 31 + this[i % 4, i / 4].GetHashCode();
+			return h;
+		}
+
+		public override string ToString()
+		{
+			NumberFormatInfo n = CultureInfo.InvariantCulture.NumberFormat;
+			string s = "";
+			for (int row = 0; row < 4; row++)
+			{
+				s += this[row, 0].ToString("F5", n) + "\t" + this[row, 1].ToString("F5", n) + "\t" + this[row, 2].ToString("F5", n) + "\t" + this[row, 3].ToString("F5", n) + "\n";
+			}
+			return s;
+		}
+	}
+}

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine (Unity is not rebuilt here): Vector2Int, integer 2D vector as Unity defines it.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Vector2Int : IEquatable<Vector2Int>
+	{
+		public int x;
+		public int y;
+
+		public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+
+		public static Vector2Int operator +(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x + b.x, a.y + b.y); }
+		public static Vector2Int operator -(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x - b.x, a.y - b.y); }
+		public static bool operator ==(Vector2Int lhs, Vector2Int rhs) { return lhs.x == rhs.x && lhs.y == rhs.y; }
+		public static bool operator !=(Vector2Int lhs, Vector2Int rhs) { return !(lhs == rhs); }
+
+		public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
+
+		public override bool Equals(object other) { return other is Vector2Int v && Equals(v); }
+		public bool Equals(Vector2Int other) { return x == other.x && y == other.y; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+		public override string ToString() { return "(" + x + ", " + y + ")"; }
+	}
+}

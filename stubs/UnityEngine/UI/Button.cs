@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.UI.Button (Unity is not rebuilt here): holds onClick.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Button : Selectable
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick
+		{
+			get { return m_OnClick; }
+			set { m_OnClick = value; }
+		}
+	}
+}
