@@ -20,6 +20,7 @@ public static class World
 		{
 			if (root == null)
 			{
+				Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
 				Application.logMessageReceived += (condition, stackTrace, type) => { lock (Log) Log.Add(type + ": " + condition); };
 				// Nothing listens on this port: the licence check takes its failure path.
 				root = Program.BuildWorld("http://127.0.0.1:9/");

@@ -8,14 +8,10 @@ namespace UnityEngine.EventSystems
 	{
 		private static readonly List<EventSystem> systems = new List<EventSystem>();
 
+		// The first enabled one, as in Unity.
 		public static EventSystem current
 		{
 			get { return systems.Count > 0 ? systems[0] : null; }
-			set
-			{
-				systems.Remove(value);
-				if (value != null) systems.Insert(0, value);
-			}
 		}
 
 		private GameObject selected;

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Camera (Unity is not rebuilt here): renders nothing; its point conversions are a plain
-// orthographic mapping around the camera's position (orthographicSize is half the view height in world units).
+// orthographic mapping around the camera's position, looking along +z (orthographicSize is half the view height
+// in world units; the view is the target texture's size, or the screen's).
 namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public const string MainCameraTag = "MainCamera";
-
 		// The first enabled camera on an active object tagged MainCamera, as in Unity.
 		public static Camera main
 		{
@@ -13,7 +12,7 @@ namespace UnityEngine
 			{
 				foreach (Camera camera in FindObjectsOfType<Camera>())
 				{
-					if (camera.isActiveAndEnabled && camera.CompareTag(MainCameraTag)) return camera;
+					if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera")) return camera;
 				}
 				return null;
 			}
@@ -23,57 +22,46 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; } = 0.3f;
 		public RenderTexture targetTexture { get; set; }
 
-		public int pixelWidth
+		private float ViewWidth
 		{
 			get { return targetTexture != null ? targetTexture.width : Screen.width; }
 		}
 
-		public int pixelHeight
+		private float ViewHeight
 		{
 			get { return targetTexture != null ? targetTexture.height : Screen.height; }
 		}
 
-		public float aspect
+		// Half the view's width and height in world units.
+		private Vector2 HalfExtents
 		{
-			get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; }
+			get
+			{
+				float aspect = ViewHeight == 0 ? 1f : ViewWidth / ViewHeight;
+				return new Vector2(orthographicSize * aspect, orthographicSize);
+			}
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			Vector3 viewport = WorldToViewportPoint(position);
-			return new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
+			Vector3 eye = transform.position;
+			Vector2 half = HalfExtents;
+			float x = half.x == 0 ? 0.5f : (position.x - eye.x) / (2f * half.x) + 0.5f;
+			float y = half.y == 0 ? 0.5f : (position.y - eye.y) / (2f * half.y) + 0.5f;
+			return new Vector3(x * ViewWidth, y * ViewHeight, position.z - eye.z);
 		}
 
+		// z is the distance in front of the camera.
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
-			float width = pixelWidth;
-			float height = pixelHeight;
-			return ViewportToWorldPoint(new Vector3(width == 0 ? 0 : position.x / width, height == 0 ? 0 : position.y / height, position.z));
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
 			Vector3 eye = transform.position;
-			float halfHeight = orthographicSize;
-			float halfWidth = orthographicSize * aspect;
-			return new Vector3(
-				halfWidth == 0 ? 0.5f : (position.x - eye.x) / (2f * halfWidth) + 0.5f,
-				halfHeight == 0 ? 0.5f : (position.y - eye.y) / (2f * halfHeight) + 0.5f,
-				position.z - eye.z);
+			Vector2 half = HalfExtents;
+			float x = ViewWidth == 0 ? 0.5f : position.x / ViewWidth;
+			float y = ViewHeight == 0 ? 0.5f : position.y / ViewHeight;
+			return new Vector3(eye.x + (x - 0.5f) * 2f * half.x, eye.y + (y - 0.5f) * 2f * half.y, eye.z + position.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Vector3 eye = transform.position;
-			float halfHeight = orthographicSize;
-			float halfWidth = orthographicSize * aspect;
-			return new Vector3(
-				eye.x + (position.x - 0.5f) * 2f * halfWidth,
-				eye.y + (position.y - 0.5f) * 2f * halfHeight,
-				eye.z + position.z);
-		}
-
-		// A ray from the near plane straight ahead (+z), as an orthographic camera casts.
+		// A ray from the near plane straight ahead, as an orthographic camera casts.
 		public Ray ScreenPointToRay(Vector3 pos)
 		{
 			Vector3 origin = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));

@@ -6,23 +6,20 @@ namespace UnityEngine
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
 
 		// Pivot is given 0..1 within the rect and kept in pixels, as Unity does.
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			Sprite sprite = new Sprite();
 			sprite.texture = texture;
 			sprite.rect = rect;
 			sprite.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			sprite.pixelsPerUnit = pixelsPerUnit;
 			return sprite;
 		}
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 	}
 
 	public sealed class SpriteRenderer : Renderer
