@@ -34,6 +34,7 @@ public static class Program
 		new[] { typeof(LicenceManager) },
 		new[] { typeof(ScenarioSelectorUI), typeof(GTScreenCanvas) },
 		new[] { typeof(GameConsoleCommands) },
+		new[] { typeof(GameEventLogger) },
 	};
 
 	/// <summary>

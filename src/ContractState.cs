@@ -60,6 +60,13 @@ public class ContractState
         }
         
         GameEvents.I.onWeekStarted += OnWeekStarted;
+        GameEvents.I.onRoundEnded += OnRoundEnded;
+    }
+
+    private void OnRoundEnded(RoundStats stats)
+    {
+        GameEvents.I.onWeekStarted -= OnWeekStarted;
+        GameEvents.I.onRoundEnded -= OnRoundEnded;
     }
     
     private void OnWeekStarted(int week)

@@ -457,8 +457,10 @@ public class GTCursorArea : MonoBehaviour
     public bool canDragVertically;
 }
 
-public class GTTooltipArea : MonoBehaviour
+public class GTTooltipArea : BaseTooltipArea
 {
     public LocalizedText tooltipText;
     public string[] arguments;
+
+    public override string GetText() => tooltipText.Format(arguments).ToString();
 }

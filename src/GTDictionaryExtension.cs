@@ -18,7 +18,7 @@ public static class GTDictionaryExtension
     {
         if ( dict == null )
         {
-            return new Dictionary<K, V> ();
+            return new Dictionary<K, V> ( copyFrom );
         }
         dict.Clear ();
         foreach ( var kvp in copyFrom )

@@ -157,7 +157,7 @@ public static class GTListExtension
 
     public static void SetClamped<TValue> ( this IList<TValue> list, int index, TValue value )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return;
         }
@@ -166,7 +166,7 @@ public static class GTListExtension
 
     public static void SetLooped<TValue> ( this IList<TValue> list, int index, TValue value )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return;
         }
@@ -179,7 +179,7 @@ public static class GTListExtension
 
     public static void SetReversed<TValue> ( this IList<TValue> list, int indexFromEnd, TValue value )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return;
         }
@@ -188,7 +188,7 @@ public static class GTListExtension
 
     public static void SetLast<TValue> ( this IList<TValue> list, TValue value )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return;
         }
@@ -197,7 +197,7 @@ public static class GTListExtension
 
     public static TValue GetClamped<TValue> ( this IList<TValue> list, int index )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return default;
         }
@@ -206,7 +206,7 @@ public static class GTListExtension
 
     public static TValue GetLooped<TValue> ( this IList<TValue> list, int index )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return default;
         }
@@ -219,7 +219,7 @@ public static class GTListExtension
 
     public static TValue GetOrDefault<TValue> ( this IList<TValue> list, int index, TValue defaultValue = default )
     {
-        if ( 0 <= index && index < list.Count && list != null )
+        if ( list != null && 0 <= index && index < list.Count )
         {
             return list [ index ];
         }
@@ -228,7 +228,7 @@ public static class GTListExtension
 
     public static T GetReversed<T> ( this IList<T> list, int reverseIndex )
     {
-        if ( list.Count <= reverseIndex || list == null )
+        if ( list == null || list.Count <= reverseIndex )
         {
             return default;
         }
@@ -257,7 +257,7 @@ public static class GTListExtension
 
     public static T GetRandom<T> ( this IList<T> list )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return default;
         }
@@ -266,7 +266,7 @@ public static class GTListExtension
 
     public static T GetRandom<T> ( this IList<T> list, int maxIndex )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return default;
         }
@@ -275,7 +275,7 @@ public static class GTListExtension
 
     public static T GetRandom<T> ( this IList<T> list, int minIndex, int maxIndex )
     {
-        if ( list.Count == 0 || list == null )
+        if ( list == null || list.Count == 0 )
         {
             return default;
         }
@@ -398,7 +398,7 @@ public static class GTListExtension
     {
         for ( int i = list.Count - 1; i >= 0; i-- )
         {
-            int j = GTRandom.Range ( 0, list.Count - 1 );
+            int j = GTRandom.Range ( 0, list.Count );
             T tmp = list [ j ];
             list [ j ] = list [ i ];
             list [ i ] = tmp;
@@ -424,13 +424,13 @@ public static class GTListExtension
         {
             if ( !skip.Contains ( i ) )
             {
-                int j = GTRandom.Range ( 0, i );
+                int j = GTRandom.Range ( 0, i + 1 );
                 //Just limits the repetitions by set amount, so this doesn't run forever if it has to
                 int iteration = 20;
                 //Also prevents so we don't have swapping index of something we should skip
                 while ( skip.Contains ( j ) && iteration > 0 )
                 {
-                    j = GTRandom.Range ( 0, i );
+                    j = GTRandom.Range ( 0, i + 1 );
                     iteration--;
                 }
                 if ( iteration == 0 )
@@ -460,7 +460,7 @@ public static class GTListExtension
                 list [ i ] = tmp;
             }
         }
-        if ( recursively )
+        if ( recursively && size > 1 )
         {
             ShuffleLocally ( list, size - 1, recursively );
         }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using GameToolkit.Localization;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -12,12 +14,37 @@ public class GTLocalizationExporter : MonoBehaviour
     public string databasePath = "Localization/database.json";
 
 
+    /// <summary>
+    /// Reads database.json back: each live entry's text goes to the loaded texts of its table (type) and key (name),
+    /// in the current language.
+    /// </summary>
     public void Import()
     {
+        JObject data = JObject.Parse(File.ReadAllText(databasePath));
+        foreach (LocalizedText text in GTResources.FindObjectsOfTypeAll<LocalizedText>())
+        {
+            JObject table = (JObject)data[text.GetType().Name];
+            JToken entry = table?[text.name];
+            if (entry != null) text.SetLocaleValue(Localization.Instance.CurrentLanguage, (string)entry["text_english"]);
+        }
     }
 
+    /// <summary>
+    /// Writes schema.json and database.json with every loaded text, one table per text type, keyed by its name
+    /// (the texts here are made at run time, so they have no asset subfolder).
+    /// </summary>
     public void Export()
     {
+        ExporterHelper helper = new ExporterHelper(Application.productName);
+        foreach (LocalizedText text in GTResources.FindObjectsOfTypeAll<LocalizedText>())
+        {
+            helper.AddText(text.GetType().Name, localizationFolders[0] + text.name + ".asset", "", text.name, text.Value);
+        }
+
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(schemaPath)));
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(databasePath)));
+        File.WriteAllText(schemaPath, helper.schema.ToString());
+        File.WriteAllText(databasePath, helper.data.ToString());
     }
 
     /// <summary>

@@ -49,7 +49,7 @@ public class GTOffsetEffectDefinition : GTBasePostProcessingEffectDefinition{
 		}
 
 		public override void OnStart() {
-			definition.postProcessing.SetVector(definition._offsetVectorShaderProperty, definition.configuration.direction);
+			definition.postProcessing.SetVector(definition._offsetVectorShaderProperty, configuration.direction);
 		}
 		
 		
@@ -66,7 +66,7 @@ public class GTOffsetEffectDefinition : GTBasePostProcessingEffectDefinition{
 
 		public override void OnUpdateTiming() {
 			float percent = Percent;
-			definition.postProcessing.SetFloat(definition._offsetStrengthShaderProperty, definition.strengthCurve.Evaluate(percent) * definition.configuration.strength);
+			definition.postProcessing.SetFloat(definition._offsetStrengthShaderProperty, definition.strengthCurve.Evaluate(percent) * configuration.strength);
 		}
 	}
 }

@@ -78,7 +78,7 @@ public class GTTask<T> : IGTTask<T>
 
     public IGTTask<T> AddOnCompletedListener(Action<IGTTaskResult<T>> onCompleted)
     {
-        return (IGTTask<T>)AddOnCompletedListener((Action<IGTTaskResult>)onCompleted);
+        return (IGTTask<T>)AddOnCompletedListener((IGTTaskResult result) => onCompleted((IGTTaskResult<T>)result));
     }
 
     public void SetFailed(string message, string extraDetails = "")

@@ -46,7 +46,7 @@ public class GTWarpEffectDefinition : GTBasePostProcessingEffectDefinition
 
         public override void OnStart()
         {
-            definition.postProcessing.SetVector(definition._warpVectorShaderProperty, definition.configuration.direction);
+            definition.postProcessing.SetVector(definition._warpVectorShaderProperty, configuration.direction);
         }
 
         public override void OnUpdateUV()
@@ -67,7 +67,7 @@ public class GTWarpEffectDefinition : GTBasePostProcessingEffectDefinition
         public override void OnUpdateTiming()
         {
             var percent = Percent;
-            definition.postProcessing.SetFloat(definition._warpStrengthShaderProperty, definition.strengthCurve.Evaluate(percent) * definition.configuration.strength);
+            definition.postProcessing.SetFloat(definition._warpStrengthShaderProperty, definition.strengthCurve.Evaluate(percent) * configuration.strength);
         }
     }
 }

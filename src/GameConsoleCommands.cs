@@ -107,6 +107,7 @@ public class GameConsoleCommands : MonoBehaviour {
 		}
 		if (!int.TryParse(parts[2], out int count)) {
 			Debug.Log("Argument not a number or a valid command: " + parts[2]);
+			return;
 		}
 		
 		GameState.I.StorageState.Add(buildingMaterial, count);

@@ -707,6 +707,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
             if (!contractState.CanIncreaseRevealedCapacity())
             {
                 StopRevealingCapacity();
+                yield break;
             }
 
             try { GameEvents.I.onStartLoadingCapacity?.Invoke(contractState); } catch (Exception e) { Debug.LogError(e); }
@@ -746,6 +747,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
 
     void HandleInvestmentBought(Investment investment)
     {
+        if (!GameState.I.InvestmentState.IsInvestmentBought(investment)) return; // raised on a sale too (InvestmentState.SellInvestment)
         if (investment.investmentType == InvestmentType.InformatieBron)
         {
             var informedIncidents = investment.incidentsAnnouncedImmediately;
@@ -783,8 +785,8 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
                 return;
             }
             
-            GameState.I.GetContractState(ContractType.Leverancier, investment.buildingMaterial.Value)?.SetRevealedCapacityWeek((int) GameClock.I.Date.Add(investment.capacityLookaheadWeeks));
-            GameState.I.GetContractState(ContractType.Transporteur, investment.buildingMaterial.Value)?.SetRevealedCapacityWeek((int) GameClock.I.Date.Add(investment.capacityLookaheadWeeks));
+            GameState.I.GetContractState(ContractType.Leverancier, investment.buildingMaterial.Value)?.SetRevealedCapacityWeek(Math.Max(-1, GameClock.I.Date.Week) + investment.capacityLookaheadWeeks);
+            GameState.I.GetContractState(ContractType.Transporteur, investment.buildingMaterial.Value)?.SetRevealedCapacityWeek(Math.Max(-1, GameClock.I.Date.Week) + investment.capacityLookaheadWeeks);
         }   
 
     }
@@ -837,6 +839,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
                 if (leftoverCapacity > currentAmountTransport)
                 {
                     leftoverCapacity -= currentAmountTransport;
+                    currentAmountTransport = 0;
                 }
                 else
                 {

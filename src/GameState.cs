@@ -172,7 +172,7 @@ public class GameState : GTSingletonBehaviour<GameState>
         foreach (var incidentState in incidentStates)
         {
             if (incidentState.activeContractStates != null
-                && incidentState.Status != IncidentStatus.Scheduled
+                && incidentState.Status != IncidentStatus.NotActive
                 && incidentState.Status != IncidentStatus.Ended
                 && incidentState.Status != IncidentStatus.EndEmailSent
                 && incidentState.activeContractStates.Contains(contractState))

@@ -66,12 +66,12 @@ public class IOBits {
     public void WriteBytes(byte[] bytesToWrite) {
         // The pointer becomes a multiple of 8, so whole bytes are copied on a byte boundary. Then
         // it moves on 8 bits per byte.
-        pointer = ((pointer-1) / 8f).CeilInt() * 8;
+        pointer = (pointer / 8f).CeilInt() * 8;
         WriteBytes(pointer, bytesToWrite);
         pointer += bytesToWrite.Length * 8;
     }
     public byte[] ReadBytes(int bytesToRead) {
-        pointer = ((pointer - 1) / 8f).CeilInt() * 8;
+        pointer = (pointer / 8f).CeilInt() * 8;
         byte[] r = ReadBytes(pointer, bytesToRead);
         pointer += bytesToRead * 8;
         return r;
@@ -127,16 +127,16 @@ public class IOBits {
     }
 
     public byte[] ReadBytes(int fromBitIndex, int bytesToRead) {
-        int byteIndex = ((fromBitIndex - 1) / 8f).CeilInt();
+        int byteIndex = (fromBitIndex / 8f).CeilInt();
         return bytes.GetRange(byteIndex, bytesToRead).ToArray();
     }
     public void WriteBytes(int fromBitIndex, byte[] bytesToWrite) {
-        int byteIndex = ((fromBitIndex - 1) / 8f).CeilInt();
+        int byteIndex = (fromBitIndex / 8f).CeilInt();
         int maxByteIndex = byteIndex + bytesToWrite.Length;
         while (maxByteIndex >= bytes.Count) {
             bytes.Add(0);
         }
-        writtenBits = writtenBits.Max(maxByteIndex * 8+8);
+        writtenBits = writtenBits.Max(maxByteIndex * 8);
 
         for (int i = 0; i < bytesToWrite.Length; i++) {
             bytes[byteIndex+i] = bytesToWrite[i];

@@ -153,7 +153,7 @@ public class IncidentState
                 {
                     float unitsPerSlot = GameSimulation.I.GetMaterialUnitsPerSlot(contractState.Contract.buildingMaterial);
 
-                    int oldScheduled = contractState.GetScheduleAt(dateTime);
+                    int oldScheduled = contractState.GetScheduleAt(dateTime) + reducedBy;
                     int newScheduled = oldScheduled - reducedBy;
 
                     int oldSlots = Mathf.CeilToInt(oldScheduled / unitsPerSlot);

@@ -170,11 +170,11 @@ public class LicenceCertificate {
 		if (lastTimeWitnessedTicks.Length > 0) lastTimeWitnessed = new DateTime(long.Parse(lastTimeWitnessedTicks));
 	}
 
-	public void CheckLicence() {
+	public void CheckLicence(bool wasTampered = false) {
 		UpdateSecurity();
 		wasActivated = validated != default(DateTime);
 		isSameDevice = IsLicensedToThisDevice();
-		isTampered = IsLicenceTamperedWith();
+		isTampered = wasTampered || IsLicenceTamperedWith();
 		isTimeValid = IsDeviceTimeValid();
 		isExpired = IsLicenceExpired();
 		isConnectionRequired = IsConnectionRequiredForReactivation();
@@ -199,7 +199,7 @@ public class LicenceCertificate {
 				JsonUtility.FromJsonOverwrite(json, this);
 				DeserializeTicks();
 				Debug.Log("Licence loaded.");
-				CheckLicence();
+				CheckLicence(IsLicenceTamperedWith());
 			} catch(Exception ex) {
 				Debug.LogError("Licence failed to load and was found to be an invalid JSON string");
 				Debug.LogException(ex);

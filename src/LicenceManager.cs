@@ -147,7 +147,7 @@ public class LicenceManager : GTSingletonBehaviour<LicenceManager>
                     return;
                 }
 
-                if (licence.offlineRemaining >= 0 || Application.isEditor)
+                if (!float.IsPositiveInfinity(licence.offlineRemaining) || Application.isEditor)
                 {
                     licence.offlineRemaining = Mathf.Max(0, offline);
                     Debug.Log("Offline time remaining: " + licence.offlineRemaining);
@@ -358,6 +358,7 @@ public class LicenceManager : GTSingletonBehaviour<LicenceManager>
     public void SaveLicence()
     {
         licence.CheckLicence();
+        SendDoBeforeLicenceSave(licence);
         licencePreference.DeviceValue = licence.EncodeToString();
     }
 

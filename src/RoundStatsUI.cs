@@ -39,6 +39,11 @@ public class RoundStatsUI : GTSingletonBehaviour<RoundStatsUI> {
     protected override void OnSingletonInitialize() {
         // Monetary values are formatted using the Dutch culture
         cultureInfo = CultureInfo.GetCultureInfo("nl-NL");
+        // At the round's end its stats are shown in the overlay this sits on
+        GTSingletonBehaviour<GameEvents>.I.onRoundEnded += stats => {
+            roundStatsVariable.Value = stats;
+            GTSingletonBehaviour<GTNavigation>.I.ShowOverlay(GetComponent<GTOverlayCanvas>().definition);
+        };
     }
     
     /// <summary>
@@ -54,7 +59,7 @@ public class RoundStatsUI : GTSingletonBehaviour<RoundStatsUI> {
             // Early
             if (roundStats.daysOverDeadline < 0) {
                 resultText.LocalizedAsset = finishedEarly;
-                resultText.FormatArgs = new[] { $"{roundStats.daysOverDeadline}{GTSingletonBehaviour<GameLocalization>.I.DayOrDays(roundStats.daysOverDeadline)}"};
+                resultText.FormatArgs = new[] { $"{-roundStats.daysOverDeadline}{GTSingletonBehaviour<GameLocalization>.I.DayOrDays(-roundStats.daysOverDeadline)}"};
                 resultText.GetComponent<TMP_Text>().color = finishedEarlyColor;
             }
             
@@ -106,7 +111,7 @@ public class RoundStatsUI : GTSingletonBehaviour<RoundStatsUI> {
 
         // Setup first 7 elements in row
         row.textFields[0].text = GTSingletonBehaviour<GameLocalization>.I.Localize(kpi).Value;
-        if (kpi == KPI.Workload || kpi == KPI.TransportCost || kpi == KPI.ProductionCost) {
+        if (kpi == KPI.StaffCost || kpi == KPI.TransportCost || kpi == KPI.ProductionCost) {
             row.textFields[1].text = string.Format(cultureInfo, "{0:C0}", perKpistats.prefabWandenScore);
             row.textFields[2].text = string.Format(cultureInfo, "{0:C0}", perKpistats.isolatieScore);
             row.textFields[3].text = string.Format(cultureInfo, "{0:C0}", perKpistats.gevelstenenScore);

@@ -30,7 +30,7 @@ public class StorageHelperEntry : ScheduleRowEntry
                 var materialUnitsPerSlot = GTSingletonBehaviour<GameSimulation>.I.GetMaterialUnitsPerSlot(buildingMaterial);
                 var result = dayPrediction.GetTransportResult(buildingMaterial);
                 if(result != null)
-                    maxErrorSlots += UnityEngine.Mathf.CeilToInt(result.errorStorageFull / materialUnitsPerSlot);
+                    maxErrorSlots += UnityEngine.Mathf.CeilToInt(result.errorStorageFull / (float) materialUnitsPerSlot);
             }
             numberOfFreeSlots = -maxErrorSlots;
         }

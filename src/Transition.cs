@@ -18,10 +18,11 @@ public class Transition : GTSingletonBehaviour<Transition>
 
 	/// <summary>
 	/// Shared by every Pop and Unpop call; each call overwrites it, so IsBlocked and
-	/// IsTransitionLabelActive reflect only the most recent call. It is null until the first call.
+	/// IsTransitionLabelActive reflect only the most recent call. Until the first call the transform
+	/// is null and the label is "", the label poppers have by default.
 	/// </summary>
 	static Transform activeTransform;
-	public static string activeTransitionLabel { get; private set; }
+	public static string activeTransitionLabel { get; private set; } = "";
 
 
 

@@ -1,14 +1,3 @@
-// Stand-in: placeholder namespaces (Unity and plug-ins are not rebuilt).
-namespace UnityEngine { class _NsUnityEngine {} }
-namespace UnityEngine.UI { class _Ns {} }
-namespace UnityEngine.Events { class _Ns {} }
-namespace UnityEngine.EventSystems { class _Ns {} }
-namespace UnityEngine.SceneManagement { class _Ns {} }
-namespace UnityEngine.Networking { class _Ns {} }
-namespace UnityEngine.Serialization { class _Ns {} }
-namespace UnityEngine.Assertions { class _Ns {} }
-namespace TMPro { class _Ns {} }
-namespace GameToolkit.Localization { class _Ns {} }
-namespace Sirenix.OdinInspector { class _Ns {} }
-namespace Sirenix.Serialization { class _Ns {} }
-namespace NaughtyAttributes { class _Ns {} }
+// Stand-in: namespaces that the game's files import but whose types it never calls (Unity and plug-ins are not rebuilt).
+namespace UnityEngine.Assertions { class NamespacePlaceholder {} }
+namespace Sirenix.Serialization { class NamespacePlaceholder {} }

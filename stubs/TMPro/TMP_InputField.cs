@@ -12,14 +12,9 @@ namespace TMPro
 		[Serializable]
 		public class OnChangeEvent : UnityEvent<string> { }
 
-		[Serializable]
-		public class SubmitEvent : UnityEvent<string> { }
-
 		[SerializeField] protected string m_Text = string.Empty;
 		[SerializeField] protected int m_CharacterLimit = 0;
 		[SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		[SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-		[SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
 
 		private int m_StringSelectAnchorPosition;
 		private int m_StringSelectFocusPosition;
@@ -64,18 +59,6 @@ namespace TMPro
 		{
 			get { return m_OnValueChanged; }
 			set { m_OnValueChanged = value; }
-		}
-
-		public SubmitEvent onEndEdit
-		{
-			get { return m_OnEndEdit; }
-			set { m_OnEndEdit = value; }
-		}
-
-		public SubmitEvent onSubmit
-		{
-			get { return m_OnSubmit; }
-			set { m_OnSubmit = value; }
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (Unity is not rebuilt here): JsonUtility through Newtonsoft.Json, with Unity's rules:
 // public fields and [SerializeField] private fields (inherited ones too), no properties, no [NonSerialized];
-// nested [Serializable] types, lists and arrays; enums as numbers. References to engine objects are left out.
+// nested [Serializable] types, lists and arrays; enums as numbers; a null string field as "", infinity and NaN
+// as the symbols Infinity and NaN. References to engine objects are left out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +26,18 @@ namespace UnityEngine
 				var property = base.CreateProperty(member, memberSerialization);
 				property.Readable = true;
 				property.Writable = true;
+				if (property.PropertyType == typeof(string)) property.ValueProvider = new NullStringAsEmpty(property.ValueProvider);
 				return property;
 			}
+		}
+
+		// Unity writes a null string field as "".
+		class NullStringAsEmpty : IValueProvider
+		{
+			readonly IValueProvider inner;
+			public NullStringAsEmpty(IValueProvider inner) { this.inner = inner; }
+			public object GetValue(object target) => inner.GetValue(target) ?? "";
+			public void SetValue(object target, object value) => inner.SetValue(target, value);
 		}
 
 		static JsonSerializerSettings Settings(bool pretty)
@@ -38,7 +49,7 @@ namespace UnityEngine
 				ObjectCreationHandling = ObjectCreationHandling.Replace,
 				ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 				ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
-				FloatFormatHandling = FloatFormatHandling.DefaultValue
+				FloatFormatHandling = FloatFormatHandling.Symbol
 			};
 		}
 

@@ -41,6 +41,7 @@ namespace UnityEngine
 			if (type.IsArray) return type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType(), allowObjectReferences);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(type.GetGenericArguments()[0], allowObjectReferences);
 			if (type.IsInterface || type.IsAbstract || type.ContainsGenericParameters) return false;
+			if (type.Namespace != null && type.Namespace.StartsWith("System")) return false; // e.g. Dictionary: not serialized by Unity
 			return IsSerializableClass(type) || type.IsValueType && type.Namespace == "UnityEngine";
 		}
 

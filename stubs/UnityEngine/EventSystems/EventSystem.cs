@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem (Unity is not rebuilt here): holds the selection; nothing is
-// drawn, so raycasts find nothing and the pointer is never over UI.
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity is not rebuilt here): nothing is drawn, so raycasts
+// find what the scene's raycasters find (nothing, for the UI's own) and the pointer is never over UI.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -14,26 +14,19 @@ namespace UnityEngine.EventSystems
 			get { return systems.Count > 0 ? systems[0] : null; }
 		}
 
-		private GameObject selected;
-
-		public GameObject currentSelectedGameObject
-		{
-			get { return selected; }
-		}
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			this.selected = selected;
-		}
-
 		public bool IsPointerOverGameObject()
 		{
 			return false;
 		}
 
+		// Asks every active raycaster, as Unity does (the UI's GraphicRaycaster hits nothing: nothing is drawn).
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
+			foreach (var raycaster in Object.FindObjectsOfType<BaseRaycaster>())
+			{
+				if (raycaster.isActiveAndEnabled) raycaster.Raycast(eventData, raycastResults);
+			}
 		}
 
 		protected override void OnEnable()

@@ -4,8 +4,5 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public BaseRaycaster module;
-		public float distance;
-		public Vector2 screenPosition;
 	}
 }

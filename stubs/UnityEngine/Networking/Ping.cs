@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Ping (Unity is not rebuilt here): a real ICMP echo through System.Net; time is the round
-// trip in milliseconds, or -1 when no answer came.
+// trip in milliseconds, or -1 when no answer came. The address the game names is never contacted: the setting
+// PING_ADDRESS (default 127.0.0.1, this machine) says where the echo goes.
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -12,7 +13,7 @@ namespace UnityEngine
 
 		public Ping(string address)
 		{
-			this.ip = address;
+			address = System.Environment.GetEnvironmentVariable("PING_ADDRESS") ?? "127.0.0.1";
 			Task.Run(async () =>
 			{
 				int roundTrip = -1;
@@ -31,8 +32,6 @@ namespace UnityEngine
 				Volatile.Write(ref m_Done, 1);
 			});
 		}
-
-		public string ip { get; private set; }
 
 		public bool isDone
 		{

@@ -14,17 +14,7 @@ namespace UnityEngine.Networking
 {
 	public class UnityWebRequest : IDisposable
 	{
-		public enum Result
-		{
-			InProgress,
-			Success,
-			ConnectionError,
-			ProtocolError,
-			DataProcessingError
-		}
-
-		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbPOST = "POST";
+		private const string kHttpVerbGET = "GET";
 
 		private static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseCookies = false })
 		{
@@ -36,7 +26,6 @@ namespace UnityEngine.Networking
 		{
 			public long code;
 			public Dictionary<string, string> headers;
-			public Result result;
 			public string error;
 		}
 
@@ -51,17 +40,9 @@ namespace UnityEngine.Networking
 			method = kHttpVerbGET;
 		}
 
-		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-		{
-			this.url = url;
-			this.method = method;
-			this.downloadHandler = downloadHandler;
-			this.uploadHandler = uploadHandler;
-		}
-
 		public static UnityWebRequest Get(string uri)
 		{
-			return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+			return new UnityWebRequest { url = uri, downloadHandler = new DownloadHandlerBuffer() };
 		}
 
 		public string url { get; set; }
@@ -81,14 +62,10 @@ namespace UnityEngine.Networking
 			get { Response r = Finished; return r == null ? 0 : r.code; }
 		}
 
+		// Null on success; set for a connection failure, a timeout or an HTTP error status.
 		public string error
 		{
 			get { Response r = Finished; return r == null ? null : r.error; }
-		}
-
-		public Result result
-		{
-			get { Response r = Finished; return r == null ? Result.InProgress : r.result; }
 		}
 
 		public bool isDone
@@ -121,7 +98,7 @@ namespace UnityEngine.Networking
 			}
 			catch (Exception exception)
 			{
-				Finish(new Response { result = Result.ConnectionError, error = exception.Message }, null);
+				Finish(new Response { error = exception.Message }, null);
 				return operation;
 			}
 			CancellationToken token = cancellation.Token;
@@ -177,20 +154,19 @@ namespace UnityEngine.Networking
 					{
 						code = code,
 						headers = headers,
-						result = ok ? Result.Success : Result.ProtocolError,
 						error = ok ? null : "HTTP/1.1 " + code + " " + answer.ReasonPhrase
 					}, body);
 				}
 			}
 			catch (OperationCanceledException)
 			{
-				Finish(new Response { result = Result.ConnectionError, error = aborted ? "Request aborted" : "Request timeout" }, null);
+				Finish(new Response { error = aborted ? "Request aborted" : "Request timeout" }, null);
 			}
 			catch (Exception exception)
 			{
 				Exception inner = exception;
 				while (inner.InnerException != null) inner = inner.InnerException;
-				Finish(new Response { result = Result.ConnectionError, error = "Cannot connect to destination host (" + inner.Message + ")" }, null);
+				Finish(new Response { error = "Cannot connect to destination host (" + inner.Message + ")" }, null);
 			}
 		}
 
@@ -209,7 +185,7 @@ namespace UnityEngine.Networking
 			Volatile.Write(ref response, finished);
 		}
 
-		public void Abort()
+		private void Abort()
 		{
 			if (operation == null || HasFinished) return;
 			aborted = true;
@@ -228,12 +204,12 @@ namespace UnityEngine.Networking
 	/// </summary>
 	public class UnityWebRequestAsyncOperation : AsyncOperation, IEnumerator
 	{
+		private readonly UnityWebRequest webRequest;
+
 		internal UnityWebRequestAsyncOperation(UnityWebRequest request)
 		{
 			webRequest = request;
 		}
-
-		public UnityWebRequest webRequest { get; private set; }
 
 		public new bool isDone
 		{

@@ -29,8 +29,7 @@ namespace UnityEngine
 			get
 			{
 				if (!playing || clip == null) return false;
-				float speed = Mathf.Abs(pitch);
-				return speed > 0f && Time.realtimeSinceStartup - startedAt < clip.length / speed;
+				return Time.realtimeSinceStartup - startedAt < clip.length / Mathf.Abs(pitch);
 			}
 		}
 

@@ -1,0 +1,393 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using GameToolkit.Localization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The game screen a scene would hold (not in Program.BuildWorld yet): the planning board, shops, storage, trucks,
+/// phone, mail and displays, with the children and prefabs their fields need; blank sprites for missing art.
+/// Overlays are made before the world is built (GTNavigation gathers them once), the rest when a test joins.
+/// </summary>
+static class GameUI
+{
+	public static GameObject Root;
+	public static GTOverlayCanvas ShopCanvas, CardCanvas, PhoneCanvas, EmailCanvas, InvestCanvas;
+	public static ScheduleUI Schedule;
+	public static StorageUI Storage;
+	public static PhoneUI Phone;
+	public static InvestmentShop Invest;
+	public static TimeUI Clock;
+	public static ScoringUI Scoring;
+	public static LeverancierStorageUI Leverancier;
+	public static OfficePhoneUI OfficePhone;
+	static readonly Assembly game = typeof(GameState).Assembly;
+
+	[ModuleInitializer]
+	internal static void Build()
+	{
+		Root = new GameObject("Game UI", typeof(RectTransform));
+		Root.SetActive(false);
+		ShopCanvas = Overlay("ContractShop");
+		CardCanvas = Overlay("ContractCardViewer");
+		PhoneCanvas = Overlay("Phone");
+		EmailCanvas = Overlay("Email");
+		InvestCanvas = Overlay("InvestmentShop");
+		foreach (var v in new[] { "contractTypeVariable", "buildingMaterialVariable" })
+			ScriptableObject.CreateInstance<GTNavigationIntegerVariable>().variableName = v;
+		var contract = ScriptableObject.CreateInstance<GTNavigationObjectVariable>();
+		contract.variableName = "contractVariable";
+		contract.allowedType = "Contract";
+	}
+
+	static GTOverlayCanvas Overlay(string name)
+	{
+		var definition = ScriptableObject.CreateInstance<GTOverlayDefinition>();
+		definition.name = name;
+		definition.opensAutomatically = false;
+		definition.allowedForAllScreens = true;
+		var go = new GameObject(name + " Overlay", typeof(RectTransform), typeof(Canvas));
+		go.transform.SetParent(Root.transform);
+		var canvas = go.AddComponent<GTOverlayCanvas>();
+		canvas.definition = definition;
+		return canvas;
+	}
+
+	static T Var<T>(string name) where T : GTNavigationVariableRoot =>
+		Resources.FindObjectsOfTypeAll<T>().First(v => v.variableName == name);
+
+	static bool joined;
+
+	public static void Join()
+	{
+		_ = World.Root;
+		if (joined) return;
+		joined = true;
+		var t = Root.transform;
+		if (UnityEngine.Object.FindObjectOfType<GTJuice>() == null) Make<GTJuice>("Juice", t);
+
+		// Styles: a colour and blank sprites per material, an icon per contract type
+		var style = Make<GameStyle>("Game Style", t);
+		style.contractTypeStyles = Enum.GetValues(typeof(ContractType)).Cast<ContractType>()
+			.Select(c => new GameStyle.ContractTypeStyle { contractType = c, generalIcon = Blank(c + " icon") }).ToList();
+		style.buildingMaterialStyles = Enum.GetValues(typeof(BuildingMaterial)).Cast<BuildingMaterial>()
+			.Select(m => new GameStyle.BuildingMaterialStyle
+			{
+				buildingMaterial = m, darkColor = new Color(0.1f * (int)m, 0.2f, 0.3f), normalColor = new Color(0.5f, 0.1f * (int)m, 0.6f),
+				pattern = Blank(m + " pattern"), truckIcon = Blank(m + " truck")
+			}).ToList();
+		Make<ToolsUI>("Tools", t);
+
+		// Planning board: left rows, middle rows of day entries, right count helpers
+		Schedule = Make<ScheduleUI>("Schedule", t, fill: false);
+		Schedule.leftPanelWidth = 100; Schedule.rightPanelWidth = 50; Schedule.dayWidth = 40;
+		var middle = Schedule.scheduleMiddle = Make<ScheduleMiddleUI>("Middle", Schedule.transform, fill: false);
+		middle.scrollRect = Make<ScrollRect>("Scroll", middle.transform);
+		middle.scrollCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		middle.dayIndicatorsRow = Row<ScheduleRowMiddle, DayIndicator>("Days", middle.transform);
+		middle.storageHelperRow = Row<StorageHelper, StorageHelperEntry>("Storage Helper", middle.transform);
+		middle.agendaHelperRow = Row<AgendaHelper, AgendaHelperEntry>("Agenda Helper", middle.transform);
+		middle.agendaHelperRow.rowEntryPrefab.GetComponent<AgendaHelperEntry>().emailOverlay = EmailCanvas.definition;
+		var shopButtonPrefab = Prefab<ContractShopEntry>("Contract Shop Entry");
+		Schedule.contractRows = new List<ContractRow>();
+		Schedule.middleContractRows = new List<ContractRowMiddle>();
+		Schedule.rightContractRows = new List<ContractRowRight>();
+		for (int i = 0; i < 9; i++)
+		{
+			var row = Make<ContractRow>("Row " + i, Schedule.transform, fill: false);
+			row.contractShopOverlay = ShopCanvas.definition;
+			row.contractCardViewerOverlay = CardCanvas.definition;
+			row.contractTypeVariable = Var<GTNavigationIntegerVariable>("contractTypeVariable");
+			row.buildingMaterialVariable = Var<GTNavigationIntegerVariable>("buildingMaterialVariable");
+			row.contractVariable = Var<GTNavigationObjectVariable>("contractVariable");
+			Fill(row);
+			Schedule.contractRows.Add(row);
+			Schedule.middleContractRows.Add(Row<ContractRowMiddle, ContractRowEntry>("Middle Row " + i, middle.transform));
+			Schedule.rightContractRows.Add(Make<ContractRowRight>("Right Row " + i, Schedule.transform));
+			var line = Make<ScheduleLine>("Line " + i, middle.transform, fill: false);
+			line.contractType = (ContractType)(new[] { 0, 2, 1 }[i % 3]);
+			line.buildingMaterial = (BuildingMaterial)(i / 3);
+			line.linePrefab = Prefab<Image>("Line").gameObject;
+			line.lineCounterPrefab = Prefab<ScheduleLineCounter>("Line Counter").gameObject;
+			Fill(line);
+		}
+		Make<ScheduleTimeIndicator>("Time Indicator", middle.transform);
+		Fill(Schedule);
+
+		// The contract shop on its overlay
+		var shop = Make<ContractShop>("Shop", ShopCanvas.transform, fill: false);
+		shop.shopOverlay = ShopCanvas.definition;
+		shop.contractShopEntryPrefab = shopButtonPrefab;
+		shop.contractTypeVariable = Var<GTNavigationIntegerVariable>("contractTypeVariable");
+		shop.buildingMaterialVariable = Var<GTNavigationIntegerVariable>("buildingMaterialVariable");
+		Fill(shop);
+		ShopCanvas.onOpen.AddListener(shop.OnOpen);
+		ShopCanvas.onClose.AddListener(shop.OnClose);
+
+		// Storage, trucks, the leveranciers' stock
+		Storage = Make<StorageUI>("Storage", t, fill: false);
+		var slot = Prefab<StorageSlotUI>("Storage Slot");
+		for (int i = 0; i < 3; i++) Make<Image>("Iso " + i, slot.isolatieVisual.transform);
+		Storage.storageSlotPrefab = slot.transform.gameObject;
+		Fill(Storage);
+		var trucks = Make<TrucksUI>("Trucks", t, fill: false);
+		trucks.truckPrefab = Prefab<DrivingTruck>("Truck");
+		trucks.truckPrefab.alphaCurce = trucks.truckPrefab.positionCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		Fill(trucks);
+		Leverancier = Make<LeverancierStorageUI>("Leverancier Storage", t);
+		Leverancier.materialCountTexts = Enum.GetValues(typeof(BuildingMaterial)).Cast<BuildingMaterial>()
+			.ToDictionary(m => m, m => (TMP_Text)Make<TextMeshProUGUI>(m + " count", Leverancier.transform));
+
+		// Phone and mail
+		var inbox = Make<PhoneInboxUI>("Inbox", PhoneCanvas.transform, fill: false);
+		inbox.inboxEntryPrefab = Prefab<PhoneInboxEntry>("Inbox Entry").gameObject;
+		inbox.weekDividerPrefab = Prefab<PhoneWeekDivider>("Week Divider").gameObject;
+		Fill(inbox);
+		Phone = Make<PhoneUI>("Phone", PhoneCanvas.transform, fill: false);
+		Phone.phoneOverlay = PhoneCanvas.definition;
+		Phone.inboxUI = inbox;
+		Phone.ellipsisTime = 0.3f;
+		Fill(Phone);
+		PhoneCanvas.onOpen.AddListener(Phone.OnOpen);
+		PhoneCanvas.onClose.AddListener(Phone.OnClose);
+		OfficePhone = Make<OfficePhoneUI>("Office Phone", t, fill: false);
+		OfficePhone.activeOnUnreadMessages = new List<GameObject> { Child("Screen On", OfficePhone.transform) };
+		OfficePhone.inactiveOnUnreadMessages = new List<GameObject> { Child("Screen Off", OfficePhone.transform) };
+		Fill(OfficePhone);
+		Make<EmailUI>("Email", EmailCanvas.transform);
+
+		// Investment shop
+		Invest = Make<InvestmentShop>("Investments", InvestCanvas.transform, fill: false);
+		Invest.shopOverlay = InvestCanvas.definition;
+		Invest.overlayCanvas = InvestCanvas;
+		Invest.investmentSelectItemPrefab = Prefab<InvestmentSelectItem>("Investment Item");
+		Fill(Invest);
+		InvestCanvas.onOpen.AddListener(Invest.OnOpen);
+		InvestCanvas.onClose.AddListener(Invest.OnClose);
+
+		// Displays
+		Clock = Make<TimeUI>("Time", t, fill: false);
+		Clock.textFieldsWeek = new List<TMP_Text> { Make<TextMeshProUGUI>("Week", Clock.transform) };
+		Clock.textFieldsDay = new List<TMP_Text> { Make<TextMeshProUGUI>("Day", Clock.transform) };
+		Clock.textFieldsDayShort = new List<TMP_Text> { Make<TextMeshProUGUI>("Day Short", Clock.transform) };
+		Clock.textFieldsTime = new List<TMP_Text> { Make<TextMeshProUGUI>("Clock", Clock.transform) };
+		Fill(Clock);
+		Make<DateViewer>("Date", t);
+		Scoring = Make<ScoringUI>("Scoring", t, fill: false);
+		Scoring.juiceDelay = 0;
+		Scoring.workloadIcon = Workload(Make<WorkloadIcon>("Workload", Scoring.transform, fill: false));
+		Fill(Scoring);
+		Make<RatioPanel>("Ratio", t);
+		var window = Make<DaytimeWindow>("Daytime Window", t);
+		var cycle = Make<DayNightCycle>("Day Night", t, fill: false);
+		cycle.skyColorOverTime = new Gradient();
+		cycle.sunsetCurve = cycle.nightCurve = cycle.dayCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		cycle.skyColorImages = new[] { Make<Image>("Sky", cycle.transform) };
+		cycle.dayAssets = new[] { Make<CanvasGroup>("Day Assets", cycle.transform) };
+		Fill(cycle);
+		Root.SetActive(true);
+	}
+
+	static WorkloadIcon Workload(WorkloadIcon icon)
+	{
+		icon.colors = new List<Color> { new Color(0, 1, 0), new Color(1, 1, 0), new Color(1, 0.5f, 0), Color.red, Color.black };
+		icon.thresholds = Enumerable.Range(0, 3).Select(i => Make<RectTransform>("Threshold " + i, icon.transform)).ToArray();
+		icon.imagesToColor = new[] { Make<Image>("Light", icon.transform) };
+		icon.barFills = new[] { Make<Image>("Bar", icon.transform) };
+		return icon;
+	}
+
+	static TRow Row<TRow, TEntry>(string name, Transform parent) where TRow : ScheduleRowMiddle where TEntry : ScheduleRowEntry
+	{
+		var row = Make<TRow>(name, parent, fill: false);
+		row.gameObject.AddComponent<HorizontalLayoutGroup>();
+		row.rowEntryPrefab = Prefab<TEntry>(name + " Entry").gameObject;
+		row.weekendSpacerPrefab = Prefab<RectTransform>("Weekend Spacer").gameObject;
+		Fill(row);
+		return row;
+	}
+
+	static Sprite Blank(string name)
+	{
+		var sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one / 2);
+		sprite.name = name;
+		return sprite;
+	}
+
+	static GameObject Child(string name, Transform parent)
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent);
+		return go;
+	}
+
+	public static T Prefab<T>(string name) where T : Component
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		StandInEngine.MarkAsPrefab(go);
+		var c = go.GetComponent<T>() ?? go.AddComponent<T>();
+		Fill(c);
+		return c;
+	}
+
+	public static T Make<T>(string name, Transform parent, bool fill = true) where T : Component => (T)Make(typeof(T), name, parent, fill);
+
+	static Component Make(Type type, string name, Transform parent, bool fill = true)
+	{
+		var go = Child(name, parent);
+		if (type.IsAbstract) type = typeof(TextMeshProUGUI);
+		var c = go.GetComponent(type) ?? go.AddComponent(type);
+		if (fill) Fill(c);
+		return c;
+	}
+
+	/// <summary>Gives every empty serialized reference of the component a child object, component or asset.</summary>
+	static void Fill(Component component)
+	{
+		for (var type = component.GetType(); type != null && type.Assembly != typeof(MonoBehaviour).Assembly; type = type.BaseType)
+		{
+			foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.Name == "gameObject") continue;
+				var ft = field.FieldType;
+				object value = field.GetValue(component);
+				if (value != null && !(value is UnityEngine.Object o && o == null)) continue;
+				if (ft == typeof(GameObject)) value = Child(field.Name, component.transform);
+				else if (typeof(Component).IsAssignableFrom(ft))
+					value = Make(ft, field.Name, component.transform, ft.Assembly == game || ft == typeof(LocalizedTextBehaviour));
+				else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
+				{
+					var asset = ScriptableObject.CreateInstance(ft);
+					asset.name = field.Name;
+					value = asset;
+				}
+				else if (ft == typeof(AnimationCurve)) value = AnimationCurve.Linear(0, 0, 1, 1);
+				else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+				else continue;
+				field.SetValue(component, value);
+			}
+		}
+		if (component is LocalizedTextBehaviour && component.GetComponent<TMP_Text>() == null) component.gameObject.AddComponent<TextMeshProUGUI>();
+	}
+}
+
+public class ScreenTests
+{
+	static void StartRound(string difficulty = "Makkelijk")
+	{
+		GameUI.Join();
+		bool loaded = false;
+		ScenarioImporter.I.LoadScenarioCollection("TestScenario.json", () => loaded = true);
+		Assert.True(World.FramesUntil(() => loaded));
+		ScenarioImporter.I.StartScenario(0, difficulty);
+		World.Frames(3);
+	}
+
+	static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+
+	[Fact]
+	public void ThePlanningBoardShowsTheRoundTheShopChoosesAContractAndThePlusMinusButtonsPlan()
+	{
+		StartRound();
+		var schedule = GameUI.Schedule;
+		var days = schedule.scheduleMiddle.GetDayIndicatorsRow();
+		var deadline = (DayIndicator)days.GetEntry(GameState.I.ScenarioCollection.deadline);
+		Assert.True(deadline.deadline.activeSelf);
+		Assert.Equal("W2", deadline.weekText.text);
+		Assert.Null(days.GetEntry(new Date(GameClock.I.TotalBuildDays)));
+
+		// The leverancier row for walls: no contract yet, coloured by its material
+		var row = schedule.GetContractRow(BuildingMaterial.PrefabWanden, ContractType.Leverancier);
+		Assert.True(row.noContractState.activeSelf);
+		Assert.Equal(GameStyle.I.GetSettings(BuildingMaterial.PrefabWanden).darkColor, row.contractTypeText.color);
+		Assert.Same(GameStyle.I.GetSettings(ContractType.Leverancier).generalIcon, row.contractTypeImage.sprite);
+
+		// The shop lists the leveranciers for walls, least reliable first; choosing confirms and closes it
+		row.OpenContractShop();
+		Assert.True(GameUI.ShopCanvas.IsOpen());
+		var first = ContractShop.I.GetFirstEntry();
+		Assert.Equal("Prefab Zuid", Field<TMP_Text>(first, "contractName").text);
+		Assert.Equal(2, ContractShop.I.contractShopEntriesParent.childCount);
+		first.GetChooseButton().onClick.Invoke();
+		World.Frames(30);
+		Assert.False(GameUI.ShopCanvas.IsOpen());
+		Assert.Equal("Prefab Zuid", GameState.I.GetContractState(ContractType.Leverancier, BuildingMaterial.PrefabWanden).Contract.name);
+		Assert.Equal("Prefab Zuid", row.contractButtonText.text);
+		Assert.True(row.hasContractState.activeSelf);
+
+		// Scheduling reveals the capacity (the phone calls meanwhile); + and - change the plan
+		row.StartScheduling();
+		Assert.True(row.schedulingButtons.activeSelf);
+		Assert.False(row.contractShopButton.interactable);
+		var state = row.ContractState;
+		var monday = new Date(0);
+		Assert.True(World.FramesUntil(() => state.IsCapacityRevealed(monday)));
+		var entry = schedule.GetContractRowMiddle(BuildingMaterial.PrefabWanden, ContractType.Leverancier).GetContractRowEntry(monday);
+		Assert.True(entry.capacityObject.activeSelf && entry.editObject.activeSelf);
+		Assert.Equal(state.GetCapacityAt(monday).ToString(), entry.capacityText.text);
+		entry.IncreaseScheduled();
+		entry.IncreaseScheduled();
+		entry.DecreaseScheduled();
+		Assert.Equal(1, state.GetScheduleAt(monday));
+		Assert.Equal("1", entry.scheduledText.text);
+		Assert.True(entry.scheduledVisual.activeSelf && entry.minusButton.activeSelf);
+		Assert.Equal("1", schedule.GetContractRowRight(BuildingMaterial.PrefabWanden, ContractType.Leverancier).materialCountText.text);
+		row.StopScheduling();
+		Assert.False(entry.editObject.activeSelf);
+		Assert.True(row.contractShopButton.interactable && row.normalButtons.activeSelf);
+	}
+
+	static ContractState Plan(BuildingMaterial material, ContractType type, int amount, params int[] days)
+	{
+		GameInput.I.ConfirmContract(GameInput.I.OpenContractShop(type, material).Last());
+		GameInput.I.CloseContractShop();
+		var state = GameState.I.GetContractState(type, material);
+		GameInput.I.StartScheduling(state);
+		foreach (var d in days) Assert.Equal(GameInput.ChangeScheduleResult.SUCCESS, GameInput.I.ChangeSchedule(state, new Date(d), amount));
+		GameInput.I.StopScheduling(state);
+		return state;
+	}
+
+	[Fact]
+	public void StorageTrucksAndTheLeveranciersStockFollowTheDeliveries()
+	{
+		StartRound();
+		Plan(BuildingMaterial.PrefabWanden, ContractType.Leverancier, 4, 0);
+		Plan(BuildingMaterial.PrefabWanden, ContractType.Transporteur, 4, 0);
+		var slots = GameUI.Storage.storageSlotsParent.GetComponentsInChildren<StorageSlotUI>(true);
+		Assert.Equal(GameState.I.Scenario.storageCapacity, slots.Length);
+		Assert.True(slots.All(s => !s.quantityContainer.activeSelf));
+		Assert.Equal(5, slots.Count(s => !s.fullStoragePenaltyVisual.activeSelf));
+
+		bool At(int day, GameClock.DayPart part) => World.FramesUntil(() => GameClock.I.Date == new Date(day)
+			&& GameClock.I.CurrentDayPart == part, 60);
+		var stock = GameUI.Leverancier.materialCountTexts[BuildingMaterial.PrefabWanden];
+		Assert.True(At(0, GameClock.DayPart.AFTERNOON));
+		Assert.True(World.FramesUntil(() => stock.text == "4"));
+		Assert.Equal(GameClock.DayPart.AFTERNOON, GameClock.I.CurrentDayPart);
+		Assert.True(At(0, GameClock.DayPart.EVENING));
+		World.Frames(20);
+		Assert.Equal("0", stock.text);
+		var truck = TrucksUI.I.trucksParent.GetComponentInChildren<DrivingTruck>();
+		Assert.Equal("2", truck.itemsCountText.text);
+		Assert.Same(GameStyle.I.GetSettings(BuildingMaterial.PrefabWanden).truckIcon, truck.truckImage.sprite);
+		int before = World.Log.Count;
+		Assert.True(At(1, GameClock.DayPart.MORNING));
+		World.Frames(2);
+		// The trucks brought what the storage holds, before the morning checks it
+		lock (World.Log) Assert.DoesNotContain(World.Log.Skip(before), l => l.Contains("Expected delivery not received"));
+		for (int i = 0; i < slots.Length; i++)
+		{
+			var content = GameState.I.StorageState.GetSlot(i);
+			Assert.Equal(content.quantity.ToString(), slots[i].quantityText.text);
+			Assert.Equal(content.quantity > 0, slots[i].prefabWandenVisual.activeSelf);
+		}
+	}
+}

@@ -1,0 +1,391 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameToolkit.Localization;
+using UnityEngine;
+using Xunit;
+
+public class SettingsDebugLocalizationTests
+{
+	// The texts a scene gives a component: one asset per empty LocalizedText field, its value its name.
+	static T WithTexts<T>(T component) where T : Component
+	{
+		foreach (var field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			if (field.FieldType == typeof(LocalizedText) && field.GetValue(component) == null)
+			{
+				var text = ScriptableObject.CreateInstance<LocalizedText>();
+				text.name = field.Name;
+				field.SetValue(component, text);
+			}
+		return component;
+	}
+
+	static T Asset<T>(string name) where T : ScriptableObject
+	{
+		var asset = ScriptableObject.CreateInstance<T>();
+		asset.name = name;
+		return asset;
+	}
+
+	static GameObject Child(string name, Transform parent, params Type[] components)
+	{
+		var child = new GameObject(name, typeof(RectTransform));
+		child.transform.SetParent(parent);
+		foreach (var type in components) child.AddComponent(type);
+		return child;
+	}
+
+	static GTForm LastForm() => World.Root.GetComponentsInChildren<GTForm>().Last();
+
+	static void Submit(GTForm form) => ((GTForm.Setup)typeof(GTForm).GetField("setup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).Submit();
+
+	// Stands for the pointer: the scene's raycaster reports what the pointer is over.
+	public class Pointer : UnityEngine.UI.GraphicRaycaster
+	{
+		public static GameObject over;
+		public override void Raycast(UnityEngine.EventSystems.PointerEventData eventData, System.Collections.Generic.List<UnityEngine.EventSystems.RaycastResult> results)
+		{
+			if (over != null) results.Add(new UnityEngine.EventSystems.RaycastResult { gameObject = over });
+		}
+	}
+
+	// The toolkit's cursor a scene holds (GTDebug reads the hovered object from it), with the scene's pointer.
+	static GTCursor Cursor()
+	{
+		var existing = UnityEngine.Object.FindObjectOfType<GTCursor>();
+		if (existing != null) return existing;
+		var cursorObject = new GameObject("GTCursor", typeof(RectTransform));
+		cursorObject.SetActive(false);
+		cursorObject.transform.SetParent(World.Root.transform);
+		((RectTransform)cursorObject.transform).sizeDelta = new Vector2(1920, 1080);
+		var cursor = cursorObject.AddComponent<GTCursor>();
+		foreach (var field in typeof(GTCursor).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name != "currentObject" && f.Name != "lastObjectInteracted" && f.Name != "activeCursor"))
+			field.SetValue(cursor, Child(field.Name, cursorObject.transform));
+		cursor.cursorContainer = cursorObject.transform;
+		cursor.cursorRect = (RectTransform)Child("cursorRect", cursorObject.transform).transform;
+		cursor.tooltipContainer = (RectTransform)Child("tooltipContainer", cursorObject.transform).transform;
+		cursor.tooltipFrame = (RectTransform)Child("tooltipFrame", cursor.tooltipContainer, typeof(GTAnimateAnchoredPosition)).transform;
+		cursor.tooltipFrame.sizeDelta = new Vector2(400, 100);
+		cursor.tooltipText = Child("tooltipText", cursor.tooltipFrame, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour)).GetComponent<LocalizedTextBehaviour>();
+		cursor.eventSystem = cursorObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
+		cursorObject.AddComponent<Pointer>();
+		Child("Main Camera", World.Root.transform, typeof(Camera)).tag = "MainCamera";
+		cursorObject.SetActive(true);
+		return cursor;
+	}
+
+	[Fact]
+	public void AProblemReportWritesItsFilesWithTheSecretsMasked()
+	{
+		var root = World.Root;
+		Cursor();
+		var debugObject = new GameObject("GTDebug");
+		debugObject.SetActive(false);
+		debugObject.transform.SetParent(root.transform);
+		WithTexts(debugObject.AddComponent<GTDebug>());
+		WithTexts(debugObject.AddComponent<GTFileBugReportSender>());
+		debugObject.SetActive(true);
+		World.Frames(2);
+
+		GTDebug.I.LogCommunicationSent("POST", "/login", new { user = "me", password = "hunter2" }, null, new { X_Token = "t0k3n", licenceKey = "KEY-1" }, null, null, null, "application/json");
+		GTDebug.I.ShowProblemReporter();
+		World.Frames(30);
+		var form = LastForm();
+		form.SetValue("email", "me@example.com");
+		form.SetValue("feedback", "The truck is late");
+		form.SetValue("agree", bool.TrueString);
+		Submit(form);
+		World.Frames(30);
+		var folder = GTFiles.DebugReportFolder;
+		var report = Directory.GetFiles(folder, "bug-report-*.json").Single();
+		var text = File.ReadAllText(report);
+		Assert.Contains("The truck is late", text);
+		Assert.Contains("me@example.com", text);
+		var communication = File.ReadAllText(Path.Combine(folder, "communication-log.txt"));
+		Assert.Contains("\"password\": \"*****\"", communication);
+		Assert.Contains("\"licenceKey\": \"*****\"", communication);
+		Assert.DoesNotContain("hunter2", communication);
+		Assert.Contains("\"user\": \"me\"", communication);
+		Assert.DoesNotContain("NullReferenceException", File.ReadAllText(Path.Combine(folder, "game-log.txt")));
+		foreach (var file in new[] { "device.txt", "preferences.txt" }) Assert.True(File.Exists(Path.Combine(folder, file)));
+	}
+
+	[Fact]
+	public void AChangedSettingIsAppliedAndKeptInThePreferencesFile()
+	{
+		var root = World.Root;
+		if (UnityEngine.Object.FindObjectOfType<GTSettings>() == null)
+		{
+			var settingsObject = new GameObject("Settings");
+			settingsObject.SetActive(false);
+			settingsObject.transform.SetParent(root.transform);
+			var newPerformance = WithTexts(settingsObject.AddComponent<GTPerformance>());
+			foreach (var field in typeof(GTPerformance).GetFields().Where(f => typeof(GTAbstractPreference).IsAssignableFrom(f.FieldType)))
+			{
+				var preference = ScriptableObject.CreateInstance(field.FieldType);
+				preference.name = field.Name;
+				field.SetValue(newPerformance, preference);
+			}
+			newPerformance.timeScaleCurve = new AnimationCurve(new Keyframe(0, 0.5f));
+			newPerformance.fpsModifierCurve = new AnimationCurve(new Keyframe(0, 20));
+			WithTexts(settingsObject.AddComponent<GTSettings>()).RenderSpeedSetting = Asset<GTIntPreference>("RenderSpeedSetting");
+			settingsObject.SetActive(true);
+		}
+		var performance = GTPerformance.I;
+		int width = Screen.width, height = Screen.height;
+		try
+		{
+			GTSettings.I.ShowRenderSettings();
+			World.Frames(2);
+			var form = LastForm();
+			Assert.Equal("0", form.GetData()["renderSpeed"]);
+			form.SetValue("renderSpeed", "1");
+			Submit(form);
+			World.Frames(3);
+			Assert.Equal(GTRenderSpeed.LOW_ADAPTIVE, performance.GetRenderSpeed());
+			Assert.Equal(0.5f, Time.timeScale);
+			Assert.Equal(20, Application.targetFrameRate);
+			// After a restart the preference is read from the file: a fresh asset of the same name reads it.
+			Assert.Contains("RenderSpeedSetting.", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
+			Assert.Equal(1, Asset<GTIntPreference>("RenderSpeedSetting").DeviceValue);
+
+			GTSettings.I.ShowResolutionSettings();
+			World.Frames(2);
+			form = LastForm();
+			form.SetValue("resolution", "2");
+			Submit(form);
+			Assert.Equal((1280, 720), (Screen.width, Screen.height));
+			Assert.Equal(1280, Asset<GTIntPreference>("fullscreenWidth").DeviceValue);
+
+			// Too large a window warns once; "don't show again" is kept.
+			Screen.SetResolution(2560, 1440, true);
+			performance.DoResolutionCheck();
+			World.Frames(2);
+			form = LastForm();
+			form.SetValue("hide", bool.TrueString);
+			Submit(form);
+			Assert.True(Asset<GTBoolPreference>("HasDismissedHighResolutionWarning").DeviceValue);
+		}
+		finally
+		{
+			GTSettings.I.SetRenderSpeed(GTRenderSpeed.MAXIMUM);
+			Time.timeScale = 1;
+			Screen.SetResolution(width, height, true);
+		}
+	}
+
+	[Fact]
+	public void TheCursorTakesTheShapeAndTooltipOfWhatThePointerIsOver()
+	{
+		var cursor = Cursor();
+		cursor.tooltipWaitTime = 0.1f;
+		var tooltipManager = UnityEngine.Object.FindObjectOfType<TooltipManager>();
+		if (tooltipManager == null)
+		{
+			var managers = new GameObject("CursorManager");
+			managers.SetActive(false);
+			managers.transform.SetParent(World.Root.transform);
+			managers.AddComponent<CursorManager>().Raycaster = managers.AddComponent<Pointer>();
+			tooltipManager = managers.AddComponent<TooltipManager>();
+			tooltipManager.tooltipContainer = Child("tooltip", managers.transform);
+			tooltipManager.tooltipText = Child("text", managers.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+			tooltipManager.tooltipWaitTime = 0.1f;
+			managers.SetActive(true);
+		}
+		var text = Asset<LocalizedText>("Opslag {0}");
+		var area = Child("Area", World.Root.transform, typeof(GTTooltipArea)).GetComponent<GTTooltipArea>();
+		area.tooltipText = text;
+		area.arguments = new[] { "3" };
+		var button = Child("Button", World.Root.transform, typeof(UnityEngine.UI.Button));
+		try
+		{
+			Pointer.over = null;
+			World.Frames(2);
+			Assert.True(cursor.defaultCursor.activeSelf && !cursor.pointerCursor.activeSelf);
+			Pointer.over = button;
+			World.Frames(2);
+			Assert.True(cursor.pointerCursor.activeSelf && !cursor.defaultCursor.activeSelf);
+
+			Pointer.over = area.gameObject;
+			World.Frames(1);
+			Assert.True(cursor.tooltipHintContainer.activeSelf && !cursor.tooltipContainer.gameObject.activeSelf);
+			World.Frames(6);
+			Assert.True(cursor.tooltipContainer.gameObject.activeSelf);
+			Assert.Equal("Opslag 3", cursor.tooltipText.GetComponent<TMPro.TMP_Text>().text);
+			// The pointer at the left edge: the tooltip is moved right to stay on screen.
+			Assert.Equal(220f, cursor.tooltipContainer.anchoredPosition.x);
+			Assert.True(tooltipManager.tooltipContainer.activeSelf && CursorManager.I.isInfo);
+			Assert.Equal("Opslag 3", tooltipManager.tooltipText.text);
+
+			Pointer.over = Child("Checkbox", World.Root.transform, typeof(Checkbox));
+			World.Frames(1);
+			Assert.True(CursorManager.I.isAction && !CursorManager.I.isInfo && !tooltipManager.tooltipContainer.activeSelf);
+			Assert.False(cursor.tooltipContainer.gameObject.activeSelf);
+
+			cursor.BlockInput();
+			Assert.True(cursor.IsCursorOnUI());
+			cursor.UnblockInput();
+			Assert.False(cursor.IsInputBlocked());
+		}
+		finally
+		{
+			Pointer.over = null;
+		}
+	}
+
+	[Fact]
+	public void SwitchingTheLanguageChangesTheTextsAndTheyRoundTripThroughExportAndImport()
+	{
+		_ = World.Root;
+		var localization = GameLocalization.I;
+		Assert.Equal("1, 2 en 3", localization.LocalizeList(new System.Collections.Generic.List<int> { 1, 2, 3 }, i => i.ToString()));
+		Assert.Equal(" dag", localization.DayOrDays(1));
+		Assert.Equal(" dagen", localization.DayOrDays(2));
+		Assert.Equal("Monday", localization.Localize(Weekday.Monday).Value);
+
+		var dutch = Localization.Instance.CurrentLanguage;
+		var english = new Language("English", "en");
+		LocalizationSettings.Instance.AvailableLanguages.Add(english);
+		var days = Asset<LocalizedText>("days");
+		days.SetLocaleValue(dutch, "{0} dagen");
+		days.SetLocaleValue(english, "{0} days");
+		var languages = Asset<LocalizedText>("languages");
+		languages.SetLocaleValue(dutch, "Nederlands");
+		languages.SetLocaleValue(english, "English");
+		var dropdownObject = new GameObject("Languages");
+		dropdownObject.SetActive(false);
+		dropdownObject.transform.SetParent(World.Root.transform);
+		var dropdown = dropdownObject.AddComponent<UnityEngine.UI.Dropdown>();
+		typeof(LocalizationDropdown).GetField("m_Languages", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dropdownObject.AddComponent<LocalizationDropdown>(), languages);
+		var label = Child("Label", dropdownObject.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour));
+		label.GetComponent<LocalizedTextBehaviour>().FormattedAsset = days.Format("3");
+		dropdownObject.SetActive(true);
+		var folder = Path.Combine(Application.persistentDataPath, "Localization");
+		var exporter = new GameObject("Exporter").AddComponent<GTLocalizationExporter>();
+		exporter.schemaPath = Path.Combine(folder, "schema.json");
+		exporter.databasePath = Path.Combine(folder, "database.json");
+		try
+		{
+			World.Frames(2);
+			Assert.Equal("3 dagen", label.GetComponent<TMPro.TMP_Text>().text);
+			dropdown.value = 1;
+			Assert.Equal(english, Localization.Instance.CurrentLanguage);
+			Assert.Equal("3 days", label.GetComponent<TMPro.TMP_Text>().text);
+
+			exporter.Export();
+			Assert.Contains("\"LocalizedText\"", File.ReadAllText(exporter.schemaPath));
+			days.SetLocaleValue(english, "changed");
+			exporter.Import();
+			Assert.Equal("{0} days", days.Value);
+		}
+		finally
+		{
+			dropdown.value = 0;
+			LocalizationSettings.Instance.AvailableLanguages.Remove(english);
+			UnityEngine.Object.Destroy(dropdownObject);
+		}
+		Assert.Equal("3 dagen", label.GetComponent<TMPro.TMP_Text>().text);
+	}
+
+	static GTStoryPieceDefinition Piece(string text, GTStoryPieceSide side)
+	{
+		var piece = Asset<GTStoryPieceDefinition>(text);
+		piece.side = side;
+		piece.character = Asset<GTStoryCharacterDefinition>("Bob");
+		piece.arguments = new[] { "Bob" };
+		return piece;
+	}
+
+	[Fact]
+	public void AStoryRunsPieceByPieceToItsEndAndIsRemembered()
+	{
+		Menu.Join();
+		var story = GTStory.I;
+		if (story.nextIcon == null)
+		{
+			foreach (var field in new[] { "nextIcon", "finishIcon", "noContextIndicator", "contextIndicator" })
+				typeof(GTStory).GetField(field).SetValue(story, Child(field, story.transform));
+			story.playAudioButton = Child("playAudio", story.transform, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+			story.contextPivot = (RectTransform)Child("contextPivot", story.transform).transform;
+			story.animationCategory = Asset<GTAnimationCategoryDefinition>("story");
+			foreach (var side in new[] { "leftStoryPiece", "middleStoryPiece", "rightStoryPiece" })
+			{
+				var display = Child(side, story.transform, typeof(UnityEngine.UI.Image)).AddComponent<GTStoryPieceDisplay>();
+				display.characterSprite = display.GetComponent<UnityEngine.UI.Image>();
+				display.characterName = Child("name", display.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour)).GetComponent<LocalizedTextBehaviour>();
+				display.spokenText = Child("text", display.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour)).GetComponent<LocalizedTextBehaviour>();
+				typeof(GTStory).GetField(side).SetValue(story, display);
+			}
+		}
+		string Spoken(GTStoryPieceDisplay display) => display.spokenText.GetComponent<TMPro.TMP_Text>().text;
+		var script = Asset<GTStoryScriptDefinition>("Intro");
+		script.id = "intro";
+		script.triggerOnlyOnce = true;
+		script.storyPieces = new System.Collections.Generic.List<GTStoryPieceDefinition> { Piece("Hallo {0}", GTStoryPieceSide.LEFT), Piece("Tot ziens", GTStoryPieceSide.RIGHT) };
+		var eventsObject = new GameObject("Story events");
+		eventsObject.SetActive(false);
+		var events = eventsObject.AddComponent<GTStoryScriptEvents>();
+		events.storyScript = script;
+		int started = 0, ended = 0;
+		events.onStart.AddListener(() => started++);
+		events.onEnd.AddListener(() => ended++);
+		eventsObject.SetActive(true);
+		story.ResetProgress();
+		var results = new System.Collections.Generic.List<bool>();
+
+		script.Trigger(results.Add);
+		World.Frames(2);
+		Assert.Equal("Hallo Bob", Spoken(story.leftStoryPiece));
+		Assert.Equal("Bob", story.leftStoryPiece.characterName.GetComponent<TMPro.TMP_Text>().text);
+		Assert.True(story.nextIcon.activeSelf && !story.finishIcon.activeSelf);
+		story.Next();
+		Assert.Equal("Tot ziens", Spoken(story.rightStoryPiece));
+		Assert.True(story.finishIcon.activeSelf && story.IsActiveStoryPiece(script.storyPieces[1]));
+		story.Previous();
+		Assert.True(story.IsActiveStoryPiece(script.storyPieces[0]));
+		story.Next();
+		Assert.False(script.IsTriggeredBefore());
+		story.Next();
+		World.Frames(30);
+		Assert.Equal(new[] { true }, results);
+		Assert.Equal((1, 1), (started, ended));
+		Assert.True(script.IsTriggeredBefore());
+		var saved = Asset<GTSerializablePreference>("storyProgress");
+		saved.SetPreferenceType(typeof(GTStory.StoryProgress));
+		Assert.Equal(1, ((GTStory.StoryProgress)saved.DeviceValue).storyScriptIDToRunCount["intro"]);
+
+		// Once only: not run again until the progress is reset.
+		script.Trigger(results.Add);
+		Assert.Equal(new[] { true, false }, results);
+		story.ResetProgress();
+		Assert.False(script.IsTriggeredBefore());
+		UnityEngine.Object.Destroy(eventsObject);
+	}
+
+	[Fact]
+	public void DelayedVibrationsWaitForTheirTime()
+	{
+		var manager = UnityEngine.Object.FindObjectOfType<VibrationManager>();
+		if (manager == null)
+		{
+			var vibration = new GameObject("Vibration");
+			vibration.SetActive(false);
+			vibration.transform.SetParent(World.Root.transform);
+			manager = vibration.AddComponent<VibrationManager>();
+			manager.useFallback = true;
+			vibration.SetActive(true);
+		}
+		var jobs = (System.Collections.IList)typeof(VibrationManager).GetField("vibrationJobs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+		VibrationManager.DelayedVibrate(0.5f);
+		VibrationManager.DelayedVibrate(0.5f, 100);
+		VibrationManager.DelayedVibrate(1f, new long[] { 100, 50 });
+		Assert.Equal(3, jobs.Count);
+		World.Frames(10);
+		Assert.Equal(3, jobs.Count);
+		World.Frames(10);
+		Assert.Equal(1, jobs.Count);
+		World.Frames(15);
+		Assert.Equal(0, jobs.Count);
+	}
+}
