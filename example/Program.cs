@@ -11,6 +11,7 @@ using System.Threading;
 using GameToolkit.Localization;
 using UnityEngine;
 using UnityEngine.UI;
+using TMPro;
 
 public static class Program
 {
@@ -56,17 +57,20 @@ public static class Program
 			}
 		}
 
-		// The menu: the navigation's start screen.
-		root.GetComponentInChildren<GTScreenCanvas>(true).definition = root.GetComponentInChildren<GTNavigation>(true).startScreen;
+		BuildMenu(root);
 
-		// The popup window prefab and the base it is placed on.
+		// The popup window prefab, with its title and text, and the base it is placed on.
 		var popup = root.GetComponentInChildren<GTPopup>(true);
 		popup.popupBase = popup.transform;
 		var window = new GameObject("Popup Window", typeof(RectTransform));
 		StandInEngine.MarkAsPrefab(window);
 		popup.popupWindowPrefab = window.AddComponent<GTPopupWindow>();
-		popup.popupWindowPrefab.form = window.AddComponent<GTForm>();
+		var form = popup.popupWindowPrefab.form = window.AddComponent<GTForm>();
 		popup.popupWindowPrefab.typeIcon = window.AddComponent<Image>();
+		form.titleText = Child<TextMeshProUGUI>(window, "Title");
+		var text = new GameObject("Text", typeof(RectTransform));
+		StandInEngine.MarkAsPrefab(text);
+		form.plainTextPrefab = text.AddComponent<TextMeshProUGUI>();
 
 		// Values set in the editor.
 		JsonUtility.FromJsonOverwrite("{\"morningTime\":0.25,\"middayTime\":0.5,\"eveningTime\":0.75}", GameClockOf(root));
@@ -79,6 +83,81 @@ public static class Program
 	}
 
 	static GameClock GameClockOf(GameObject root) => root.GetComponentInChildren<GameClock>(true);
+
+	/// <summary>
+	/// The menu: the scenario selector (the navigation's start screen), the difficulty overlay, the loading screen,
+	/// the BasicUI screen whose opening starts the chosen round, the round stats overlay and the story overlay.
+	/// </summary>
+	static void BuildMenu(GameObject root)
+	{
+		var selector = root.GetComponentInChildren<ScenarioSelectorUI>(true);
+		var menuScreen = root.GetComponentInChildren<GTScreenCanvas>(true).definition = root.GetComponentInChildren<GTNavigation>(true).startScreen;
+
+		var basicUI = Child<GTScreenCanvas>(root, "BasicUI Screen");
+		basicUI.definition = Asset<GTScreenDefinition>("BasicUI");
+		var starter = basicUI.gameObject.AddComponent<ScenarioStarter>();
+		starter.scenarioIndexVariable = selector.scenarioIndexVariable;
+		starter.difficultyVariable = Asset<GTNavigationStringVariable>("difficultyVariable");
+		basicUI.definition.onOpen.AddListener(starter.StartScenario);
+		basicUI.definition.incomingScreens.Add(menuScreen);
+		menuScreen.incomingScreens.Add(basicUI.definition);
+
+		var buttonPrefab = new GameObject("Difficulty Button", typeof(RectTransform));
+		StandInEngine.MarkAsPrefab(buttonPrefab);
+		var button = buttonPrefab.AddComponent<DifficultyButton>();
+		button.button = buttonPrefab.AddComponent<Button>();
+		button.buttonText = buttonPrefab.AddComponent<TextMeshProUGUI>();
+
+		var difficultyCanvas = Child<GTOverlayCanvas>(root, "DifficultySelector Overlay");
+		var difficulty = difficultyCanvas.gameObject.AddComponent<DifficultySelector>();
+		difficulty.difficultyOverlay = difficultyCanvas.definition = selector.difficultySelectorOverlay;
+		difficulty.difficultyOverlay.opensAutomatically = false;
+		difficulty.difficultyButtonPrefab = buttonPrefab;
+		difficulty.buttonParent = difficulty.panel = Child<RectTransform>(difficultyCanvas.gameObject, "Buttons");
+		difficulty.basicUIScreen = basicUI.definition;
+		difficulty.scenarioIndexVariable = selector.scenarioIndexVariable;
+		difficulty.difficultyVariable = starter.difficultyVariable;
+		difficultyCanvas.onOpen.AddListener(difficulty.OnOpens);
+		menuScreen.allowedOverlays.Add(difficulty.difficultyOverlay);
+
+		Child<LoadingUI>(root, "Loading UI").loadingScreen = Child<RectTransform>(root, "Loading Screen").gameObject;
+
+		var statsCanvas = Child<GTOverlayCanvas>(root, "RoundStats Overlay");
+		var stats = statsCanvas.gameObject.AddComponent<RoundStatsUI>();
+		statsCanvas.definition = Asset<GTOverlayDefinition>("RoundStats");
+		statsCanvas.definition.opensAutomatically = statsCanvas.definition.canBeClosedByUser = false;
+		stats.roundStatsVariable = Asset<GTNavigationObjectVariable>("roundStatsVariable");
+		stats.roundStatsVariable.allowedType = nameof(RoundStats);
+		stats.resultText = Child<TextMeshProUGUI>(statsCanvas.gameObject, "Result").gameObject.AddComponent<LocalizedTextBehaviour>();
+		stats.rows = new Dictionary<KPI, RoundStatsColumn>();
+		stats.scenarioSelectorScreen = menuScreen;
+		statsCanvas.onOpen.AddListener(stats.OnOpen);
+		basicUI.definition.allowedOverlays.Add(statsCanvas.definition);
+
+		var storyCanvas = Child<GTOverlayCanvas>(root, "Story Overlay");
+		storyCanvas.definition = Asset<GTOverlayDefinition>("Story");
+		storyCanvas.definition.opensAutomatically = false;
+		storyCanvas.gameObject.AddComponent<GTStory>().storyOverlayDefinition = storyCanvas.definition;
+
+		foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true)) CreateReferencedAssets(component);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		var child = new GameObject(name, typeof(RectTransform));
+		child.transform.SetParent(parent.transform);
+		return child.GetComponent<T>() ?? child.AddComponent<T>();
+	}
+
+	static T Asset<T>(string name) where T : ScriptableObject => (T)Asset(typeof(T), name);
+
+	static ScriptableObject Asset(Type type, string name)
+	{
+		var asset = ScriptableObject.CreateInstance(type);
+		asset.name = name;
+		if (asset is GTNavigationVariableRoot variable) variable.variableName = name;
+		return asset;
+	}
 
 	/// <summary>
 	/// The assets a scene references (texts, navigation variables and definitions, preferences) are created here,
@@ -97,10 +176,7 @@ public static class Program
 				var fieldType = field.FieldType;
 				if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
 				{
-					var asset = ScriptableObject.CreateInstance(fieldType);
-					asset.name = field.Name;
-					if (asset is GTNavigationVariableRoot variable) variable.variableName = field.Name;
-					field.SetValue(component, asset);
+					field.SetValue(component, Asset(fieldType, field.Name));
 				}
 				else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>)
 					&& fieldType.GetGenericArguments()[0].IsEnum && fieldType.GetGenericArguments()[1] == typeof(LocalizedText))

@@ -7,132 +7,44 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu's screens and overlays a main scene would hold (not in Program.BuildWorld yet). GTNavigation gathers
-/// canvases, definitions and variables once, when the scene starts, so they are made before the world is built
-/// (inactive, as Unity creates a scene), then joined to the world's own assets.
+/// The menu of the main scene (Program.BuildWorld), and a screen only reachable with an active licence, made by
+/// the test before the world is built: GTNavigation gathers canvases, definitions and variables once, when the
+/// scene starts.
 /// </summary>
 static class Menu
 {
-	public static GameObject Root;
-	public static GTScreenDefinition BasicUIScreen, GatedScreen;
-	public static GTOverlayDefinition DifficultyOverlay, RoundStatsOverlay;
+	public static GTScreenDefinition GatedScreen;
 	public static GTNavigationBoolCondition LicenceCondition;
-	public static DifficultySelector Difficulty;
-	public static ScenarioStarter Starter;
-	public static RoundStatsUI Stats;
+	static GameObject gated;
 	static bool joined;
+
+	public static ScenarioStarter Starter => Resources.FindObjectsOfTypeAll<ScenarioStarter>()[0];
+	public static GTScreenDefinition BasicUIScreen => Starter.GetComponent<GTScreenCanvas>().definition;
+	public static GTOverlayDefinition DifficultyOverlay => ScenarioSelectorUI.I.difficultySelectorOverlay;
+	public static DifficultySelector Difficulty => Resources.FindObjectsOfTypeAll<DifficultySelector>()[0];
+	public static RoundStatsUI Stats => RoundStatsUI.I;
+	public static GTOverlayDefinition RoundStatsOverlay => Stats.GetComponent<GTOverlayCanvas>().definition;
 
 	[ModuleInitializer]
 	internal static void Build()
 	{
-		Root = new GameObject("Menu UI");
-		Root.SetActive(false);
-
-		BasicUIScreen = Asset<GTScreenDefinition>("BasicUI");
-		Starter = Canvas<GTScreenCanvas>("BasicUI Screen").gameObject.AddComponent<ScenarioStarter>();
-		Starter.GetComponent<GTScreenCanvas>().definition = BasicUIScreen;
-		Starter.difficultyVariable = Asset<GTNavigationStringVariable>("difficultyVariable");
-		BasicUIScreen.onOpen.AddListener(Starter.StartScenario);
-
-		var buttonPrefab = new GameObject("Difficulty Button", typeof(RectTransform));
-		StandInEngine.MarkAsPrefab(buttonPrefab);
-		var button = buttonPrefab.AddComponent<DifficultyButton>();
-		button.button = buttonPrefab.AddComponent<Button>();
-		button.buttonText = buttonPrefab.AddComponent<TextMeshProUGUI>();
-
-		DifficultyOverlay = Asset<GTOverlayDefinition>("DifficultySelector");
-		DifficultyOverlay.opensAutomatically = false;
-		var difficultyCanvas = Canvas<GTOverlayCanvas>("DifficultySelector Overlay");
-		difficultyCanvas.definition = DifficultyOverlay;
-		Difficulty = difficultyCanvas.gameObject.AddComponent<DifficultySelector>();
-		Difficulty.difficultyButtonPrefab = buttonPrefab;
-		Difficulty.buttonParent = Difficulty.panel = new GameObject("Buttons", typeof(RectTransform)).GetComponent<RectTransform>();
-		Difficulty.buttonParent.SetParent(difficultyCanvas.transform);
-		Difficulty.difficultyOverlay = DifficultyOverlay;
-		Difficulty.basicUIScreen = BasicUIScreen;
-		Difficulty.difficultyVariable = Starter.difficultyVariable;
-		difficultyCanvas.onOpen.AddListener(Difficulty.OnOpens);
-
-		var loading = new GameObject("Loading UI");
-		loading.transform.SetParent(Root.transform);
-		loading.AddComponent<LoadingUI>().loadingScreen = new GameObject("Loading Screen");
-
-		RoundStatsOverlay = Asset<GTOverlayDefinition>("RoundStats");
-		RoundStatsOverlay.opensAutomatically = RoundStatsOverlay.canBeClosedByUser = false;
-		var statsCanvas = Canvas<GTOverlayCanvas>("RoundStats Overlay");
-		statsCanvas.definition = RoundStatsOverlay;
-		Stats = statsCanvas.gameObject.AddComponent<RoundStatsUI>();
-		Stats.roundStatsVariable = Asset<GTNavigationObjectVariable>("roundStatsVariable");
-		Stats.roundStatsVariable.allowedType = "RoundStats";
-		BasicUIScreen.allowedOverlays.Add(RoundStatsOverlay);
-		var result = new GameObject("Result", typeof(RectTransform));
-		result.transform.SetParent(statsCanvas.transform);
-		result.AddComponent<TextMeshProUGUI>();
-		Stats.resultText = result.AddComponent<LocalizedTextBehaviour>();
-		Stats.notFinished = Asset<LocalizedText>("notFinished");
-		Stats.finishedOnTime = Asset<LocalizedText>("finishedOnTime");
-		Stats.finishedEarly = Asset<LocalizedText>("finishedEarly");
-		Stats.finishedLate = Asset<LocalizedText>("finishedLate");
-		Stats.rows = new Dictionary<KPI, RoundStatsColumn>();
-		statsCanvas.onOpen.AddListener(Stats.OnOpen);
-
-		// The story the tutorial resets
-		var storyOverlay = Asset<GTOverlayDefinition>("Story");
-		storyOverlay.opensAutomatically = false;
-		var story = Canvas<GTOverlayCanvas>("Story Overlay");
-		story.definition = storyOverlay;
-		story.gameObject.AddComponent<GTStory>().storyOverlayDefinition = storyOverlay;
-		story.GetComponent<GTStory>().storyProgress = Asset<GTSerializablePreference>("storyProgress");
-
-		// A screen only reachable with an active licence
-		GatedScreen = Asset<GTScreenDefinition>("Gated");
-		Canvas<GTScreenCanvas>("Gated Screen").definition = GatedScreen;
-		LicenceCondition = Asset<GTNavigationBoolCondition>("LicenceActive");
+		gated = new GameObject("Gated Screen", typeof(RectTransform));
+		gated.SetActive(false);
+		GatedScreen = ScriptableObject.CreateInstance<GTScreenDefinition>();
+		gated.AddComponent<Canvas>();
+		gated.AddComponent<GTScreenCanvas>().definition = GatedScreen;
+		LicenceCondition = ScriptableObject.CreateInstance<GTNavigationBoolCondition>();
 		GatedScreen.screenConditions.Add(LicenceCondition);
 	}
 
-	/// <summary>Joins the menu to the world's assets (the scenario selector screen and its variables).</summary>
 	public static void Join()
 	{
 		_ = World.Root;
 		if (joined) return;
 		joined = true;
-		var selector = GTNavigation.I.startScreen;
-		ScenarioSelectorUI.I.difficultySelectorOverlay = DifficultyOverlay;
-		Difficulty.scenarioIndexVariable = Starter.scenarioIndexVariable = ScenarioSelectorUI.I.scenarioIndexVariable;
 		LicenceCondition.variable1 = ScenarioSelectorUI.I.licenceActive;
-		selector.allowedOverlays.Add(DifficultyOverlay);
-		selector.incomingScreens.Add(BasicUIScreen);
-		BasicUIScreen.incomingScreens.Add(selector);
-		GatedScreen.incomingScreens.Add(selector);
-		Stats.scenarioSelectorScreen = selector;
-		Root.SetActive(true);
-
-		// The popup window shows its title and texts, as the scene's would (pooled windows keep what they were made with)
-		var form = GTPopup.I.popupWindowPrefab.form;
-		if (form.plainTextPrefab != null) return;
-		var title = new GameObject("Title", typeof(RectTransform));
-		title.transform.SetParent(form.transform);
-		form.titleText = title.AddComponent<TextMeshProUGUI>();
-		var text = new GameObject("Text", typeof(RectTransform));
-		StandInEngine.MarkAsPrefab(text);
-		form.plainTextPrefab = text.AddComponent<TextMeshProUGUI>();
-	}
-
-	static T Asset<T>(string name) where T : ScriptableObject
-	{
-		var asset = ScriptableObject.CreateInstance<T>();
-		asset.name = name;
-		if (asset is GTNavigationVariableRoot variable) variable.variableName = name;
-		return asset;
-	}
-
-	static T Canvas<T>(string name) where T : GTBaseCanvas
-	{
-		var canvas = new GameObject(name, typeof(RectTransform));
-		canvas.transform.SetParent(Root.transform);
-		canvas.AddComponent<Canvas>();
-		return canvas.AddComponent<T>();
+		GatedScreen.incomingScreens.Add(GTNavigation.I.startScreen);
+		gated.SetActive(true);
 	}
 }
 

@@ -390,4 +390,83 @@ public class ScreenTests
 			Assert.Equal(content.quantity > 0, slots[i].prefabWandenVisual.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void ThePhoneCallsAndKeepsMessagesAndTheAgendaOpensTheEmail()
+	{
+		StartRound();
+		var phone = GameUI.Phone;
+		var row = GameUI.Schedule.GetContractRow(BuildingMaterial.PrefabWanden, ContractType.Arbeidskracht);
+		row.RequestStatus();
+		Assert.True(GameUI.PhoneCanvas.IsOpen() && phone.callingUI.activeSelf && !phone.messageUI.activeSelf);
+		Assert.Equal(row.ContractState.Contract.name, phone.calling_contractNameText.text);
+		phone.TryClosing();
+		Assert.True(GameUI.PhoneCanvas.IsOpen());
+		Assert.True(World.FramesUntil(() => phone.messageUI.activeSelf));
+		Assert.Equal(phone.standardResponse.Value, phone.messageText.text);
+		phone.TryClosing();
+		World.Frames(30);
+		Assert.False(GameUI.PhoneCanvas.IsOpen());
+
+		// A message from the round lands in the inbox and lights the office phone until it is read
+		GameEvents.I.onPhoneMessageAvailable?.Invoke(new PhoneMessage(row.ContractState, "Vertraging"));
+		var entry = phone.inboxUI.inboxEntryParent.GetChild(0).GetComponent<PhoneInboxEntry>();
+		Assert.Equal("Vertraging", entry.titleText.text);
+		Assert.True(GameUI.OfficePhone.activeOnUnreadMessages[0].activeSelf);
+		GameUI.OfficePhone.OpenPhoneInbox();
+		Assert.True(phone.inboxUI.gameObject.activeSelf && !phone.inboxUI.noMessagesVisual.activeSelf);
+		entry.OnClick();
+		Assert.Equal("Vertraging", phone.messageText.text);
+		Assert.False(GameUI.OfficePhone.activeOnUnreadMessages[0].activeSelf);
+		phone.Close();
+
+		// An announced incident marks its day in the agenda; clicking it shows its e-mail
+		var agenda = GameUI.Schedule.scheduleMiddle.GetAgendaHelperRow();
+		AgendaHelperEntry marked = null;
+		Assert.True(World.FramesUntil(() => (marked = agenda.entryParent.GetComponentsInChildren<AgendaHelperEntry>().FirstOrDefault(e => e.activator.activeSelf)) != null, 60));
+		marked.OnClick();
+		World.Frames(2);
+		Assert.True(GameUI.EmailCanvas.IsOpen());
+		var email = GameState.I.GetIncidentStates().Select(i => i.AnnouncementEmail).First(e => e != null);
+		Assert.Equal(email.title, EmailUI.I.titleText.text);
+		Assert.Equal(email.message, EmailUI.I.messageText.text);
+		GTNavigation.I.CloseOverlay(GameUI.EmailCanvas.definition, false);
+	}
+
+	[Fact]
+	public void TheInvestmentShopBuysAndTheDisplaysFollowClockAndScore()
+	{
+		StartRound();
+		var shop = GameUI.Invest;
+		GTNavigation.I.ShowOverlay(shop.shopOverlay);
+		World.Frames(2);
+		var items = shop.investmentSelectItemsParent.GetComponentsInChildren<InvestmentSelectItem>();
+		Assert.Equal(GameState.I.Scenario.investments.Count, items.Length);
+		int coins = GameState.I.InvestmentState.InvestmentCoinsLeft;
+		Assert.Equal(coins.ToString(), shop.availableBudgetText.text);
+		var item = items.Last();
+		Field<Button>(item, "selectButton").onClick.Invoke();
+		var investment = GameInput.I.OpenInvestmentShop().Last();
+		Assert.True(shop.detailPage.gameObject.activeSelf);
+		Assert.Equal(investment.name, Field<TMP_Text>(shop.detailPage, "investmentName").text);
+		Assert.True(Field<GameObject>(item, "selectedIndicator").activeSelf);
+		shop.BuySelectedInvestment();
+		Assert.True(GameState.I.InvestmentState.IsInvestmentBought(investment));
+		Assert.True(Field<GameObject>(item, "boughtIndicator").activeSelf && Field<GameObject>(shop.detailPage, "boughtBanner").activeSelf);
+		Assert.Equal((coins - investment.costs).ToString(), shop.availableBudgetText.text);
+		GTNavigation.I.CloseOverlay(shop.shopOverlay, false);
+
+		// Clock, date and score displays
+		var clock = GameUI.Clock;
+		Assert.Equal(clock.scenarioLocalization.Value + " 1", clock.scenarioNameField.text);
+		Assert.True(clock.startupPhaseObject.activeSelf);
+		Assert.True(World.FramesUntil(() => (int)GameClock.I.Date >= 0, 60));
+		World.Frames(1);
+		Assert.True(clock.buildPhaseObject.activeSelf && !clock.startupPhaseObject.activeSelf);
+		Assert.Equal((clock.weekLocalization.Value + " 1").ToUpper(), clock.textFieldsWeek[0].text);
+		Assert.Equal("Week 1 - Monday", GameUI.Root.GetComponentInChildren<DateViewer>().GetComponent<TMP_Text>().text);
+		var icon = GameUI.Scoring.workloadIcon;
+		Assert.Equal(GameScoring.I.Workload / (float)GameState.I.Scenario.workloadThreshold4, icon.barFills[0].fillAmount, 3);
+		Assert.Equal(icon.GetColor(), icon.imagesToColor[0].color);
+	}
 }

@@ -130,7 +130,13 @@ public class SettingsDebugLocalizationTests
 			newPerformance.timeScaleCurve = new AnimationCurve(new Keyframe(0, 0.5f));
 			newPerformance.fpsModifierCurve = new AnimationCurve(new Keyframe(0, 20));
 			WithTexts(settingsObject.AddComponent<GTSettings>()).RenderSpeedSetting = Asset<GTIntPreference>("RenderSpeedSetting");
+			var general = settingsObject.AddComponent<GTGeneralSettings>();
+			general.targetFPS = 45;
+			general.runInBackground = false;
+			Cursor();
 			settingsObject.SetActive(true);
+			World.Frames(1);
+			Assert.Equal((45, false, SleepTimeout.NeverSleep), (Application.targetFrameRate, Application.runInBackground, Screen.sleepTimeout));
 		}
 		var performance = GTPerformance.I;
 		int width = Screen.width, height = Screen.height;
@@ -384,8 +390,8 @@ public class SettingsDebugLocalizationTests
 		World.Frames(10);
 		Assert.Equal(3, jobs.Count);
 		World.Frames(10);
-		Assert.Equal(1, jobs.Count);
+		Assert.Single(jobs);
 		World.Frames(15);
-		Assert.Equal(0, jobs.Count);
+		Assert.Empty(jobs);
 	}
 }
