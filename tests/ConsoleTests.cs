@@ -6,11 +6,7 @@ public class ConsoleTests
 	[Fact]
 	public void TypedCommandsChangeTheRunningRound()
 	{
-		var root = World.Root;
-		bool loaded = false;
-		ScenarioImporter.I.LoadScenarioCollection("TestScenario.json", () => loaded = true);
-		Assert.True(World.FramesUntil(() => loaded));
-		Assert.Contains("Loading scenario with INDEX 0", World.Console("scenario 0 Makkelijk"));
+		RoundTests.Start();
 		Assert.Contains("Current scenario index is 0", World.Console("scenario"));
 
 		bool wasPaused = GameClock.I.IsPaused;

@@ -13,7 +13,7 @@ public class RoundTests
 	static readonly BuildingMaterial PW = BuildingMaterial.PrefabWanden, ISO = BuildingMaterial.Isolatie, GEV = BuildingMaterial.Gevelstenen;
 
 	// Starts scenario 0 of the test collection behind the licence check, as the console's "scenario 0 <difficulty>" does.
-	static void Start()
+	internal static void Start()
 	{
 		var root = World.Root;
 		bool loaded = false;

@@ -59,9 +59,6 @@ static class GameUI
 		return canvas;
 	}
 
-	static T Var<T>(string name) where T : GTNavigationVariableRoot =>
-		Resources.FindObjectsOfTypeAll<T>().First(v => v.variableName == name);
-
 	static bool joined;
 
 	public static void Join()
@@ -82,7 +79,6 @@ static class GameUI
 				buildingMaterial = m, darkColor = new Color(0.1f * (int)m, 0.2f, 0.3f), normalColor = new Color(0.5f, 0.1f * (int)m, 0.6f),
 				pattern = Blank(m + " pattern"), truckIcon = Blank(m + " truck")
 			}).ToList();
-		Make<ToolsUI>("Tools", t);
 
 		// Planning board: left rows, middle rows of day entries, right count helpers
 		Schedule = Make<ScheduleUI>("Schedule", t, fill: false);
@@ -103,29 +99,17 @@ static class GameUI
 			var row = Make<ContractRow>("Row " + i, Schedule.transform, fill: false);
 			row.contractShopOverlay = ShopCanvas.definition;
 			row.contractCardViewerOverlay = CardCanvas.definition;
-			row.contractTypeVariable = Var<GTNavigationIntegerVariable>("contractTypeVariable");
-			row.buildingMaterialVariable = Var<GTNavigationIntegerVariable>("buildingMaterialVariable");
-			row.contractVariable = Var<GTNavigationObjectVariable>("contractVariable");
 			Fill(row);
 			Schedule.contractRows.Add(row);
 			Schedule.middleContractRows.Add(Row<ContractRowMiddle, ContractRowEntry>("Middle Row " + i, middle.transform));
 			Schedule.rightContractRows.Add(Make<ContractRowRight>("Right Row " + i, Schedule.transform));
-			var line = Make<ScheduleLine>("Line " + i, middle.transform, fill: false);
-			line.contractType = (ContractType)(new[] { 0, 2, 1 }[i % 3]);
-			line.buildingMaterial = (BuildingMaterial)(i / 3);
-			line.linePrefab = Prefab<Image>("Line").gameObject;
-			line.lineCounterPrefab = Prefab<ScheduleLineCounter>("Line Counter").gameObject;
-			Fill(line);
 		}
-		Make<ScheduleTimeIndicator>("Time Indicator", middle.transform);
 		Fill(Schedule);
 
 		// The contract shop on its overlay
 		var shop = Make<ContractShop>("Shop", ShopCanvas.transform, fill: false);
 		shop.shopOverlay = ShopCanvas.definition;
 		shop.contractShopEntryPrefab = shopButtonPrefab;
-		shop.contractTypeVariable = Var<GTNavigationIntegerVariable>("contractTypeVariable");
-		shop.buildingMaterialVariable = Var<GTNavigationIntegerVariable>("buildingMaterialVariable");
 		Fill(shop);
 		ShopCanvas.onOpen.AddListener(shop.OnOpen);
 		ShopCanvas.onClose.AddListener(shop.OnClose);
@@ -152,14 +136,10 @@ static class GameUI
 		Phone = Make<PhoneUI>("Phone", PhoneCanvas.transform, fill: false);
 		Phone.phoneOverlay = PhoneCanvas.definition;
 		Phone.inboxUI = inbox;
-		Phone.ellipsisTime = 0.3f;
 		Fill(Phone);
 		PhoneCanvas.onOpen.AddListener(Phone.OnOpen);
 		PhoneCanvas.onClose.AddListener(Phone.OnClose);
-		OfficePhone = Make<OfficePhoneUI>("Office Phone", t, fill: false);
-		OfficePhone.activeOnUnreadMessages = new List<GameObject> { Child("Screen On", OfficePhone.transform) };
-		OfficePhone.inactiveOnUnreadMessages = new List<GameObject> { Child("Screen Off", OfficePhone.transform) };
-		Fill(OfficePhone);
+		OfficePhone = Make<OfficePhoneUI>("Office Phone", t);
 		Make<EmailUI>("Email", EmailCanvas.transform);
 
 		// Investment shop
@@ -172,35 +152,16 @@ static class GameUI
 		InvestCanvas.onClose.AddListener(Invest.OnClose);
 
 		// Displays
-		Clock = Make<TimeUI>("Time", t, fill: false);
-		Clock.textFieldsWeek = new List<TMP_Text> { Make<TextMeshProUGUI>("Week", Clock.transform) };
-		Clock.textFieldsDay = new List<TMP_Text> { Make<TextMeshProUGUI>("Day", Clock.transform) };
-		Clock.textFieldsDayShort = new List<TMP_Text> { Make<TextMeshProUGUI>("Day Short", Clock.transform) };
-		Clock.textFieldsTime = new List<TMP_Text> { Make<TextMeshProUGUI>("Clock", Clock.transform) };
-		Fill(Clock);
+		Clock = Make<TimeUI>("Time", t);
 		Make<DateViewer>("Date", t);
 		Scoring = Make<ScoringUI>("Scoring", t, fill: false);
 		Scoring.juiceDelay = 0;
-		Scoring.workloadIcon = Workload(Make<WorkloadIcon>("Workload", Scoring.transform, fill: false));
+		Scoring.workloadIcon = Make<WorkloadIcon>("Workload", Scoring.transform, fill: false);
+		Scoring.workloadIcon.colors = new List<Color> { new Color(0, 1, 0), new Color(1, 1, 0), new Color(1, 0.5f, 0), Color.red, Color.black };
+		Scoring.workloadIcon.thresholds = new[] { "1", "2", "3" }.Select(n => Make<RectTransform>(n, Scoring.transform)).ToArray();
+		Fill(Scoring.workloadIcon);
 		Fill(Scoring);
-		Make<RatioPanel>("Ratio", t);
-		var window = Make<DaytimeWindow>("Daytime Window", t);
-		var cycle = Make<DayNightCycle>("Day Night", t, fill: false);
-		cycle.skyColorOverTime = new Gradient();
-		cycle.sunsetCurve = cycle.nightCurve = cycle.dayCurve = AnimationCurve.Linear(0, 0, 1, 1);
-		cycle.skyColorImages = new[] { Make<Image>("Sky", cycle.transform) };
-		cycle.dayAssets = new[] { Make<CanvasGroup>("Day Assets", cycle.transform) };
-		Fill(cycle);
 		Root.SetActive(true);
-	}
-
-	static WorkloadIcon Workload(WorkloadIcon icon)
-	{
-		icon.colors = new List<Color> { new Color(0, 1, 0), new Color(1, 1, 0), new Color(1, 0.5f, 0), Color.red, Color.black };
-		icon.thresholds = Enumerable.Range(0, 3).Select(i => Make<RectTransform>("Threshold " + i, icon.transform)).ToArray();
-		icon.imagesToColor = new[] { Make<Image>("Light", icon.transform) };
-		icon.barFills = new[] { Make<Image>("Bar", icon.transform) };
-		return icon;
 	}
 
 	static TRow Row<TRow, TEntry>(string name, Transform parent) where TRow : ScheduleRowMiddle where TEntry : ScheduleRowEntry
@@ -257,10 +218,12 @@ static class GameUI
 				if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsInitOnly || field.Name == "gameObject") continue;
 				var ft = field.FieldType;
 				object value = field.GetValue(component);
-				if (value != null && !(value is UnityEngine.Object o && o == null)) continue;
+				if (value != null && !(value is UnityEngine.Object o && o == null) && !(value is IList l && l.Count == 0)) continue;
 				if (ft == typeof(GameObject)) value = Child(field.Name, component.transform);
 				else if (typeof(Component).IsAssignableFrom(ft))
-					value = Make(ft, field.Name, component.transform, ft.Assembly == game || ft == typeof(LocalizedTextBehaviour));
+					value = Make(ft, field.Name, component.transform, ft.Assembly == game);
+				else if (typeof(GTNavigationVariableRoot).IsAssignableFrom(ft))
+					value = Resources.FindObjectsOfTypeAll<GTNavigationVariableRoot>().FirstOrDefault(v => v.variableName == field.Name);
 				else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
 				{
 					var asset = ScriptableObject.CreateInstance(ft);
@@ -268,13 +231,20 @@ static class GameUI
 					value = asset;
 				}
 				else if (ft == typeof(AnimationCurve)) value = AnimationCurve.Linear(0, 0, 1, 1);
-				else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+				else if (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					// one element: a child object or component
+					var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+					var list = (IList)(ft.IsArray ? Array.CreateInstance(et, 1) : Activator.CreateInstance(ft));
+					object element = et == typeof(GameObject) ? Child(field.Name, component.transform)
+						: typeof(Component).IsAssignableFrom(et) && et != typeof(MonoBehaviour) ? Make(et, field.Name, component.transform, false) : null;
+					if (ft.IsArray) list[0] = element; else if (element != null) list.Add(element);
+					value = list;
+				}
 				else continue;
 				field.SetValue(component, value);
 			}
 		}
-		if (component is LocalizedTextBehaviour && component.GetComponent<TMP_Text>() == null) component.gameObject.AddComponent<TextMeshProUGUI>();
 	}
 }
 
