@@ -20,22 +20,6 @@ namespace UnityEngine
 		WebGLPlayer = 17
 	}
 
-	public enum SystemLanguage
-	{
-		Dutch = 6,
-		English = 10,
-		French = 14,
-		German = 15,
-		Unknown = 43
-	}
-
-	public enum NetworkReachability
-	{
-		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
-		ReachableViaLocalAreaNetwork = 2
-	}
-
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -65,12 +49,6 @@ namespace UnityEngine
 				return RuntimePlatform.LinuxPlayer;
 			}
 		}
-
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
-
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-
-		public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
 
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 

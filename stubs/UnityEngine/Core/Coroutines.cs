@@ -105,8 +105,6 @@ namespace UnityEngine
 
 		public int priority { get; set; }
 
-		public bool allowSceneActivation { get; set; } = true;
-
 		// As in Unity, a handler added after completion is called at once.
 		public event Action<AsyncOperation> completed
 		{

@@ -7,18 +7,9 @@ namespace UnityEngine
 		ForceSoftware = 1
 	}
 
-	public enum CursorLockMode
-	{
-		None = 0,
-		Locked = 1,
-		Confined = 2
-	}
-
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;
-
-		public static CursorLockMode lockState { get; set; }
 
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
 		{

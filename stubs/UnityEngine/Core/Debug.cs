@@ -22,13 +22,10 @@ namespace UnityEngine
 
 		public static void Log(object message) => Write(LogType.Log, message, null);
 		public static void Log(object message, Object context) => Write(LogType.Log, message, null);
-		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
 		public static void LogWarning(object message) => Write(LogType.Warning, message, null);
 		public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, null);
-		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), null);
 		public static void LogError(object message) => Write(LogType.Error, message, null);
 		public static void LogError(object message, Object context) => Write(LogType.Error, message, null);
-		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
 
 		public static void LogException(Exception exception) => LogException(exception, null);
 
@@ -51,14 +48,6 @@ namespace UnityEngine
 		public static void Break()
 		{
 			// There is no editor to pause.
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
 		}
 
 		static void Write(LogType type, object message, string stackTrace)

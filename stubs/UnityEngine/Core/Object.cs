@@ -29,11 +29,6 @@ namespace UnityEngine
 			set { objectName = value ?? ""; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
@@ -86,12 +81,6 @@ namespace UnityEngine
 		{
 			if (IsNull(obj)) return;
 			StandInEngine.QueueDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNull(obj)) return;
-			obj.DestroyNow();
 		}
 
 		internal virtual void DestroyNow()

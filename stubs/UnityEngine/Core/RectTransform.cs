@@ -6,20 +6,6 @@ namespace UnityEngine
 {
 	public sealed class RectTransform : Transform
 	{
-		public enum Axis
-		{
-			Horizontal = 0,
-			Vertical = 1
-		}
-
-		public enum Edge
-		{
-			Left = 0,
-			Right = 1,
-			Top = 2,
-			Bottom = 3
-		}
-
 		Vector2 anchoredPos = Vector2.zero;
 		float localZ;
 		Vector2 size = new Vector2(100f, 100f);
@@ -152,33 +138,6 @@ namespace UnityEngine
 			}
 			GetLocalCorners(fourCornersArray);
 			for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-		}
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			int i = (int)axis;
-			var pr = ParentRect;
-			float parentSize = i == 0 ? pr.width : pr.height;
-			var delta = sizeDelta;
-			delta[i] = size - parentSize * (maxAnchor[i] - minAnchor[i]);
-			sizeDelta = delta;
-		}
-
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-			bool fromEnd = edge == Edge.Top || edge == Edge.Right;
-			float anchor = fromEnd ? 1f : 0f;
-			var min = minAnchor; min[i] = anchor; anchorMin = min;
-			var max = maxAnchor; max[i] = anchor; anchorMax = max;
-			var delta = sizeDelta; delta[i] = size; sizeDelta = delta;
-			var position = anchoredPos;
-			position[i] = fromEnd ? -inset - size * (1f - pivotPoint[i]) : inset + size * pivotPoint[i];
-			anchoredPosition = position;
-		}
-
-		public void ForceUpdateRectTransforms()
-		{
 		}
 
 		internal override void CopyLocalFrom(Transform original)

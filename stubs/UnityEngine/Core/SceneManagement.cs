@@ -13,11 +13,7 @@ namespace UnityEngine.SceneManagement
 
 		public bool IsValid() => handle != 0;
 
-		public bool isLoaded => handle != 0;
-
 		public string name => handle != 0 ? SceneManager.activeSceneName : null;
-
-		public int buildIndex => handle != 0 ? 0 : -1;
 
 		public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
 		public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;

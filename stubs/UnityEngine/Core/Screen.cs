@@ -24,8 +24,6 @@ namespace UnityEngine
 
 		public static int height => screenHeight;
 
-		public static float dpi => 96f;
-
 		public static bool fullScreen { get; set; } = true;
 
 		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;

@@ -77,12 +77,6 @@ namespace UnityEngine
 		public Vector3 up => rotation * Vector3.up;
 		public Vector3 forward => rotation * Vector3.forward;
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		// ---- conversions between local and world space ----
 
 		public Vector3 TransformPoint(Vector3 point)
@@ -102,8 +96,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
 		public Vector3 TransformVector(Vector3 vector)
 		{
@@ -199,11 +191,6 @@ namespace UnityEngine
 			child.parentTransform = null;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (var child in children.ToArray()) child.SetParent(null, true);
-		}
-
 		public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
 		public void SetSiblingIndex(int index)
@@ -213,10 +200,6 @@ namespace UnityEngine
 			siblings.Remove(this);
 			siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
 		}
-
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
 		public bool IsChildOf(Transform p)
 		{

@@ -38,19 +38,6 @@ namespace UnityEngine
 			pixels = new Color[Math.Max(0, width) * Math.Max(0, height)];
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, width - 1);
-			y = Mathf.Clamp(y, 0, height - 1);
-			return pixels[y * width + x];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= width || y >= height) return;
-			pixels[y * width + x] = color;
-		}
-
 		// A baseline JPEG of the pixels; quality 1..100 as in Unity (75 by default).
 		public byte[] EncodeToJPG(int quality = 75)
 		{
