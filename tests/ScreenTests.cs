@@ -250,14 +250,11 @@ static class GameUI
 
 public class ScreenTests
 {
-	static void StartRound(string difficulty = "Makkelijk")
+	static void StartRound()
 	{
 		GameUI.Join();
-		bool loaded = false;
-		ScenarioImporter.I.LoadScenarioCollection("TestScenario.json", () => loaded = true);
-		Assert.True(World.FramesUntil(() => loaded));
-		ScenarioImporter.I.StartScenario(0, difficulty);
-		World.Frames(3);
+		RoundTests.Start();
+		World.Frames(1);
 	}
 
 	static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
