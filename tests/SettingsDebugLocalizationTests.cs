@@ -102,6 +102,7 @@ public class SettingsDebugLocalizationTests
 		var text = File.ReadAllText(report);
 		Assert.Contains("The truck is late", text);
 		Assert.Contains("me@example.com", text);
+		Assert.Contains("\"image\": \"", text);
 		var communication = File.ReadAllText(Path.Combine(folder, "communication-log.txt"));
 		Assert.Contains("\"password\": \"*****\"", communication);
 		Assert.Contains("\"licenceKey\": \"*****\"", communication);

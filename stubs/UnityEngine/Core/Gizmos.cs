@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine (Unity is not rebuilt here): Gizmos, Graphics and ScreenCapture draw nothing
-// (there is no renderer).
+// Stand-in for UnityEngine (Unity is not rebuilt here): Gizmos and Graphics draw nothing (there is no renderer);
+// ScreenCapture answers with the blank screen.
 namespace UnityEngine
 {
 	public static class Gizmos
@@ -24,9 +24,11 @@ namespace UnityEngine
 
 	public static class ScreenCapture
 	{
-		// No frame is rendered, so no screenshot file is written.
+		// No frame is rendered: the file gets the blank screen, as a JPEG (the served encoder writes no PNG),
+		// whatever the file's extension.
 		public static void CaptureScreenshot(string filename)
 		{
+			System.IO.File.WriteAllBytes(filename, CaptureScreenshotAsTexture().EncodeToJPG());
 		}
 
 		// A blank texture the size of the screen.
