@@ -116,7 +116,9 @@ public abstract class GTAnimateManaged : GTAnimateFiltered
 			if (IsAnimationRequestAllowed(request)) {
 				if (advancedSettings.commandReading == AdvancedAnimationSettings.CommandReading.ExecuteAndIgnoreTheRest) {
 					if (advancedSettings.debugLogging) { Debug.Log($"@FRAME {Time.frameCount}: Executing the following request: {request}"); }
-					this.ExecuteRequest(request); break;
+					this.ExecuteRequest(request);
+					for (int j = i + 1; j < requests.Count; j++) { requests[j]._OnRequestDismissedForAnimator(); }
+					break;
 				}
 				else if (advancedSettings.commandReading == AdvancedAnimationSettings.CommandReading.CountSameCommandCallsAndContinueOnlyWhenNewValidCommandsMatchCount) {
 					if (currentCommandCallCount == 0) { // Case for new commands.

@@ -482,6 +482,7 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
 
     public void StartScreenshotLogger()
     {
+        GTRun.Coroutine(screenshotLogger());
     }
 
     private IEnumerator screenshotLogger()

@@ -135,12 +135,7 @@ public static class GTDictionaryExtension
 
     public static bool Contains2D<TKey, TSubKey, TValue> ( this IDictionary<TKey, Dictionary<TSubKey, TValue>> dictionary, TKey key, TSubKey subkey )
     {
-        if ( !dictionary.ContainsKey ( key ) )
-        {
-            dictionary.Add ( key, new Dictionary<TSubKey, TValue> () );
-        }
-
-        return dictionary.GetOrDefault2D ( key, subkey ) != null;
+        return dictionary.TryGetValue ( key, out var inner ) && inner.ContainsKey ( subkey );
     }
 
 }

@@ -78,7 +78,7 @@ public class GTJuice : GTSingletonBehaviour<GTJuice>
             configurationManipulator = manipulator.Apply(configurationManipulator);
         }
 
-        var onFinishedMultiCheck = onFinished == null ? (Action)null : () =>
+        Action onFinishedMultiCheck = () =>
         {
             totalEffects--;
 
@@ -124,6 +124,7 @@ public class GTJuice : GTSingletonBehaviour<GTJuice>
         if (totalEffects == 0)
         {
             onFinished?.Invoke();
+            juiceDefinition.onFinished?.Invoke();
         }
     }
 }

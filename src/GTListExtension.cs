@@ -398,7 +398,7 @@ public static class GTListExtension
     {
         for ( int i = list.Count - 1; i >= 0; i-- )
         {
-            int j = GTRandom.Range ( 0, list.Count );
+            int j = GTRandom.Range ( 0, i + 1 );
             T tmp = list [ j ];
             list [ j ] = list [ i ];
             list [ i ] = tmp;

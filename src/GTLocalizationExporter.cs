@@ -12,11 +12,12 @@ public class GTLocalizationExporter : MonoBehaviour
     public string[] localizationFolders=new string[] { "Assets/Resources/Localization/" };
     public string schemaPath = "Localization/schema.json";
     public string databasePath = "Localization/database.json";
+    static readonly Language English = new Language("English", "en");
 
 
     /// <summary>
     /// Reads database.json back: each live entry's text goes to the loaded texts of its table (type) and key (name),
-    /// in the current language.
+    /// in English (the text_english column).
     /// </summary>
     public void Import()
     {
@@ -25,7 +26,7 @@ public class GTLocalizationExporter : MonoBehaviour
         {
             JObject table = (JObject)data[text.GetType().Name];
             JToken entry = table?[text.name];
-            if (entry != null) text.SetLocaleValue(Localization.Instance.CurrentLanguage, (string)entry["text_english"]);
+            if (entry != null) text.SetLocaleValue(English, (string)entry["text_english"]);
         }
     }
 
@@ -38,7 +39,7 @@ public class GTLocalizationExporter : MonoBehaviour
         ExporterHelper helper = new ExporterHelper(Application.productName);
         foreach (LocalizedText text in GTResources.FindObjectsOfTypeAll<LocalizedText>())
         {
-            helper.AddText(text.GetType().Name, localizationFolders[0] + text.name + ".asset", "", text.name, text.Value);
+            helper.AddText(text.GetType().Name, localizationFolders[0] + text.name + ".asset", "", text.name, text.GetLocaleValue(English));
         }
 
         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(schemaPath)));

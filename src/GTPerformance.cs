@@ -191,6 +191,7 @@ public class GTPerformance : GTSingletonBehaviour<GTPerformance>
 		{
 			case GTRenderSpeed.MAXIMUM:
 				Application.targetFrameRate = 60;
+				Time.timeScale = 1;
 				renderSpeedMultiplier = 1;
 				renderFPSMultiplier = 1;
 				break;
@@ -217,7 +218,7 @@ public class GTPerformance : GTSingletonBehaviour<GTPerformance>
 	/// </summary>
 	public void ToggleLowQuality()
 	{
-		SetRenderSpeed(renderSpeed == GTRenderSpeed.MAXIMUM ? GTRenderSpeed.LOW_ADAPTIVE : GTRenderSpeed.MAXIMUM);
+		GTSettings.I.SetRenderSpeed(renderSpeed == GTRenderSpeed.MAXIMUM ? GTRenderSpeed.LOW_ADAPTIVE : GTRenderSpeed.MAXIMUM);
 	}
 
 	Vector3 lastMousePosition;

@@ -87,10 +87,10 @@ public class IOBits {
         return BitConverter.ToSingle(BitConverter.GetBytes(ReadBits(fromBitIndex, 32)), 0);
     }
     public void WriteBits(int fromBitIndex, byte bitsToWrite, int valueToWrite) {
-        // Grows the list so byte (fromBitIndex + bitsToWrite) / 8 exists. For example, 8 bits from
-        // bit 4 cover bytes 0 and 1, and (4 + 8) / 8 = 1.
-        int maxBytes = (fromBitIndex + bitsToWrite) / 8;
-        while (maxBytes >= bytes.Count) {
+        // Grows the list to the bytes the bits reach. For example, 8 bits from bit 4 cover bytes 0
+        // and 1, and (4 + 8 + 7) / 8 = 2.
+        int maxBytes = (fromBitIndex + bitsToWrite + 7) / 8;
+        while (maxBytes > bytes.Count) {
             bytes.Add(0);
         }
         int byteIndex = fromBitIndex / 8;
@@ -133,7 +133,7 @@ public class IOBits {
     public void WriteBytes(int fromBitIndex, byte[] bytesToWrite) {
         int byteIndex = (fromBitIndex / 8f).CeilInt();
         int maxByteIndex = byteIndex + bytesToWrite.Length;
-        while (maxByteIndex >= bytes.Count) {
+        while (maxByteIndex > bytes.Count) {
             bytes.Add(0);
         }
         writtenBits = writtenBits.Max(maxByteIndex * 8);

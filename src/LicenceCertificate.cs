@@ -171,10 +171,10 @@ public class LicenceCertificate {
 	}
 
 	public void CheckLicence(bool wasTampered = false) {
-		UpdateSecurity();
+		isTampered = isTampered || wasTampered; // a certificate found tampered keeps its old hash, so no save makes the edit pass
+		if (!isTampered) UpdateSecurity();
 		wasActivated = validated != default(DateTime);
 		isSameDevice = IsLicensedToThisDevice();
-		isTampered = wasTampered || IsLicenceTamperedWith();
 		isTimeValid = IsDeviceTimeValid();
 		isExpired = IsLicenceExpired();
 		isConnectionRequired = IsConnectionRequiredForReactivation();

@@ -35,7 +35,7 @@ public class Scanliner
 		{
 			int yDelta = yCur - (yRunning - yStep).RoundInt();
 			xCur = (xLeft - 0.0001f).CeilInt();
-			xEnd = (xRight - 0.0001f).CeilInt();
+			xEnd = (xRight + 0.0001f).FloorInt();
 			float xStep = ((float)(xEnd - xCur) / (float)maxStepsPerAxis).Max(1f);
 			float xRunning = (float)xCur;
 			while (xCur <= xEnd && safetyCounter-- > 0)

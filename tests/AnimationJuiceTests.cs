@@ -48,6 +48,13 @@ public class AnimationJuiceTests
 		Assert.Equal(1f, group.alpha);
 		Assert.Equal(Vector2.zero, ((RectTransform)panel.transform).anchoredPosition);
 		Assert.Equal(1, calls);
+
+		// Two requests in one frame: one is served, the other dismissed, and both complete.
+		int first = 0, second = 0;
+		panel.PlayTransitionIn().AddOnFullyCompletedListener(() => first++);
+		panel.PlayTransitionIn().AddOnFullyCompletedListener(() => second++);
+		World.Frames(20);
+		Assert.Equal((1, 1), (first, second));
 	}
 
 	[Fact]
@@ -298,6 +305,17 @@ public class AnimationJuiceTests
 		Assert.False(flare.gameObject.activeSelf); // back in the pool
 		Assert.Equal(1, finished);
 		Assert.Equal(1, definitionFinished);
+
+		// Without a caller's callback, and with no effect at all, the definition still tells it has finished.
+		var quiet = JuiceScene.Juice((JuiceScene.Pause, null));
+		var empty = JuiceScene.Juice();
+		int quietFinished = 0, emptyFinished = 0;
+		quiet.onFinished.AddListener(() => quietFinished++);
+		empty.onFinished.AddListener(() => emptyFinished++);
+		quiet.PlayUV(Vector2.zero);
+		empty.PlayUV(Vector2.zero);
+		World.Frames(6);
+		Assert.Equal((1, 1), (quietFinished, emptyFinished));
 	}
 
 	[Fact]

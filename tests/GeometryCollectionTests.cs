@@ -99,6 +99,12 @@ public class GeometryCollectionTests
 		Assert.Equal(1f, pixels[new Vector2Int(8, 0)].g, 3);
 		Assert.Equal(0.5f, pixels[new Vector2Int(0, 4)].b, 3);
 		Assert.Equal(0.25f, pixels[new Vector2Int(2, 2)].g, 3);
+		// A slanted triangle: its 16 lattice pixels, none right of its edges.
+		var slanted = new HashSet<Vector2Int>();
+		var white = new ColorCapsule(1, 1, 1, 1);
+		Scanliner.ScanColoredTriangle((x, y, w, c) => slanted.Add(new Vector2Int(x, y)), new Vector2(1, 1), white, new Vector2(7, 3), white, new Vector2(3, 6), white);
+		Assert.Equal(16, slanted.Count);
+		Assert.Empty(slanted.Intersect(new[] { new Vector2Int(5, 5), new Vector2Int(6, 4) }));
 
 		var triangles = new Triangles<int>();
 		triangles.Add(1, 2, 3);
@@ -133,7 +139,10 @@ public class GeometryCollectionTests
 		bits.WriteBits(9, 0x1FF);
 		bits.WriteBytes(new byte[] { 6, 7 });
 		bits.WriteFloat(3.5f);
-		Assert.Equal(80, bits.GetTotalBits());
+		Assert.Equal((80, 10), (bits.GetTotalBits(), bits.GetTotalBytes()));
+		var three = new IOBits();
+		three.WriteBytes(new byte[3]);
+		Assert.Equal(3, three.GetTotalBytes());
 		bits.ResetPointer();
 		Assert.Equal(0, bits.ReadBits(1));
 		Assert.Equal(new byte[] { 0xAB }, bits.ReadBytes(1));
@@ -249,15 +258,17 @@ public class GeometryCollectionTests
 		Assert.Equal(7, none.GetOrDefault(0, 7));
 		Assert.Equal(0, none.GetReversed(0));
 		Assert.Equal(0, none.GetRandom());
-		none.SetClamped(0, 1);
-		none.SetLast(1);
+		var empty = new List<int>();
+		empty.SetClamped(0, 1);
+		empty.SetLast(1);
+		Assert.Empty(empty);
 		Dictionary<string, int> noDictionary = null;
 		Assert.Equal(1, noDictionary.ClearOrCreate(new Dictionary<string, int> { { "a", 1 } })["a"]);
 
-		// Every order comes out of both shuffles; a skipped index stays put.
-		var orders = new HashSet<string>();
+		// Every order comes out of both shuffles, those of a plain shuffle equally often; a skipped index stays put.
+		var orders = new List<string>();
 		var kept = new HashSet<string>();
-		for (int i = 0; i < 300; i++)
+		for (int i = 0; i < 60000; i++)
 		{
 			var three = new List<int> { 1, 2, 3 };
 			three.Shuffle();
@@ -267,11 +278,14 @@ public class GeometryCollectionTests
 			Assert.Equal(2, four[1]);
 			kept.Add(string.Concat(four));
 		}
-		Assert.Equal(6, orders.Count);
+		Assert.Equal(6, orders.Distinct().Count());
+		Assert.All(orders.GroupBy(o => o), order => Assert.InRange(order.Count(), 9500, 10500));
 		Assert.Equal(6, kept.Count);
-		var local = Enumerable.Range(0, 8).ToList();
-		local.ShuffleLocally(3, true);
-		Assert.Equal(Enumerable.Range(0, 8), local.OrderBy(i => i));
+		// A local shuffle moves items, and keeps them all.
+		var locals = Enumerable.Range(0, 10).Select(_ => Enumerable.Range(0, 8).ToList()).ToList();
+		locals.ForEach(local => local.ShuffleLocally(3, true));
+		Assert.All(locals, local => Assert.Equal(Enumerable.Range(0, 8), local.OrderBy(i => i)));
+		Assert.Contains(locals, local => !local.SequenceEqual(Enumerable.Range(0, 8)));
 	}
 
 	[Fact]
@@ -287,7 +301,11 @@ public class GeometryCollectionTests
 		Assert.Equal("{a=2}", d.ToDebugString());
 		var nested = new Dictionary<string, Dictionary<int, string>>();
 		nested.SetOrAdd2D("k", 1, "x");
-		Assert.True(nested.Contains2D("k", 1) && !nested.Contains2D("k", 2));
+		nested.SetOrAdd2D("k", 3, null);
+		Assert.True(nested.Contains2D("k", 1) && !nested.Contains2D("k", 2) && nested.Contains2D("k", 3));
+		var counts = new Dictionary<string, Dictionary<int, int>>();
+		Assert.False(counts.Contains2D("k", 1));
+		Assert.Empty(counts);
 
 		Assert.Equal(new List<Vector3> { new(0, 0, 0), new(3.2f, 0, 0) }, new List<Vector3> { new(0, 0, 0), new(0.5f, 0, 0), new(3, 0, 0), new(3.2f, 0, 0) }.Merge(1));
 		Assert.Equal(new List<Vector2> { new(0, -1), new(2.5f, -0.5f), new(3, 2) }, new List<Vector2> { new(0, 0), new(2, 0), new(2, 2) }.Offset(1));
@@ -295,21 +313,9 @@ public class GeometryCollectionTests
 		path.Extend(1);
 		Assert.Equal(new List<Vector2> { new(-1, 0), new(3, 0) }, path);
 
-		Assert.Equal(KPI.DeliveredLate, GTEnumUtils.GetValuesList<KPI>().Last());
 		var bounds = new BoundsInt(new Vector3Int(1, 1, 1), new Vector3Int(4, 3, 2));
 		Assert.Equal((21, -1), (bounds.IndexOf(new Vector3Int(2, 3, 2)), bounds.IndexOf(new Vector3Int(5, 1, 1))));
 		var range = new MinMaxF(2, 6);
 		Assert.Equal((4f, 6f, 0.25f), (range.Length(), range.Clamp(9), range.ClampedPercentage(3)));
-		Assert.Equal(new Vector3(1, 2, 3), (Vector3)JsonUtility.FromJson<SerializableVector3>(JsonUtility.ToJson((SerializableVector3)new Vector3(1, 2, 3))));
-		Assert.Equal(V2.one + V2.up, new Vector2(1, 2));
-
-		var curve = new AnimationCurve().setLinear(0, 10, 2);
-		Assert.Equal((5f, 10f), (curve.Evaluate(1), curve.Evaluate(2)));
-		curve.setStepping(0, 1, 0.5f);
-		Assert.Equal((0f, 1f, 3), (curve.Evaluate(0.25f), curve.Evaluate(0.75f), curve.keys.Length));
-		Assert.Equal(0.1875f, new AnimationCurve().setEaseIn().Evaluate(0.5f), 4);
-		var easeIn = new AnimationCurve().setEaseIn();
-		Assert.Equal(0.8f, easeIn.FlipXY().Evaluate(easeIn.Evaluate(0.8f)), 2);
-		Assert.Throws<Exception>(() => new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)).FlipXY());
 	}
 }

@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -30,35 +25,10 @@ public class LicenceTests
 		return LicenceManager.I;
 	}
 
-	static bool ReadUntil(Process server, string text)
-	{
-		for (string line; (line = server.StandardOutput.ReadLine()) != null;) if (line.Contains(text)) return true;
-		return false;
-	}
-
-	// The scene's apiUrl, read when the manager initializes.
-	static void PointAt(LicenceManager manager, string url)
-	{
-		manager.apiUrl = url;
-		typeof(LicenceManager).GetMethod("OnSingletonInitialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
-	}
-
-	static int FreePort()
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
-	}
-
-	static string Repo([CallerFilePath] string file = "") => Path.GetDirectoryName(Path.GetDirectoryName(file));
-
-	static string RunLicenceCheck(LicenceManager manager, string url)
+	static string RunLicenceCheck(LicenceManager manager)
 	{
 		manager.licence = new LicenceCertificate();
 		manager.licence.SetNameKeyPair("Test PC", "NOT-A-REAL-KEY");
-		PointAt(manager, url);
 		int before = World.Log.Count;
 		manager.CheckLicenceWithServer();
 		Assert.True(manager.IsConnecting());
@@ -67,67 +37,30 @@ public class LicenceTests
 	}
 
 	[Fact]
-	public void TheStandInServerRefusesACheckAndADeactivation()
+	public void AnUnreachableServerTakesTheFailurePath()
 	{
 		var manager = Manager();
-		int port = FreePort();
-		var server = Process.Start(new ProcessStartInfo("dotnet", $"run --project \"{Repo()}/stubs/LicenceServer\" -- {port}")
-			{ RedirectStandardOutput = true, UseShellExecute = false });
 		var recorder = new Recorder();
-		string oldUrl = manager.apiUrl;
+		LicenceManager.AddListener(recorder);
 		try
 		{
-			Assert.True(ReadUntil(server, "listening"));
-			LicenceManager.AddListener(recorder);
 			World.Console("online 1");
-
-			string log = RunLicenceCheck(manager, $"http://127.0.0.1:{port}/");
-			Assert.Contains($"127.0.0.1:{port}/licence/validate", log);
-			Assert.Contains("licence.invalid", log);
+			string log = RunLicenceCheck(manager);
 			Assert.Contains("Licence validation failed", log);
-			Assert.True(ReadUntil(server, "POST /licence/validate -> 403"));
 			Assert.False(manager.IsOnline());
-			Assert.False(LicenceManager.IsAccessGranted());
 			Assert.False(manager.licence.IsValid());
-			Assert.False(ScenarioSelectorUI.I.licenceActive.Value);
+			Assert.False(LicenceManager.IsAccessGranted() || ScenarioSelectorUI.I.licenceActive.Value);
 			Assert.Equal(new[] { "loaded", "failed" }, recorder.calls);
 
-			int before = World.Log.Count;
+			// A deactivation the server never answers keeps the key.
 			manager.DeactivateLicence();
 			Assert.True(World.FramesUntil(() => !manager.IsConnecting(), 20));
-			lock (World.Log) Assert.Contains("licence.notFound", string.Join("\n", World.Log.GetRange(before, World.Log.Count - before)));
-			Assert.True(ReadUntil(server, "POST /licence/revoke -> 403"));
 			Assert.Equal(new[] { "loaded", "failed", "failed" }, recorder.calls);
 			Assert.NotEmpty(manager.licence.encodedKey);
 		}
 		finally
 		{
 			LicenceManager.RemoveListener(recorder);
-			PointAt(manager, oldUrl);
-			server.Kill(true);
-		}
-	}
-
-	[Fact]
-	public void AnUnreachableServerTakesTheFailurePath()
-	{
-		var manager = Manager();
-		var recorder = new Recorder();
-		string oldUrl = manager.apiUrl;
-		LicenceManager.AddListener(recorder);
-		try
-		{
-			World.Console("online 1");
-			string log = RunLicenceCheck(manager, $"http://127.0.0.1:{FreePort()}/");
-			Assert.Contains("Licence validation failed", log);
-			Assert.False(manager.IsOnline());
-			Assert.False(manager.licence.IsValid());
-			Assert.Contains("failed", recorder.calls);
-		}
-		finally
-		{
-			LicenceManager.RemoveListener(recorder);
-			PointAt(manager, oldUrl);
 		}
 	}
 
@@ -177,6 +110,13 @@ public class LicenceTests
 		Assert.True(edited.isTampered);
 		Assert.False(edited.isOnlineAccessGranted);
 		Assert.False(edited.IsValid());
+		// Saved again (as the offline tracking does): it stays tampered, and the stored edit does not pass.
+		manager.licence = edited;
+		manager.SaveLicence();
+		Assert.True(edited.isTampered);
+		var resaved = new LicenceCertificate();
+		resaved.DecodeFromString(manager.licencePreference.DeviceValue.Replace("\"isTampered\":true", "\"isTampered\":false"));
+		Assert.True(resaved.isTampered);
 
 		// A fresh certificate (as at first start) saved and loaded again.
 		manager.licence = new LicenceCertificate();

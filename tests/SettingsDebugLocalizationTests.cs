@@ -83,7 +83,7 @@ public class SettingsDebugLocalizationTests
 		var debugObject = new GameObject("GTDebug");
 		debugObject.SetActive(false);
 		debugObject.transform.SetParent(root.transform);
-		WithTexts(debugObject.AddComponent<GTDebug>());
+		WithTexts(debugObject.AddComponent<GTDebug>()).timePerScreenshot = 0.5f;
 		WithTexts(debugObject.AddComponent<GTFileBugReportSender>());
 		debugObject.SetActive(true);
 		World.Frames(2);
@@ -109,6 +109,7 @@ public class SettingsDebugLocalizationTests
 		Assert.Contains("\"user\": \"me\"", communication);
 		Assert.DoesNotContain("NullReferenceException", File.ReadAllText(Path.Combine(folder, "game-log.txt")));
 		foreach (var file in new[] { "device.txt", "preferences.txt" }) Assert.True(File.Exists(Path.Combine(folder, file)));
+		lock (World.Log) Assert.Contains("Log: Logged screenshot!", World.Log); // the history screenshots, every half second here
 	}
 
 	[Fact]
@@ -155,6 +156,9 @@ public class SettingsDebugLocalizationTests
 			// After a restart the preference is read from the file: a fresh asset of the same name reads it.
 			Assert.Contains("RenderSpeedSetting.", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
 			Assert.Equal(1, Asset<GTIntPreference>("RenderSpeedSetting").DeviceValue);
+			// The debug toggle back to maximum: game time runs at full speed again, and the choice is kept.
+			performance.ToggleLowQuality();
+			Assert.Equal((GTRenderSpeed.MAXIMUM, 1f, 0), (performance.GetRenderSpeed(), Time.timeScale, Asset<GTIntPreference>("RenderSpeedSetting").DeviceValue));
 
 			GTSettings.I.ShowResolutionSettings();
 			World.Frames(2);
@@ -275,15 +279,16 @@ public class SettingsDebugLocalizationTests
 		{
 			World.Frames(2);
 			Assert.Equal("3 dagen", label.GetComponent<TMPro.TMP_Text>().text);
-			dropdown.value = 1;
-			Assert.Equal(english, Localization.Instance.CurrentLanguage);
-			Assert.Equal("3 days", label.GetComponent<TMPro.TMP_Text>().text);
-
+			// Exported and imported in Dutch: the English column holds and gives back English.
 			exporter.Export();
 			Assert.Contains("\"LocalizedText\"", File.ReadAllText(exporter.schemaPath));
 			days.SetLocaleValue(english, "changed");
 			exporter.Import();
-			Assert.Equal("{0} days", days.Value);
+			Assert.Equal(("{0} dagen", "{0} days"), (days.Value, days.GetLocaleValue(english)));
+
+			dropdown.value = 1;
+			Assert.Equal(english, Localization.Instance.CurrentLanguage);
+			Assert.Equal("3 days", label.GetComponent<TMPro.TMP_Text>().text);
 		}
 		finally
 		{
