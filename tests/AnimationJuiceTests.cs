@@ -230,6 +230,7 @@ public class AnimationJuiceTests
 
 		static JuiceScene()
 		{
+			_ = World.Root;
 			Bulb.strengthCurve = AnimationCurve.Linear(0, 1, 1, 0);
 			Bulb.sizeCurve = AnimationCurve.Linear(0, 1, 1, 0);
 			Bulb.configuration.duration = 0.3f;
@@ -256,18 +257,9 @@ public class AnimationJuiceTests
 			Particles.canvasEffect = particleEffect;
 			Particles.configuration.duration = 0.2f;
 
-			var scene = NewObject("Juice scene", false);
-			var camera = new GameObject("Camera", typeof(Camera));
-			camera.transform.SetParent(scene.transform);
-			Post = camera.AddComponent<GTPostProcessing>();
-			Post.currentFrame = new RenderTexture(1, 1, 24);
-			Post.previousFrame = new RenderTexture(1, 1, 24);
-			Post.renderFrame = new RenderTexture(1, 1, 24);
-			Post.postProcessingMaterial = new Material((Shader)null);
-			Post.copyMaterial = new Material((Shader)null);
-			new GameObject("Canvas effects", typeof(RectTransform), typeof(GTCanvasEffects)).transform.SetParent(scene.transform);
-			new GameObject("Juice", typeof(GTJuice)).transform.SetParent(scene.transform);
-			scene.SetActive(true);
+			// The scene's juice initializes the definitions present when it starts; these are made after it
+			foreach (var effect in new GTBaseJuiceEffectDefinition[] { Bulb, Offset, Warp, Pause, Flare, Particles }) effect.Initialize();
+			Post = GTPostProcessing.I;
 		}
 
 		public static GTJuiceDefinition Juice(params (GTBaseJuiceEffectDefinition effect, GTJuiceEffectConfigurationManipulator manipulator)[] effects)

@@ -16,7 +16,7 @@ public class IncidentInvestmentTests
 	static readonly List<Email> Emails = new List<Email>();
 	static bool listening;
 
-	// Loads TestScenario.json (or a copy changed by 'change') and starts its scenario, as the console's 'scenario' command does.
+	// Loads TestScenario.json (or a copy changed by 'change') and starts its scenario from the menu.
 	static void Start(Action<JObject> change = null)
 	{
 		var root = World.Root;
@@ -30,12 +30,8 @@ public class IncidentInvestmentTests
 			file = Path.Combine(Path.GetTempPath(), "incidents-" + Guid.NewGuid().ToString("N") + ".json");
 			File.WriteAllText(file, json.ToString());
 		}
-		bool loaded = false;
-		ScenarioImporter.I.LoadScenarioCollection(file, () => loaded = true);
-		Assert.True(World.FramesUntil(() => loaded));
-		ScenarioImporter.I.StartScenario(0, "Makkelijk");
+		World.StartRound(file);
 		Emails.Clear();
-		Assert.True(World.FramesUntil(() => !GameClock.I.IsPaused));
 	}
 
 	// Runs the clock to the afternoon of the given day (that morning's tasks and the evening tasks before it done).

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using GameToolkit.Localization;
 using TMPro;
 using UnityEngine;
@@ -7,63 +6,17 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu of the main scene (Program.BuildWorld), and a screen only reachable with an active licence, made by
-/// the test before the world is built: GTNavigation gathers canvases, definitions and variables once, when the
-/// scene starts.
+/// The menu of the main scene (Program.BuildWorld): the scenario selector, the difficulty overlay, the BasicUI screen
+/// behind the licence gate, the round stats; navigation rules, escape, popups and loading tasks.
 /// </summary>
-static class Menu
-{
-	public static GTScreenDefinition GatedScreen;
-	public static GTNavigationBoolCondition LicenceCondition;
-	static GameObject gated;
-	static bool joined;
-
-	public static ScenarioStarter Starter => Resources.FindObjectsOfTypeAll<ScenarioStarter>()[0];
-	public static GTScreenDefinition BasicUIScreen => Starter.GetComponent<GTScreenCanvas>().definition;
-	public static GTOverlayDefinition DifficultyOverlay => ScenarioSelectorUI.I.difficultySelectorOverlay;
-	public static DifficultySelector Difficulty => Resources.FindObjectsOfTypeAll<DifficultySelector>()[0];
-	public static RoundStatsUI Stats => RoundStatsUI.I;
-	public static GTOverlayDefinition RoundStatsOverlay => Stats.GetComponent<GTOverlayCanvas>().definition;
-
-	[ModuleInitializer]
-	internal static void Build()
-	{
-		gated = new GameObject("Gated Screen", typeof(RectTransform));
-		gated.SetActive(false);
-		GatedScreen = ScriptableObject.CreateInstance<GTScreenDefinition>();
-		gated.AddComponent<Canvas>();
-		gated.AddComponent<GTScreenCanvas>().definition = GatedScreen;
-		LicenceCondition = ScriptableObject.CreateInstance<GTNavigationBoolCondition>();
-		GatedScreen.screenConditions.Add(LicenceCondition);
-	}
-
-	public static void Join()
-	{
-		_ = World.Root;
-		if (joined) return;
-		joined = true;
-		LicenceCondition.variable1 = ScenarioSelectorUI.I.licenceActive;
-		GatedScreen.incomingScreens.Add(GTNavigation.I.startScreen);
-		gated.SetActive(true);
-	}
-}
-
 public class NavigationTests
 {
 	static GTCommandDefinition Escape => GTCommands.I.GetEscapeCommand();
 
-	/// <summary>Back on the scenario selector screen, no popup or menu overlay open.</summary>
-	static GTScreenDefinition AtTheMenu()
-	{
-		Menu.Join();
-		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) Escape.Execute();
-		var selector = GTNavigation.I.startScreen;
-		if (!GTNavigation.I.IsCurrentScreen(selector)) GTNavigation.I.NavigateToScreen(selector, NavigationTriggerCause.FLOW);
-		GTNavigation.I.CloseOverlay(Menu.DifficultyOverlay, false);
-		World.Frames(2);
-		Assert.True(GTNavigation.I.IsCurrentScreen(selector));
-		return selector;
-	}
+	static GTScreenDefinition AtTheMenu() => World.AtTheMenu();
+	static GTOverlayDefinition DifficultyOverlay => ScenarioSelectorUI.I.difficultySelectorOverlay;
+	static DifficultySelector Difficulty => World.Find<DifficultySelector>();
+	static GTOverlayDefinition RoundStatsOverlay => World.Overlay("RoundStats").definition;
 
 	[Fact]
 	public void FromTheSelectorThroughTheChosenDifficultyARoundRunsEndsShowsItsStatsAndReturnsToTheMenu()
@@ -71,28 +24,45 @@ public class NavigationTests
 		var selector = AtTheMenu();
 
 		ScenarioSelectorUI.I.StartTestScenario(0);
-		Assert.True(World.FramesUntil(() => GTNavigation.I.IsOverlayOpened(Menu.DifficultyOverlay)));
-		var buttons = Menu.Difficulty.buttonParent.GetComponentsInChildren<DifficultyButton>();
+		Assert.True(World.FramesUntil(() => GTNavigation.I.IsOverlayOpened(DifficultyOverlay)));
+		var buttons = Difficulty.buttonParent.GetComponentsInChildren<DifficultyButton>();
 		Assert.Equal(new[] { "Makkelijk", "Moeilijk" }, System.Array.ConvertAll(buttons, b => b.buttonText.text));
 
+		// Without a valid licence the gate keeps the round from starting
 		buttons[1].button.onClick.Invoke();
-		Assert.True(World.FramesUntil(() => GTNavigation.I.IsCurrentScreen(Menu.BasicUIScreen)));
+		World.Frames(10);
+		Assert.True(GTNavigation.I.IsCurrentScreen(selector));
+
+		ScenarioSelectorUI.I.licenceActive.Value = true;
+		buttons[1].button.onClick.Invoke();
+		Assert.True(World.FramesUntil(() => GTNavigation.I.IsCurrentScreen(World.BasicUIScreen)));
+		ScenarioSelectorUI.I.licenceActive.Value = false;
 		World.Frames(2);
-		Assert.False(GTNavigation.I.IsOverlayOpened(Menu.DifficultyOverlay));
+		Assert.False(GTNavigation.I.IsOverlayOpened(DifficultyOverlay));
 		Assert.Equal("Testproject", GameState.I.Scenario.name);
 		Assert.Equal("Moeilijk", GameState.I.Difficulty.name);
 		Assert.False(GameSimulation.I.RoundEnded);
 
+		// The investment shop opens with the round and holds the clock; the start story follows it
+		Assert.True(GTNavigation.I.IsOverlayOpened(InvestmentShop.I.shopOverlay) && GameClock.I.IsPaused);
+		while (GTPopup.IsPopupActive()) Escape.Execute();
+		GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
+		World.Frames(2);
+		Assert.True(GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition) && GameClock.I.IsPaused);
+
 		World.Console("timescale 20");
 		Assert.True(World.FramesUntil(() => GameSimulation.I.RoundEnded, 30f));
 		World.Frames(2);
-		Assert.True(GTNavigation.I.IsOverlayOpened(Menu.RoundStatsOverlay));
-		Assert.Same(Menu.Stats.notFinished, Menu.Stats.resultText.LocalizedAsset);
+		Assert.True(GTNavigation.I.IsOverlayOpened(RoundStatsOverlay));
+		Assert.Same(RoundStatsUI.I.notFinished, RoundStatsUI.I.resultText.LocalizedAsset);
+		var staff = RoundStatsUI.I.rows[KPI.StaffCost].textFields;
+		Assert.Equal(GameLocalization.I.Localize(KPI.StaffCost).Value, staff[0].text);
+		Assert.StartsWith("€", staff[1].text);
 
-		Menu.Stats.BackToMenu();
+		RoundStatsUI.I.BackToMenu();
 		World.Frames(2);
 		Assert.True(GTNavigation.I.IsCurrentScreen(selector));
-		Assert.False(GTNavigation.I.IsOverlayOpened(Menu.RoundStatsOverlay));
+		Assert.False(GTNavigation.I.IsOverlayOpened(RoundStatsOverlay));
 	}
 
 	[Fact]
@@ -100,12 +70,14 @@ public class NavigationTests
 	{
 		AtTheMenu();
 
+		ScenarioSelectorUI.I.licenceActive.Value = true;
 		ScenarioSelectorUI.I.StartTutorial();
-		Assert.True(World.FramesUntil(() => GTNavigation.I.IsCurrentScreen(Menu.BasicUIScreen)));
+		Assert.True(World.FramesUntil(() => GTNavigation.I.IsCurrentScreen(World.BasicUIScreen)));
+		ScenarioSelectorUI.I.licenceActive.Value = false;
 		World.Frames(2);
 		Assert.Equal("Oefenproject", GameState.I.Scenario.name);
 		Assert.Equal("Uitleg", GameState.I.Difficulty.name);
-		Assert.Empty(Menu.Difficulty.buttonParent.GetComponentsInChildren<DifficultyButton>());
+		Assert.Empty(Difficulty.buttonParent.GetComponentsInChildren<DifficultyButton>());
 		AtTheMenu();
 	}
 
@@ -117,21 +89,21 @@ public class NavigationTests
 		var triggerObject = new GameObject("Trigger");
 		triggerObject.SetActive(false);
 		var trigger = triggerObject.AddComponent<GTNavigationEventTrigger>();
-		trigger.toScreen = Menu.GatedScreen;
+		trigger.toScreen = World.BasicUIScreen;
 		trigger.onPossible.AddListener(() => possible = true);
 		trigger.onNotPossible.AddListener(() => possible = false);
 		triggerObject.SetActive(true);
 
 		Assert.False(ScenarioSelectorUI.I.licenceActive.Value);
 		Assert.False(possible);
-		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(Menu.GatedScreen, NavigationTriggerCause.BUTTON_PRESS));
+		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(World.BasicUIScreen, NavigationTriggerCause.BUTTON_PRESS));
 		Assert.True(GTNavigation.I.IsCurrentScreen(selector));
 
 		// Not listed as a source of the selector
 		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(selector, NavigationTriggerCause.FLOW));
 
 		var popup = GTPopup.ShowNotificationPopup((GTFormattedLocalizedText)"Wait");
-		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(Menu.BasicUIScreen, NavigationTriggerCause.BUTTON_PRESS));
+		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(World.BasicUIScreen, NavigationTriggerCause.BUTTON_PRESS));
 		popup.PressCloseButton();
 		Object.Destroy(triggerObject);
 		World.Frames(1);
@@ -142,7 +114,7 @@ public class NavigationTests
 	public void EscapeClosesTheTopPopupThenTheOverlayThenPassesThrough()
 	{
 		AtTheMenu();
-		Assert.True(GTNavigation.I.ShowOverlay(Menu.DifficultyOverlay));
+		Assert.True(GTNavigation.I.ShowOverlay(DifficultyOverlay));
 		GTPopup.ShowWarningPopup((GTFormattedLocalizedText)"First");
 		GTPopup.ShowErrorPopup((GTFormattedLocalizedText)"Second");
 
@@ -150,10 +122,10 @@ public class NavigationTests
 		Assert.True(GTPopup.IsPopupActive());
 		Assert.True(Escape.Execute());
 		Assert.False(GTPopup.IsPopupActive());
-		Assert.True(GTNavigation.I.IsOverlayOpened(Menu.DifficultyOverlay));
+		Assert.True(GTNavigation.I.IsOverlayOpened(DifficultyOverlay));
 
 		Assert.True(Escape.Execute());
-		Assert.False(GTNavigation.I.IsOverlayOpened(Menu.DifficultyOverlay));
+		Assert.False(GTNavigation.I.IsOverlayOpened(DifficultyOverlay));
 		Assert.False(Escape.Execute());
 	}
 

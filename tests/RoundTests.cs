@@ -12,16 +12,8 @@ public class RoundTests
 {
 	static readonly BuildingMaterial PW = BuildingMaterial.PrefabWanden, ISO = BuildingMaterial.Isolatie, GEV = BuildingMaterial.Gevelstenen;
 
-	// Starts scenario 0 of the test collection behind the licence check, as the console's "scenario 0 <difficulty>" does.
-	internal static void Start()
-	{
-		var root = World.Root;
-		bool loaded = false;
-		ScenarioImporter.I.LoadScenarioCollection("TestScenario.json", () => loaded = true);
-		Assert.True(World.FramesUntil(() => loaded));
-		Assert.Contains("Loading scenario with INDEX 0", World.Console("scenario 0 Makkelijk"));
-		World.Frames(2);
-	}
+	// Starts scenario 0 of the test collection from the menu behind the licence gate.
+	internal static void Start() => World.StartRound();
 
 	// Chooses the most reliable leverancier and transporteur as the contract shop lists them, and plans the deliveries.
 	static void Plan(BuildingMaterial material, params (int day, int amount)[] deliveries)

@@ -50,45 +50,23 @@ public class SettingsDebugLocalizationTests
 		}
 	}
 
-	// The toolkit's cursor a scene holds (GTDebug reads the hovered object from it), with the scene's pointer.
+	// The scene's cursor, with the pointer standing in for the scene's raycaster.
 	static GTCursor Cursor()
 	{
-		var existing = UnityEngine.Object.FindObjectOfType<GTCursor>();
-		if (existing != null) return existing;
-		var cursorObject = new GameObject("GTCursor", typeof(RectTransform));
-		cursorObject.SetActive(false);
-		cursorObject.transform.SetParent(World.Root.transform);
-		((RectTransform)cursorObject.transform).sizeDelta = new Vector2(1920, 1080);
-		var cursor = cursorObject.AddComponent<GTCursor>();
-		foreach (var field in typeof(GTCursor).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name != "currentObject" && f.Name != "lastObjectInteracted" && f.Name != "activeCursor"))
-			field.SetValue(cursor, Child(field.Name, cursorObject.transform));
-		cursor.cursorContainer = cursorObject.transform;
-		cursor.cursorRect = (RectTransform)Child("cursorRect", cursorObject.transform).transform;
-		cursor.tooltipContainer = (RectTransform)Child("tooltipContainer", cursorObject.transform).transform;
-		cursor.tooltipFrame = (RectTransform)Child("tooltipFrame", cursor.tooltipContainer, typeof(GTAnimateAnchoredPosition)).transform;
-		cursor.tooltipFrame.sizeDelta = new Vector2(400, 100);
-		cursor.tooltipText = Child("tooltipText", cursor.tooltipFrame, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour)).GetComponent<LocalizedTextBehaviour>();
-		cursor.eventSystem = cursorObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
-		cursorObject.AddComponent<Pointer>();
-		Child("Main Camera", World.Root.transform, typeof(Camera)).tag = "MainCamera";
-		cursorObject.SetActive(true);
+		var cursor = World.Find<GTCursor>();
+		CursorManager.I.Raycaster = cursor.GetComponent<Pointer>() ?? cursor.gameObject.AddComponent<Pointer>();
 		return cursor;
 	}
 
 	[Fact]
 	public void AProblemReportWritesItsFilesWithTheSecretsMasked()
 	{
-		var root = World.Root;
-		Cursor();
-		var debugObject = new GameObject("GTDebug");
-		debugObject.SetActive(false);
-		debugObject.transform.SetParent(root.transform);
-		WithTexts(debugObject.AddComponent<GTDebug>()).timePerScreenshot = 0.5f;
-		WithTexts(debugObject.AddComponent<GTFileBugReportSender>());
-		debugObject.SetActive(true);
+		_ = World.Root;
+		GTDebug.I.timePerScreenshot = 0.5f;
+		GTDebug.I.StartScreenshotLogger();
 		World.Frames(2);
 
-		GTDebug.I.LogCommunicationSent("POST", "/login", new { user = "me", password = "hunter2" }, null, new { X_Token = "t0k3n", licenceKey = "KEY-1" }, null, null, null, "application/json");
+		GTDebug.I.LogCommunicationSent("POST", "/login", new { user = "me", password = "hunter2" }, null, new System.Collections.Generic.Dictionary<string, string> { ["X-Token"] = "t0k3n", ["licenceKey"] = "KEY-1" }, null, null, null, "application/json");
 		GTDebug.I.ShowProblemReporter();
 		World.Frames(30);
 		var form = LastForm();
@@ -107,39 +85,19 @@ public class SettingsDebugLocalizationTests
 		Assert.Contains("\"password\": \"*****\"", communication);
 		Assert.Contains("\"licenceKey\": \"*****\"", communication);
 		Assert.DoesNotContain("hunter2", communication);
+		Assert.DoesNotContain("t0k3n", communication);
 		Assert.Contains("\"user\": \"me\"", communication);
 		Assert.DoesNotContain("NullReferenceException", File.ReadAllText(Path.Combine(folder, "game-log.txt")));
 		foreach (var file in new[] { "device.txt", "preferences.txt" }) Assert.True(File.Exists(Path.Combine(folder, file)));
 		lock (World.Log) Assert.Contains("Log: Logged screenshot!", World.Log); // the history screenshots, every half second here
+		GTDebug.I.timePerScreenshot = 120;
 	}
 
 	[Fact]
 	public void AChangedSettingIsAppliedAndKeptInThePreferencesFile()
 	{
-		var root = World.Root;
-		if (UnityEngine.Object.FindObjectOfType<GTSettings>() == null)
-		{
-			var settingsObject = new GameObject("Settings");
-			settingsObject.SetActive(false);
-			settingsObject.transform.SetParent(root.transform);
-			var newPerformance = WithTexts(settingsObject.AddComponent<GTPerformance>());
-			foreach (var field in typeof(GTPerformance).GetFields().Where(f => typeof(GTAbstractPreference).IsAssignableFrom(f.FieldType)))
-			{
-				var preference = ScriptableObject.CreateInstance(field.FieldType);
-				preference.name = field.Name;
-				field.SetValue(newPerformance, preference);
-			}
-			newPerformance.timeScaleCurve = new AnimationCurve(new Keyframe(0, 0.5f));
-			newPerformance.fpsModifierCurve = new AnimationCurve(new Keyframe(0, 20));
-			WithTexts(settingsObject.AddComponent<GTSettings>()).RenderSpeedSetting = Asset<GTIntPreference>("RenderSpeedSetting");
-			var general = settingsObject.AddComponent<GTGeneralSettings>();
-			general.targetFPS = 45;
-			general.runInBackground = false;
-			Cursor();
-			settingsObject.SetActive(true);
-			World.Frames(1);
-			Assert.Equal((45, false, SleepTimeout.NeverSleep), (Application.targetFrameRate, Application.runInBackground, Screen.sleepTimeout));
-		}
+		_ = World.Root;
+		Assert.Equal((GTGeneralSettings.I.runInBackground, SleepTimeout.NeverSleep), (Application.runInBackground, Screen.sleepTimeout));
 		var performance = GTPerformance.I;
 		int width = Screen.width, height = Screen.height;
 		try
@@ -150,13 +108,14 @@ public class SettingsDebugLocalizationTests
 			Assert.Equal("0", form.GetData()["renderSpeed"]);
 			form.SetValue("renderSpeed", "1");
 			Submit(form);
-			World.Frames(3);
+			World.Frames(30);
 			Assert.Equal(GTRenderSpeed.LOW_ADAPTIVE, performance.GetRenderSpeed());
-			Assert.Equal(0.5f, Time.timeScale);
-			Assert.Equal(20, Application.targetFrameRate);
-			// After a restart the preference is read from the file: a fresh asset of the same name reads it.
-			Assert.Contains("RenderSpeedSetting.", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
-			Assert.Equal(1, Asset<GTIntPreference>("RenderSpeedSetting").DeviceValue);
+			Assert.InRange(Time.timeScale, 0.25f, 0.99f);
+			Assert.Equal(Mathf.RoundToInt(performance.currentTargetFrameRate), Application.targetFrameRate);
+			// Kept for the next start: the preferences file holds the choice.
+			var stored = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")))
+				.Properties().Single(p => p.Name.StartsWith("RenderSpeedSetting."));
+			Assert.Equal("1", (string)stored.Value["value"]);
 			// The debug toggle back to maximum: game time runs at full speed again, and the choice is kept.
 			performance.ToggleLowQuality();
 			Assert.Equal((GTRenderSpeed.MAXIMUM, 1f, 0), (performance.GetRenderSpeed(), Time.timeScale, Asset<GTIntPreference>("RenderSpeedSetting").DeviceValue));
@@ -181,7 +140,6 @@ public class SettingsDebugLocalizationTests
 		finally
 		{
 			GTSettings.I.SetRenderSpeed(GTRenderSpeed.MAXIMUM);
-			Time.timeScale = 1;
 			Screen.SetResolution(width, height, true);
 		}
 	}
@@ -191,19 +149,8 @@ public class SettingsDebugLocalizationTests
 	{
 		var cursor = Cursor();
 		cursor.tooltipWaitTime = 0.1f;
-		var tooltipManager = UnityEngine.Object.FindObjectOfType<TooltipManager>();
-		if (tooltipManager == null)
-		{
-			var managers = new GameObject("CursorManager");
-			managers.SetActive(false);
-			managers.transform.SetParent(World.Root.transform);
-			managers.AddComponent<CursorManager>().Raycaster = managers.AddComponent<Pointer>();
-			tooltipManager = managers.AddComponent<TooltipManager>();
-			tooltipManager.tooltipContainer = Child("tooltip", managers.transform);
-			tooltipManager.tooltipText = Child("text", managers.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
-			tooltipManager.tooltipWaitTime = 0.1f;
-			managers.SetActive(true);
-		}
+		var tooltipManager = TooltipManager.I;
+		tooltipManager.tooltipWaitTime = 0.1f;
 		var text = Asset<LocalizedText>("Opslag {0}");
 		var area = Child("Area", World.Root.transform, typeof(GTTooltipArea)).GetComponent<GTTooltipArea>();
 		area.tooltipText = text;
@@ -255,23 +202,16 @@ public class SettingsDebugLocalizationTests
 		Assert.Equal(" dagen", localization.DayOrDays(2));
 		Assert.Equal("Monday", localization.Localize(Weekday.Monday).Value);
 
+		// The menu's language switch: one option per language
 		var dutch = Localization.Instance.CurrentLanguage;
-		var english = new Language("English", "en");
-		LocalizationSettings.Instance.AvailableLanguages.Add(english);
+		var english = LocalizationSettings.Instance.AvailableLanguages[1];
+		var dropdown = World.Find<UnityEngine.UI.Dropdown>();
+		Assert.Equal(new[] { "Nederlands", "English" }, dropdown.options.Select(o => o.text));
 		var days = Asset<LocalizedText>("days");
 		days.SetLocaleValue(dutch, "{0} dagen");
 		days.SetLocaleValue(english, "{0} days");
-		var languages = Asset<LocalizedText>("languages");
-		languages.SetLocaleValue(dutch, "Nederlands");
-		languages.SetLocaleValue(english, "English");
-		var dropdownObject = new GameObject("Languages");
-		dropdownObject.SetActive(false);
-		dropdownObject.transform.SetParent(World.Root.transform);
-		var dropdown = dropdownObject.AddComponent<UnityEngine.UI.Dropdown>();
-		typeof(LocalizationDropdown).GetField("m_Languages", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dropdownObject.AddComponent<LocalizationDropdown>(), languages);
-		var label = Child("Label", dropdownObject.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour));
+		var label = Child("Label", World.Root.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour));
 		label.GetComponent<LocalizedTextBehaviour>().FormattedAsset = days.Format("3");
-		dropdownObject.SetActive(true);
 		var folder = Path.Combine(Application.persistentDataPath, "Localization");
 		var exporter = new GameObject("Exporter").AddComponent<GTLocalizationExporter>();
 		exporter.schemaPath = Path.Combine(folder, "schema.json");
@@ -294,8 +234,6 @@ public class SettingsDebugLocalizationTests
 		finally
 		{
 			dropdown.value = 0;
-			LocalizationSettings.Instance.AvailableLanguages.Remove(english);
-			UnityEngine.Object.Destroy(dropdownObject);
 		}
 		Assert.Equal("3 dagen", label.GetComponent<TMPro.TMP_Text>().text);
 	}
@@ -312,24 +250,11 @@ public class SettingsDebugLocalizationTests
 	[Fact]
 	public void AStoryRunsPieceByPieceToItsEndAndIsRemembered()
 	{
-		Menu.Join();
+		// In a round, where stories are shown; the clock held so the round's own stories wait
+		RoundTests.Start();
+		World.Console("pause");
 		var story = GTStory.I;
-		if (story.nextIcon == null)
-		{
-			foreach (var field in new[] { "nextIcon", "finishIcon", "noContextIndicator", "contextIndicator" })
-				typeof(GTStory).GetField(field).SetValue(story, Child(field, story.transform));
-			story.playAudioButton = Child("playAudio", story.transform, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
-			story.contextPivot = (RectTransform)Child("contextPivot", story.transform).transform;
-			story.animationCategory = Asset<GTAnimationCategoryDefinition>("story");
-			foreach (var side in new[] { "leftStoryPiece", "middleStoryPiece", "rightStoryPiece" })
-			{
-				var display = Child(side, story.transform, typeof(UnityEngine.UI.Image)).AddComponent<GTStoryPieceDisplay>();
-				display.characterSprite = display.GetComponent<UnityEngine.UI.Image>();
-				display.characterName = Child("name", display.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour)).GetComponent<LocalizedTextBehaviour>();
-				display.spokenText = Child("text", display.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedTextBehaviour)).GetComponent<LocalizedTextBehaviour>();
-				typeof(GTStory).GetField(side).SetValue(story, display);
-			}
-		}
+		Assert.True(World.FramesUntil(() => !GTNavigation.I.IsOverlayOpened(story.storyOverlayDefinition)));
 		string Spoken(GTStoryPieceDisplay display) => display.spokenText.GetComponent<TMPro.TMP_Text>().text;
 		var script = Asset<GTStoryScriptDefinition>("Intro");
 		script.id = "intro";
@@ -348,6 +273,7 @@ public class SettingsDebugLocalizationTests
 
 		script.Trigger(results.Add);
 		World.Frames(2);
+		Assert.True(GTNavigation.I.IsOverlayOpened(story.storyOverlayDefinition));
 		Assert.Equal("Hallo Bob", Spoken(story.leftStoryPiece));
 		Assert.Equal("Bob", story.leftStoryPiece.characterName.GetComponent<TMPro.TMP_Text>().text);
 		Assert.True(story.nextIcon.activeSelf && !story.finishIcon.activeSelf);
@@ -360,6 +286,7 @@ public class SettingsDebugLocalizationTests
 		Assert.False(script.IsTriggeredBefore());
 		story.Next();
 		World.Frames(30);
+		Assert.False(GTNavigation.I.IsOverlayOpened(story.storyOverlayDefinition));
 		Assert.Equal(new[] { true }, results);
 		Assert.Equal((1, 1), (started, ended));
 		Assert.True(script.IsTriggeredBefore());
@@ -373,21 +300,13 @@ public class SettingsDebugLocalizationTests
 		story.ResetProgress();
 		Assert.False(script.IsTriggeredBefore());
 		UnityEngine.Object.Destroy(eventsObject);
+		World.Console("unpause");
 	}
 
 	[Fact]
 	public void DelayedVibrationsWaitForTheirTime()
 	{
-		var manager = UnityEngine.Object.FindObjectOfType<VibrationManager>();
-		if (manager == null)
-		{
-			var vibration = new GameObject("Vibration");
-			vibration.SetActive(false);
-			vibration.transform.SetParent(World.Root.transform);
-			manager = vibration.AddComponent<VibrationManager>();
-			manager.useFallback = true;
-			vibration.SetActive(true);
-		}
+		var manager = World.Find<VibrationManager>();
 		var jobs = (System.Collections.IList)typeof(VibrationManager).GetField("vibrationJobs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
 		VibrationManager.DelayedVibrate(0.5f);
 		VibrationManager.DelayedVibrate(0.5f, 100);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,17 +36,65 @@ public static class World
 		for (int i = 0; i < count; i++) StandInEngine.RunFrame(deltaTime);
 	}
 
-	/// <summary>Runs frames until the condition holds, for at most the given seconds of real time.</summary>
+	/// <summary>
+	/// Runs frames until the condition holds, for at most the given seconds of real time, reading on through
+	/// any story that is shown meanwhile, as a player would.
+	/// </summary>
 	public static bool FramesUntil(Func<bool> condition, float seconds = 10f)
 	{
 		var end = DateTime.UtcNow.AddSeconds(seconds);
 		while (!condition())
 		{
 			if (DateTime.UtcNow > end) return false;
+			if (GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition)) GTStory.I.Next();
 			StandInEngine.RunFrame(Program.FrameTime);
 			System.Threading.Thread.Sleep(5);
 		}
 		return true;
+	}
+
+	public static T Find<T>() where T : Component => Root.GetComponentInChildren<T>(true);
+
+	public static GTOverlayCanvas Overlay(string name) => Root.GetComponentsInChildren<GTOverlayCanvas>(true).First(c => c.definition.name == name);
+
+	public static GTScreenDefinition BasicUIScreen => Find<ScenarioStarter>().GetComponent<GTScreenCanvas>().definition;
+
+	/// <summary>Back on the scenario selector screen (a story shown read to its end), no popup or menu overlay open.</summary>
+	public static GTScreenDefinition AtTheMenu()
+	{
+		_ = Root;
+		Xunit.Assert.True(FramesUntil(() => !GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition)));
+		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) GTCommands.I.GetEscapeCommand().Execute();
+		var selector = GTNavigation.I.startScreen;
+		if (!GTNavigation.I.IsCurrentScreen(selector)) GTNavigation.I.NavigateToScreen(selector, NavigationTriggerCause.FLOW);
+		GTNavigation.I.CloseOverlay(ScenarioSelectorUI.I.difficultySelectorOverlay, false);
+		Frames(2);
+		Xunit.Assert.True(GTNavigation.I.IsCurrentScreen(selector));
+		return selector;
+	}
+
+	/// <summary>
+	/// Starts a round from the menu behind the licence gate (the test opens the gate for this one move): the
+	/// collection is loaded, the difficulty chosen, the BasicUI screen starts the round; then, as a player,
+	/// closes the investment shop that opens with it and reads the start story until the clock runs.
+	/// </summary>
+	public static void StartRound(string file = "TestScenario.json", int index = 0, string difficulty = "Makkelijk", Action inTheShop = null)
+	{
+		AtTheMenu();
+		bool loaded = false;
+		ScenarioImporter.I.LoadScenarioCollection(file, () => loaded = true);
+		Xunit.Assert.True(FramesUntil(() => loaded));
+		ScenarioSelectorUI.I.scenarioIndexVariable.Value = index;
+		ScenarioSelectorUI.I.licenceActive.Value = true;
+		Find<DifficultySelector>().SelectDifficulty(ScenarioImporter.I.ScenarioCollection.scenarios[index].difficulties.Find(d => d.name == difficulty));
+		Xunit.Assert.True(FramesUntil(() => GTNavigation.I.IsCurrentScreen(BasicUIScreen)));
+		ScenarioSelectorUI.I.licenceActive.Value = false;
+		Frames(2);
+		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) GTCommands.I.GetEscapeCommand().Execute();
+		inTheShop?.Invoke();
+		GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
+		Xunit.Assert.True(FramesUntil(() => !GameClock.I.IsPaused));
+		Frames(2);
 	}
 
 	public static string Console(string line)
