@@ -35,6 +35,18 @@ public class GameStatePrediction
         GameEvents.I.onIncidentEnded += OnIncidentEnded;
         GameEvents.I.onContractConfirmed += OnContractConfirmed;
         GameEvents.I.onContractScheduleChanged += OnScheduleChanged;
+        GameEvents.I.onRoundEnded += OnRoundEnded;
+    }
+
+    private void OnRoundEnded(RoundStats stats)
+    {
+        GameEvents.I.onDayStarted -= OnDayStarted;
+        GameEvents.I.onIncidentAnnounced -= OnIncidentAnnounced;
+        GameEvents.I.onIncidentStarted -= OnIncidentStarted;
+        GameEvents.I.onIncidentEnded -= OnIncidentEnded;
+        GameEvents.I.onContractConfirmed -= OnContractConfirmed;
+        GameEvents.I.onContractScheduleChanged -= OnScheduleChanged;
+        GameEvents.I.onRoundEnded -= OnRoundEnded;
     }
 
     private void OnDayStarted(Date date)

@@ -12,14 +12,14 @@ public class RoundTests
 {
 	static readonly BuildingMaterial PW = BuildingMaterial.PrefabWanden, ISO = BuildingMaterial.Isolatie, GEV = BuildingMaterial.Gevelstenen;
 
-	// Starts scenario 0 of the test collection behind the licence check, as the console's "scenario 0 <difficulty>" does.
-	internal static void Start()
+	// Starts scenario 0 of a collection (the test collection) behind the licence check, as the console's "scenario 0 <difficulty>" does.
+	internal static void Start(string file = "TestScenario.json", string difficulty = "Makkelijk")
 	{
 		var root = World.Root;
 		bool loaded = false;
-		ScenarioImporter.I.LoadScenarioCollection("TestScenario.json", () => loaded = true);
+		ScenarioImporter.I.LoadScenarioCollection(file, () => loaded = true);
 		Assert.True(World.FramesUntil(() => loaded));
-		Assert.Contains("Loading scenario with INDEX 0", World.Console("scenario 0 Makkelijk"));
+		Assert.Contains("Loading scenario with INDEX 0", World.Console("scenario 0 " + difficulty));
 		World.Frames(2);
 	}
 
@@ -143,6 +143,28 @@ public class RoundTests
 		Assert.Equal(collection.workloadTimeScale, GameClock.I.TimeScale);
 		GameInput.I.StopWorkload();
 		Assert.Equal(1f, GameClock.I.TimeScale);
+	}
+
+	[Fact]
+	public void RoundsOfOtherCollectionsAfterAnEndedRoundRunWithoutErrors()
+	{
+		Start();
+		int before;
+		lock (World.Log) before = World.Log.Count;
+		RunToRoundEnd();
+
+		// 20 build days after 10: the ended round's forecast no longer follows the schedule of day 12.
+		Start("ScenarioCollection.json", "Beginner");
+		GameInput.I.ConfirmContract(GameInput.I.OpenContractShop(ContractType.Leverancier, PW).Last());
+		GameInput.I.CloseContractShop();
+		GameInput.I.ChangeSchedule(GameState.I.GetContractState(ContractType.Leverancier, PW), new Date(12), 1);
+		for (int i = 0; i < 40 && !GameSimulation.I.RoundEnded; i++) World.Console("nextday");
+		Assert.True(GameSimulation.I.RoundEnded);
+
+		// 10 build days after 20.
+		Start("TutorialScenario.json", "Uitleg");
+		World.Frames(30);
+		lock (World.Log) Assert.DoesNotContain(World.Log.Skip(before), l => l.StartsWith("Error") || l.StartsWith("Exception"));
 	}
 
 	[Fact]
