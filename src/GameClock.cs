@@ -228,8 +228,11 @@ public class GameClock : GTSingletonBehaviour<GameClock> {
 	}
 
 	public void StartNextDay() {
-		DayProgress = 1f;
-		ApplyDayProgress();
+		foreach (var dayPartTime in new[] { morningTime, middayTime, eveningTime, 1f }) {
+			if (DayProgress >= dayPartTime) continue;
+			DayProgress = dayPartTime;
+			ApplyDayProgress();
+		}
 	}
 
 	public void StartWorkload() {

@@ -143,6 +143,20 @@ public class RoundTests
 		Assert.Equal(collection.workloadTimeScale, GameClock.I.TimeScale);
 		GameInput.I.StopWorkload();
 		Assert.Equal(1f, GameClock.I.TimeScale);
+
+		// The next-day jump, from each part of the day, runs the parts of the day still to come once, in order:
+		// at Monday's start (still the evening before), in the morning, the afternoon and the evening.
+		events.Clear();
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => GameClock.I.CurrentDayPart == GameClock.DayPart.MORNING));
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => GameClock.I.CurrentDayPart == GameClock.DayPart.AFTERNOON));
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => GameClock.I.IsEveningAnnounced));
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => events.Contains("end 0-Friday")));
+		var days = Enumerable.Range(0, 5).Select(d => new Date(d).ToString());
+		Assert.Equal(days.SelectMany(d => new[] { "morning " + d, "midday " + d, "evening " + d, "end " + d }), events.Take(20));
 	}
 
 	[Fact]
