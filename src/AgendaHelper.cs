@@ -14,7 +14,8 @@ public class AgendaHelper : ScheduleRowMiddle
         base.Awake();
         GTSingletonBehaviour<GameEvents>.I.onIncidentAnnounced += OnIncidentAnnounced;
         GTSingletonBehaviour<GameEvents>.I.onIncidentStarted += OnIncidentStarted;
-        GTSingletonBehaviour<GameEvents>.I.onIncidentEnded += OnIncidentEnded;
+        // An ended incident's end e-mail is prepared and sent the next morning: the entry is made when it is sent
+        GTSingletonBehaviour<GameEvents>.I.onEmailAvailable += email => GTSingletonBehaviour<GameState>.I.GetIncidentStates().Where(i => i.EndEmail == email).ForEach(OnIncidentEnded);
     }
 
     protected override void OnRoundStarted()

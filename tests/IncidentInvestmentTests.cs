@@ -50,6 +50,7 @@ public class IncidentInvestmentTests
 	[Fact]
 	public void AShippedScenariosIncidentsAreAnnouncedStartChangeDeliveriesEndAndSendTheirEmails()
 	{
+		GameUI.Join();
 		Start();
 		Assert.Equal(new[] { "INC_OPSLAG" }, GameState.I.GetIncidentStates().Select(s => s.Incident.ID)); // the one that always happens
 		Until(0);
@@ -82,6 +83,14 @@ public class IncidentInvestmentTests
 		Assert.Equal("Op Wednesday, week 1 is de weg afgesloten. 50% van de isolatie komt een dag later.", Emails[0].message);
 		Assert.Equal("Transport Smit", Emails[0].sender);
 		Assert.Equal("Vanaf Monday, week 2 staat er een kraan op 2 opslagplaatsen (7 en 8).", Emails[3].message);
+
+		// The agenda marks the day after the road closure ended; clicking it shows the end e-mail sent that day.
+		var weg = Incident("INC_WEG");
+		var agenda = GameUI.Schedule.scheduleMiddle.GetAgendaHelperRow();
+		((AgendaHelperEntry)agenda.GetEntry(weg.EndDate + 1)).OnClick();
+		World.Frames(2);
+		Assert.Equal("Weg weer open", EmailUI.I.titleText.text);
+		GTNavigation.I.CloseOverlay(GameUI.EmailCanvas.definition, false);
 	}
 
 	[Theory]
