@@ -333,4 +333,9 @@ public class ContractState
     {
         FreeStatusUpdatesLeft += investment.freeStatusUpdatesAmount;
     }
+
+    public void HandleHelpdeskInvestmentSale(Investment investment)
+    {
+        FreeStatusUpdatesLeft -= investment.freeStatusUpdatesAmount;
+    }
 }

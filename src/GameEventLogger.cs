@@ -132,6 +132,9 @@ public class GameEventLogger : MonoBehaviour {
 			events.onInvestmentBought += (investment) => {
 				print($"OnInvestmentBought: " + investment.name);
 			};
+			events.onInvestmentSold += (investment) => {
+				print($"OnInvestmentSold: " + investment.name);
+			};
 			events.onInvestmentShopClosed += () => {
 				print($"OnInvestmentShopClosed");
 			};

@@ -122,6 +122,7 @@ public class GameEvents : GTSingletonBehaviour<GameEvents>
 
     public InvestmentsAvailable onInvestmentsAvailable;
     public InvestmentBought onInvestmentBought;
+    public InvestmentBought onInvestmentSold;
     public InvestmentShopClosed onInvestmentShopClosed;
     public PredictionChanged onPredictionChanged;
     #endregion // Investment events

@@ -40,6 +40,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
         GameEvents.I.onWeekStarted += WeekStarted;
         GameEvents.I.onExecutionPhaseStarted += ExecutionPhaseStarted;
         GameEvents.I.onInvestmentBought += HandleInvestmentBought;
+        GameEvents.I.onInvestmentSold += HandleInvestmentSold;
     }
     
     public void StartScenario(ScenarioCollection scenarioCollection, Scenario scenario, Difficulty difficulty)
@@ -747,7 +748,6 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
 
     void HandleInvestmentBought(Investment investment)
     {
-        if (!GameState.I.InvestmentState.IsInvestmentBought(investment)) return; // raised on a sale too (InvestmentState.SellInvestment)
         if (investment.investmentType == InvestmentType.InformatieBron)
         {
             var informedIncidents = investment.incidentsAnnouncedImmediately;
@@ -789,6 +789,14 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
             GameState.I.GetContractState(ContractType.Transporteur, investment.buildingMaterial.Value)?.SetRevealedCapacityWeek(Math.Max(-1, GameClock.I.Date.Week) + investment.capacityLookaheadWeeks);
         }   
 
+    }
+
+    void HandleInvestmentSold(Investment investment)
+    {
+        if (investment.investmentType == InvestmentType.HelpdeskContact)
+        {
+            GameState.I.GetContractStates(investment.helpdeskBuildingMaterial.Value).ForEach(c => c.HandleHelpdeskInvestmentSale(investment));
+        }
     }
 
     public struct ScheduleAdjustment

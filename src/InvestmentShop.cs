@@ -76,6 +76,7 @@ public class InvestmentShop : GTSingletonBehaviour<InvestmentShop>
   {
     _investments = GTSingletonBehaviour<GameInput>.I.OpenInvestmentShop();
     GTSingletonBehaviour<GameEvents>.I.onInvestmentBought += _ => UpdateAvailableBudget();
+    GTSingletonBehaviour<GameEvents>.I.onInvestmentSold += _ => UpdateAvailableBudget();
     _selectedInvestment = null;
 
     // Refreshing the entire view to ensure it is showing the latest progress

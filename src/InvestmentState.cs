@@ -65,7 +65,7 @@ public class InvestmentState
         
         _purchasedInvestments.Remove(investment);
 
-        GameEvents.I.onInvestmentBought?.Invoke(investment);
+        GameEvents.I.onInvestmentSold?.Invoke(investment);
 
         return SellInvestmentResult.Success;
     }

@@ -139,7 +139,7 @@ public class IncidentInvestmentTests
 	}
 
 	[Fact]
-	public void TheShopBuysWithinTheBudgetAndSellingReturnsTheCoinsWithoutTheEffectAgain()
+	public void TheShopBuysWithinTheBudgetAndAnInvestmentsEffectStandsOnceWhileOwned()
 	{
 		Start();
 		Assert.Equal(new[] { "I_INFO", "I_HELP", "I_KETEN" }, GameInput.I.OpenInvestmentShop().Select(i => i.ID));
@@ -158,12 +158,16 @@ public class IncidentInvestmentTests
 		Assert.Equal(InvestmentState.SellInvestmentResult.NotYetBought, GameInput.I.SellInvestment(Investment("I_KETEN")));
 		Assert.Equal(2, state.InvestmentCoinsLeft);
 
+		// Sold, the helpdesk's free status updates are gone; bought again, they stand once.
+		Assert.Equal(InvestmentState.SellInvestmentResult.Success, GameInput.I.SellInvestment(Investment("I_HELP")));
+		Assert.Equal(3, state.InvestmentCoinsLeft);
+		Assert.Equal(0, staff.FreeStatusUpdatesLeft);
+		lock (World.Log) Assert.Contains("Log: OnInvestmentSold: " + Investment("I_HELP").name, World.Log);
+		Assert.Equal(InvestmentState.BuyInvestmentResult.Success, GameInput.I.BuyInvestment(Investment("I_HELP")));
+		Assert.Equal(3, staff.FreeStatusUpdatesLeft);
 		int workload = Kpi(KPI.Workload);
 		GameInput.I.RequestStatus(staff, out _);
 		Assert.Equal(workload, Kpi(KPI.Workload)); // a free status update
-		Assert.Equal(InvestmentState.SellInvestmentResult.Success, GameInput.I.SellInvestment(Investment("I_HELP")));
-		Assert.Equal(3, state.InvestmentCoinsLeft);
-		Assert.Equal(2, staff.FreeStatusUpdatesLeft);
 
 		GameInput.I.CloseInvestmentShop();
 		Assert.False(GameClock.I.IsPaused);
