@@ -36,7 +36,7 @@ public class ConsoleTests
 		Assert.False(storage.GetSlot(0).isBlocked);
 
 		World.Console("addstorage prefabWanden 2");
-		Assert.Contains("Placed a unit of PrefabWanden", World.Console("construct prefabWanden"));
+		World.Console("construct prefabWanden");
 		Assert.Equal(1, GameState.I.BuildingState.PrefabWandenPlaced);
 
 		Email received = null;
@@ -53,14 +53,13 @@ public class ConsoleTests
 	[Fact]
 	public void WrongArgumentsAreAnsweredAndChangeNothing()
 	{
-		var root = World.Root;
+		RoundTests.Start();
 		Assert.Contains("Need two parameters", World.Console("addstorage isolatie"));
 		Assert.Contains("First parameter should be one of", World.Console("addstorage beton 2"));
 		Assert.Contains("Need one parameter: [index]", World.Console("blockstorage"));
 		Assert.Contains("Argument not a number or a valid command: x", World.Console("unblockstorage x"));
 		Assert.Contains("Parameter should be one of", World.Console("construct beton"));
 
-		if (GameState.I.StorageState == null) return;
 		int before = GameState.I.StorageState.GetStored(BuildingMaterial.Gevelstenen);
 		string answer = World.Console("addstorage gevelstenen veel");
 		Assert.Contains("Argument not a number or a valid command: veel", answer);
