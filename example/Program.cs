@@ -325,7 +325,7 @@ public static class Program
 		Make<EmailUI>("Email", emailCanvas.transform);
 		Make<ToolsUI>("Tools", t);
 
-		// Investment shop: it opens as the round begins
+		// Investment shop: it opens as a round with investments begins
 		var invest = Make<InvestmentShop>("Investments", investCanvas.transform, fill: false);
 		invest.shopOverlay = investCanvas.definition;
 		invest.overlayCanvas = investCanvas;
@@ -336,7 +336,7 @@ public static class Program
 		investCanvas.definition.allowedForAllScreens = false;
 		var basicUI = root.GetComponentInChildren<ScenarioStarter>(true).GetComponent<GTScreenCanvas>().definition;
 		basicUI.allowedOverlays.Add(investCanvas.definition);
-		basicUI.onOpen.AddListener(() => GTNavigation.I.ShowOverlay(investCanvas.definition));
+		basicUI.onOpen.AddListener(() => { if (GameState.I.Scenario.investmentsEnabled) GTNavigation.I.ShowOverlay(investCanvas.definition); });
 
 		// Displays
 		Make<TimeUI>("Time", t);

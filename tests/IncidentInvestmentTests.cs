@@ -78,6 +78,14 @@ public class IncidentInvestmentTests
 		Assert.Equal("Op Wednesday, week 1 is de weg afgesloten. 50% van de isolatie komt een dag later.", Emails[0].message);
 		Assert.Equal("Transport Smit", Emails[0].sender);
 		Assert.Equal("Vanaf Monday, week 2 staat er een kraan op 2 opslagplaatsen (7 en 8).", Emails[3].message);
+
+		// The agenda marks the day after the road closure ended; clicking it shows the end e-mail sent that day.
+		var weg = Incident("INC_WEG");
+		var agenda = ScheduleUI.I.scheduleMiddle.GetAgendaHelperRow();
+		((AgendaHelperEntry)agenda.GetEntry(weg.EndDate + 1)).OnClick();
+		World.Frames(2);
+		Assert.Equal("Weg weer open", EmailUI.I.titleText.text);
+		GTNavigation.I.CloseOverlay(World.Overlay("Email").definition, false);
 	}
 
 	[Theory]
@@ -126,7 +134,7 @@ public class IncidentInvestmentTests
 	}
 
 	[Fact]
-	public void TheShopBuysWithinTheBudgetAndSellingReturnsTheCoinsWithoutTheEffectAgain()
+	public void TheShopBuysWithinTheBudgetAndAnInvestmentsEffectStandsOnceWhileOwned()
 	{
 		Start();
 		Assert.Equal(new[] { "I_INFO", "I_HELP", "I_KETEN" }, GameInput.I.OpenInvestmentShop().Select(i => i.ID));
@@ -145,12 +153,16 @@ public class IncidentInvestmentTests
 		Assert.Equal(InvestmentState.SellInvestmentResult.NotYetBought, GameInput.I.SellInvestment(Investment("I_KETEN")));
 		Assert.Equal(2, state.InvestmentCoinsLeft);
 
+		// Sold, the helpdesk's free status updates are gone; bought again, they stand once.
+		Assert.Equal(InvestmentState.SellInvestmentResult.Success, GameInput.I.SellInvestment(Investment("I_HELP")));
+		Assert.Equal(3, state.InvestmentCoinsLeft);
+		Assert.Equal(0, staff.FreeStatusUpdatesLeft);
+		lock (World.Log) Assert.Contains("Log: OnInvestmentSold: " + Investment("I_HELP").name, World.Log);
+		Assert.Equal(InvestmentState.BuyInvestmentResult.Success, GameInput.I.BuyInvestment(Investment("I_HELP")));
+		Assert.Equal(3, staff.FreeStatusUpdatesLeft);
 		int workload = Kpi(KPI.Workload);
 		GameInput.I.RequestStatus(staff, out _);
 		Assert.Equal(workload, Kpi(KPI.Workload)); // a free status update
-		Assert.Equal(InvestmentState.SellInvestmentResult.Success, GameInput.I.SellInvestment(Investment("I_HELP")));
-		Assert.Equal(3, state.InvestmentCoinsLeft);
-		Assert.Equal(2, staff.FreeStatusUpdatesLeft);
 
 		GameInput.I.CloseInvestmentShop();
 		Assert.False(GameClock.I.IsPaused);

@@ -12,8 +12,8 @@ public class RoundTests
 {
 	static readonly BuildingMaterial PW = BuildingMaterial.PrefabWanden, ISO = BuildingMaterial.Isolatie, GEV = BuildingMaterial.Gevelstenen;
 
-	// Starts scenario 0 of the test collection from the menu behind the licence gate.
-	internal static void Start() => World.StartRound();
+	// Starts scenario 0 of a collection (the test collection) from the menu behind the licence gate.
+	internal static void Start(string file = "TestScenario.json", string difficulty = "Makkelijk") => World.StartRound(file, 0, difficulty);
 
 	// Chooses the most reliable leverancier and transporteur as the contract shop lists them, and plans the deliveries.
 	static void Plan(BuildingMaterial material, params (int day, int amount)[] deliveries)
@@ -135,6 +135,42 @@ public class RoundTests
 		Assert.Equal(collection.workloadTimeScale, GameClock.I.TimeScale);
 		GameInput.I.StopWorkload();
 		Assert.Equal(1f, GameClock.I.TimeScale);
+
+		// The next-day jump, from each part of the day, runs the parts of the day still to come once, in order:
+		// at Monday's start (still the evening before), in the morning, the afternoon and the evening.
+		events.Clear();
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => GameClock.I.CurrentDayPart == GameClock.DayPart.MORNING));
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => GameClock.I.CurrentDayPart == GameClock.DayPart.AFTERNOON));
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => GameClock.I.IsEveningAnnounced));
+		GameClock.I.StartNextDay();
+		Assert.True(World.FramesUntil(() => events.Contains("end 0-Friday")));
+		var days = Enumerable.Range(0, 5).Select(d => new Date(d).ToString());
+		Assert.Equal(days.SelectMany(d => new[] { "morning " + d, "midday " + d, "evening " + d, "end " + d }), events.Take(20));
+	}
+
+	[Fact]
+	public void RoundsOfOtherCollectionsAfterAnEndedRoundRunWithoutErrors()
+	{
+		Start();
+		int before;
+		lock (World.Log) before = World.Log.Count;
+		RunToRoundEnd();
+
+		// 20 build days after 10: the ended round's forecast no longer follows the schedule of day 12.
+		Start("ScenarioCollection.json", "Beginner");
+		GameInput.I.ConfirmContract(GameInput.I.OpenContractShop(ContractType.Leverancier, PW).Last());
+		GameInput.I.CloseContractShop();
+		GameInput.I.ChangeSchedule(GameState.I.GetContractState(ContractType.Leverancier, PW), new Date(12), 1);
+		for (int i = 0; i < 40 && !GameSimulation.I.RoundEnded; i++) World.Console("nextday");
+		Assert.True(GameSimulation.I.RoundEnded);
+
+		// 10 build days after 20.
+		Start("TutorialScenario.json", "Uitleg");
+		World.Frames(30);
+		lock (World.Log) Assert.DoesNotContain(World.Log.Skip(before), l => l.StartsWith("Error") || l.StartsWith("Exception"));
 	}
 
 	[Fact]

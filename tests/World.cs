@@ -76,7 +76,8 @@ public static class World
 	/// <summary>
 	/// Starts a round from the menu behind the licence gate (the test opens the gate for this one move): the
 	/// collection is loaded, the difficulty chosen, the BasicUI screen starts the round; then, as a player,
-	/// closes the investment shop that opens with it and reads the start story until the clock runs.
+	/// closes the investment shop that opens with it and reads the start story until the clock runs (the
+	/// tutorial's clock waits for the player's planning).
 	/// </summary>
 	public static void StartRound(string file = "TestScenario.json", int index = 0, string difficulty = "Makkelijk", Action inTheShop = null)
 	{
@@ -92,8 +93,9 @@ public static class World
 		Frames(2);
 		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) GTCommands.I.GetEscapeCommand().Execute();
 		inTheShop?.Invoke();
-		GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
-		Xunit.Assert.True(FramesUntil(() => !GameClock.I.IsPaused));
+		if (GTNavigation.I.IsOverlayOpened(InvestmentShop.I.shopOverlay)) GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
+		bool tutorial = file == ScenarioSelectorUI.I.tutorialPath;
+		Xunit.Assert.True(FramesUntil(() => tutorial ? !GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition) : !GameClock.I.IsPaused));
 		Frames(2);
 	}
 
