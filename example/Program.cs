@@ -360,7 +360,7 @@ public static class Program
 
 	/// <summary>
 	/// The toolkit's scene objects: the cursor on its canvas with the pointer's event system and raycaster, the
-	/// game's cursor and tooltip managers.
+	/// game's cursor and tooltip managers, the loading overlay and the transition curve presets.
 	/// </summary>
 	static void BuildToolkit(GameObject root)
 	{
@@ -381,6 +381,17 @@ public static class Program
 		Fill(managers, nameof(CursorManager.currentObject));
 		var tooltips = Make<TooltipManager>("TooltipManager", root.transform);
 		tooltips.tooltipWaitTime = 1;
+		Make<GTLoadingOverlay>("GTLoadingOverlay", root.transform);
+
+		// The curve presets, each shaped as its name says (linear where the toolkit has no such shape).
+		var transition = Make<Transition>("Transition", root.transform, fill: false);
+		var shapes = typeof(GTAnimationCurveExtension).GetMethods();
+		foreach (var field in typeof(Transition).GetFields().Where(f => f.FieldType == typeof(AnimationCurve)))
+		{
+			var shape = shapes.FirstOrDefault(m => m.Name == "set" + field.Name) ?? shapes.First(m => m.Name == "setLinear");
+			var arguments = new object[] { new AnimationCurve() }.Concat(shape.GetParameters().Skip(1).Select(p => p.DefaultValue));
+			field.SetValue(transition, shape.Invoke(null, arguments.ToArray()));
+		}
 	}
 
 	/// <summary>

@@ -24,9 +24,6 @@ public class AnimationJuiceTests
 		return a;
 	}
 
-	/// <summary>The scene's Transition, holding the curve presets set in its inspector.</summary>
-	static Transition TransitionSingleton() => Transition.HasInstance ? Transition.I : new GameObject("Transition").AddComponent<Transition>();
-
 	[Fact]
 	public void TransitionInMovesAPanelFromStartToEndOverFramesAndCallsBackOnce()
 	{
@@ -183,7 +180,6 @@ public class AnimationJuiceTests
 		Assert.False(looper.IsPlaying());
 		Assert.Equal(Vector3.one, looper.transform.localScale);
 
-		TransitionSingleton().EaseOut.setEaseOut();
 		float value = -1;
 		Transition.Animate(10f, 20f, Transition.AnimationType.EaseOut, 0.3f, v => value = v);
 		Assert.Equal(10f, value);
@@ -212,7 +208,6 @@ public class AnimationJuiceTests
 		World.Frames(8);
 		Assert.InRange(o.transform.localScale.x, 0.05f, 0.45f); // eased in, behind the linear 0.47
 
-		TransitionSingleton().EaseIn.setEaseIn();
 		Transition.GetAnimationCurveCopy(Transition.AnimationType.EaseIn).setConstant(5);
 		Assert.Equal(1f, Transition.I.EaseIn.Evaluate(1f));
 	}

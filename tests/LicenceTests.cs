@@ -37,7 +37,7 @@ public class LicenceTests
 	}
 
 	[Fact]
-	public void AnUnreachableServerTakesTheFailurePath()
+	public void TheStandInServerRefusesACheckAndADeactivation()
 	{
 		var manager = Manager();
 		var recorder = new Recorder();
@@ -46,15 +46,19 @@ public class LicenceTests
 		{
 			World.Console("online 1");
 			string log = RunLicenceCheck(manager);
+			Assert.Contains(manager.apiUrl + "licence/validate", log);
+			Assert.Contains("licence.invalid", log);
 			Assert.Contains("Licence validation failed", log);
+			lock (World.LicenceServerLog) Assert.Contains("POST /licence/validate -> 403 licence.invalid", World.LicenceServerLog);
 			Assert.False(manager.IsOnline());
 			Assert.False(manager.licence.IsValid());
 			Assert.False(LicenceManager.IsAccessGranted() || ScenarioSelectorUI.I.licenceActive.Value);
 			Assert.Equal(new[] { "loaded", "failed" }, recorder.calls);
 
-			// A deactivation the server never answers keeps the key.
+			// A refused deactivation keeps the key.
 			manager.DeactivateLicence();
 			Assert.True(World.FramesUntil(() => !manager.IsConnecting(), 20));
+			lock (World.LicenceServerLog) Assert.Contains("POST /licence/revoke -> 403 licence.notFound", World.LicenceServerLog);
 			Assert.Equal(new[] { "loaded", "failed", "failed" }, recorder.calls);
 			Assert.NotEmpty(manager.licence.encodedKey);
 		}

@@ -49,6 +49,8 @@ public class NavigationTests
 		GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
 		World.Frames(2);
 		Assert.True(GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition) && GameClock.I.IsPaused);
+		Assert.True(World.FramesUntil(() => !GameClock.I.IsPaused));
+		Assert.False(GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition));
 
 		World.Console("timescale 20");
 		Assert.True(World.FramesUntil(() => GameSimulation.I.RoundEnded, 30f));
@@ -66,7 +68,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void TheTutorialWithOneDifficultyStartsWithItTheNextFrame()
+	public void TheTutorialStartsWithItsOneDifficultyAndItsStoriesLeadThePlayerWithTheClockHeld()
 	{
 		AtTheMenu();
 
@@ -78,6 +80,24 @@ public class NavigationTests
 		Assert.Equal("Oefenproject", GameState.I.Scenario.name);
 		Assert.Equal("Uitleg", GameState.I.Difficulty.name);
 		Assert.Empty(Difficulty.buttonParent.GetComponentsInChildren<DifficultyButton>());
+
+		// No investment shop; the intro story holds the clock, with the e-mail and phone buttons off
+		var tutorial = MBTutorial.I;
+		Assert.False(GTNavigation.I.IsOverlayOpened(InvestmentShop.I.shopOverlay));
+		Assert.True(GTStory.I.IsActiveStoryScript(tutorial.intro1) && GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition));
+		Assert.True(GameClock.I.IsPaused && !ToolsUI.I.emailButton.interactable && !ToolsUI.I.phoneButton.interactable);
+		Assert.True(World.FramesUntil(() => tutorial.intro1.IsTriggeredBefore()));
+		World.Frames(30);
+		Assert.True(GameClock.I.IsPaused);
+
+		// Opening the contract shop tells of it; choosing the walls' leverancier goes on
+		ScheduleUI.I.GetContractRow(BuildingMaterial.PrefabWanden, ContractType.Leverancier).OpenContractShop();
+		World.Frames(2);
+		Assert.True(GTStory.I.IsActiveStoryScript(tutorial.contracten1));
+		Assert.True(World.FramesUntil(() => tutorial.contracten1.IsTriggeredBefore()));
+		ContractShop.I.GetFirstEntry().GetChooseButton().onClick.Invoke();
+		World.Frames(30);
+		Assert.True(GTStory.I.IsActiveStoryScript(tutorial.contracten2) && GameClock.I.IsPaused);
 		AtTheMenu();
 	}
 

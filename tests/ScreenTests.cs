@@ -43,6 +43,7 @@ public class ScreenTests
 
 		// The shop lists the leveranciers for walls, least reliable first; choosing confirms and closes it
 		row.OpenContractShop();
+		World.Frames(1);
 		Assert.True(World.Overlay("ContractShop").IsOpen());
 		var first = ContractShop.I.GetFirstEntry();
 		Assert.Equal("Prefab Zuid", Field<TMP_Text>(first, "contractName").text);

@@ -23,12 +23,32 @@ public static class World
 			{
 				Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
 				Application.logMessageReceived += (condition, stackTrace, type) => { lock (Log) Log.Add(type + ": " + condition); };
-				// Nothing listens on this port: the licence check takes its failure path.
-				root = Program.BuildWorld("http://127.0.0.1:9/");
+				root = Program.BuildWorld(StartLicenceServer());
 				Frames(3);
 			}
 			return root;
 		}
+	}
+
+	/// <summary>Lines the stand-in licence server printed (the requests it answered).</summary>
+	public static readonly List<string> LicenceServerLog = new List<string>();
+
+	// The stand-in licence server on a free port of this machine, as the README starts it; ended with the process.
+	static string StartLicenceServer([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		string project = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(file)), "stubs", "LicenceServer");
+		var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", $"run --project \"{project}\" -- {port}")
+			{ RedirectStandardOutput = true, UseShellExecute = false });
+		var listening = new System.Threading.ManualResetEventSlim();
+		server.OutputDataReceived += (sender, line) => { lock (LicenceServerLog) LicenceServerLog.Add(line.Data); if (line.Data?.Contains("listening") == true) listening.Set(); };
+		server.BeginOutputReadLine();
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Kill(true);
+		Xunit.Assert.True(listening.Wait(TimeSpan.FromMinutes(2)));
+		return $"http://127.0.0.1:{port}/";
 	}
 
 	public static void Frames(int count, float deltaTime = Program.FrameTime)
