@@ -230,7 +230,7 @@ public static class Program
 	/// </summary>
 	static void BuildGameScreen(GameObject root)
 	{
-		var t = Make<RectTransform>("Game Screen", root.transform);
+		var t = Make<Canvas>("Game Screen", root.transform).transform;
 		var shopCanvas = Overlay(t, "ContractShop");
 		var cardCanvas = Overlay(t, "ContractCardViewer");
 		var phoneCanvas = Overlay(t, "Phone");
@@ -411,6 +411,15 @@ public static class Program
 			script.storyPieces = new List<GTStoryPieceDefinition>();
 			field.SetValue(tutorial, scripts[field.Name] = script);
 		}
+		// The tutorial's stories follow each other as declared, each after the one before it; a Fail story, told
+		// again at each failure, is passed over.
+		GTStoryScriptDefinition previous = null;
+		foreach (var script in scripts.Values.TakeWhile(s => s != tutorial.leveranciersHandleTransport))
+		{
+			script.prerequisiteScript = previous;
+			if (script.name.EndsWith("Fail")) script.triggerOnlyOnce = false;
+			else previous = script;
+		}
 		foreach (var field in fields.Where(f => f.FieldType == typeof(GTStoryPieceDefinition)))
 		{
 			var piece = Asset<GTStoryPieceDefinition>(field.Name);
@@ -427,6 +436,11 @@ public static class Program
 		}
 		tutorial.leveranciersHandleTransport.storyPieces.Add(tutorial.deadlineStoryPiece);
 		tutorial.manualTransport.storyPieces.Add(tutorial.deadlineStoryPiece);
+		// The last piece of a script points at the button the player presses next: a blank placeholder here
+		tutorial.gameObject.AddComponent<Canvas>();
+		foreach (var script in scripts.Values.Where(s => s.storyPieces.Count == 0)) script.storyPieces.Add(Asset<GTStoryPieceDefinition>(script.name + "_1"));
+		foreach (var last in scripts.Values.Select(s => s.storyPieces.Last()))
+			last.context = Make<Button>(last.name + " Context", tutorial.transform).gameObject;
 
 		tutorial.gameScreen = root.GetComponentInChildren<ScenarioStarter>(true).GetComponent<GTScreenCanvas>().definition;
 		var overlays = root.GetComponentsInChildren<GTOverlayCanvas>(true).ToDictionary(c => c.definition.name, c => c.definition);
