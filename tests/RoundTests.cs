@@ -214,12 +214,7 @@ public class RoundTests
 		Assert.True(World.FramesUntil(() => (int)GameClock.I.Date == 0 && GameClock.I.IsMiddayAnnounced));
 		var prediction = GameState.I.Prediction.GetDayPrediction(new Date(0));
 		Assert.Equal(3, prediction.GetTransportResult(PW).errorStorageFull);
-		var helper = new GameObject("Storage helper").AddComponent<StorageHelperEntry>();
-		helper.countText = helper.gameObject.AddComponent<TextMeshProUGUI>();
-		helper.tooltipArea = helper.gameObject.AddComponent<GTTooltipArea>();
-		helper.errorIcon = new GameObject("error");
-		helper.unsureIcon = new GameObject("unsure");
-		helper.UpdateHelper(prediction);
+		var helper = ScheduleUI.I.scheduleMiddle.storageHelperRow.GetStorageHelperEntry(new Date(0));
 		Assert.Equal("-2", helper.countText.text);
 		Assert.True(helper.errorIcon.activeSelf);
 

@@ -17,7 +17,6 @@ public class ScenarioLoadingTests
 	static string Load(string fileName)
 	{
 		World.Frames(1);
-		ShowPopupTexts();
 		ClosePopups();
 		if (ScenarioImporter.I.LoadedScenarioCollectionFileName == fileName)
 			Load(fileName == "TestScenario.json" ? "TutorialScenario.json" : "TestScenario.json");
@@ -36,19 +35,6 @@ public class ScenarioLoadingTests
 		change(json);
 		File.WriteAllText(Path.Combine(Application.streamingAssetsPath, name), json.ToString());
 		return name;
-	}
-
-	// The popup window of the scene shows no texts until it has a title and a text prefab, as the scene's would.
-	static void ShowPopupTexts()
-	{
-		var form = World.Root.GetComponentInChildren<GTPopup>().popupWindowPrefab.form;
-		if (form.plainTextPrefab != null) return;
-		var title = new GameObject("Title", typeof(RectTransform));
-		title.transform.SetParent(form.transform);
-		form.titleText = title.AddComponent<TextMeshProUGUI>();
-		var text = new GameObject("Text", typeof(RectTransform));
-		StandInEngine.MarkAsPrefab(text);
-		form.plainTextPrefab = text.AddComponent<TextMeshProUGUI>();
 	}
 
 	static string[] PopupTexts() => World.Root.GetComponentsInChildren<GTPopupWindow>()

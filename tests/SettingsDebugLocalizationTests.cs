@@ -8,19 +8,6 @@ using Xunit;
 
 public class SettingsDebugLocalizationTests
 {
-	// The texts a scene gives a component: one asset per empty LocalizedText field, its value its name.
-	static T WithTexts<T>(T component) where T : Component
-	{
-		foreach (var field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
-			if (field.FieldType == typeof(LocalizedText) && field.GetValue(component) == null)
-			{
-				var text = ScriptableObject.CreateInstance<LocalizedText>();
-				text.name = field.Name;
-				field.SetValue(component, text);
-			}
-		return component;
-	}
-
 	static T Asset<T>(string name) where T : ScriptableObject
 	{
 		var asset = ScriptableObject.CreateInstance<T>();
