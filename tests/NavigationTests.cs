@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using GameToolkit.Localization;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -45,7 +42,7 @@ public class NavigationTests
 
 		// The investment shop opens with the round and holds the clock; the start story follows it
 		Assert.True(GTNavigation.I.IsOverlayOpened(InvestmentShop.I.shopOverlay) && GameClock.I.IsPaused);
-		while (GTPopup.IsPopupActive()) Escape.Execute();
+		World.ClosePopups();
 		GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
 		World.Frames(2);
 		Assert.True(GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition) && GameClock.I.IsPaused);

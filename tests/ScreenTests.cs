@@ -1,10 +1,6 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using GameToolkit.Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -79,12 +79,18 @@ public static class World
 
 	public static GTScreenDefinition BasicUIScreen => Find<ScenarioStarter>().GetComponent<GTScreenCanvas>().definition;
 
+	/// <summary>Escape closes the open popups, top first, as a player would.</summary>
+	public static void ClosePopups()
+	{
+		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) GTCommands.I.GetEscapeCommand().Execute();
+	}
+
 	/// <summary>Back on the scenario selector screen (a story shown read to its end), no popup or menu overlay open.</summary>
 	public static GTScreenDefinition AtTheMenu()
 	{
 		_ = Root;
 		Xunit.Assert.True(FramesUntil(() => !GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition)));
-		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) GTCommands.I.GetEscapeCommand().Execute();
+		ClosePopups();
 		var selector = GTNavigation.I.startScreen;
 		if (!GTNavigation.I.IsCurrentScreen(selector)) GTNavigation.I.NavigateToScreen(selector, NavigationTriggerCause.FLOW);
 		GTNavigation.I.CloseOverlay(ScenarioSelectorUI.I.difficultySelectorOverlay, false);
@@ -111,7 +117,7 @@ public static class World
 		Xunit.Assert.True(FramesUntil(() => GTNavigation.I.IsCurrentScreen(BasicUIScreen)));
 		ScenarioSelectorUI.I.licenceActive.Value = false;
 		Frames(2);
-		for (int i = 0; i < 10 && GTPopup.IsPopupActive(); i++) GTCommands.I.GetEscapeCommand().Execute();
+		ClosePopups();
 		inTheShop?.Invoke();
 		if (GTNavigation.I.IsOverlayOpened(InvestmentShop.I.shopOverlay)) GTNavigation.I.CloseOverlay(InvestmentShop.I.shopOverlay, false);
 		bool tutorial = file == ScenarioSelectorUI.I.tutorialPath;
