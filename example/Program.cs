@@ -125,8 +125,8 @@ public static class Program
 
 	/// <summary>
 	/// The menu: the scenario selector (the navigation's start screen) with the language switch, the difficulty
-	/// overlay, the loading screen, the BasicUI screen whose opening starts the chosen round (only with an active
-	/// licence), the round stats overlay and the story overlay.
+	/// overlay, the licence info overlay, the loading screen, the BasicUI screen whose opening starts the chosen round
+	/// (only with an active licence), the round stats overlay and the story overlay.
 	/// </summary>
 	static void BuildMenu(GameObject root)
 	{
@@ -162,6 +162,12 @@ public static class Program
 		difficulty.difficultyVariable = starter.difficultyVariable;
 		difficultyCanvas.onOpen.AddListener(difficulty.OnOpens);
 		menuScreen.allowedOverlays.Add(difficulty.difficultyOverlay);
+
+		// The licence info screen, opened by the menu's licence button.
+		var licenceCanvas = Child<GTOverlayCanvas>(root, "LicenceInfo Overlay");
+		licenceCanvas.definition = selector.licenceInfoOverlay;
+		licenceCanvas.definition.opensAutomatically = false;
+		menuScreen.allowedOverlays.Add(licenceCanvas.definition);
 
 		// The language switch: one option per language, each named in its own language.
 		var english = new Language("English", "en");

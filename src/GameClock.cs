@@ -248,6 +248,7 @@ public class GameClock : GTSingletonBehaviour<GameClock> {
 		if (workloadRequests <= 0) return;
 
 		workloadRequests -= 1;
+		if (InStartupWeeks()) return;
 		if (workloadRequests <= 0) {
 			TimeScale = 1f;
 		}

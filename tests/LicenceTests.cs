@@ -39,6 +39,15 @@ public class LicenceTests
 	[Fact]
 	public void TheStandInServerRefusesACheckAndADeactivation()
 	{
+		// The licence screen opens from the menu; escape closes it.
+		World.AtTheMenu();
+		ScenarioSelectorUI.I.OnOpenLicenceOverlayClicked();
+		World.Frames(2);
+		Assert.True(GTNavigation.I.IsOverlayOpened(ScenarioSelectorUI.I.licenceInfoOverlay));
+		GTCommands.I.GetEscapeCommand().Execute();
+		World.Frames(2);
+		Assert.False(GTNavigation.I.IsOverlayOpened(ScenarioSelectorUI.I.licenceInfoOverlay));
+
 		var manager = Manager();
 		var recorder = new Recorder();
 		LicenceManager.AddListener(recorder);

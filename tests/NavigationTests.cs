@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -95,7 +96,54 @@ public class NavigationTests
 		ContractShop.I.GetFirstEntry().GetChooseButton().onClick.Invoke();
 		World.Frames(30);
 		Assert.True(GTStory.I.IsActiveStoryScript(tutorial.contracten2) && GameClock.I.IsPaused);
+		Read();
+
+		// The other leveranciers: wanden1; the walls' deliveries planned as the stories ask: wanden2 to wanden6, isolatie1
+		foreach (var material in new[] { BuildingMaterial.Isolatie, BuildingMaterial.Gevelstenen })
+		{
+			ScheduleUI.I.GetContractRow(material, ContractType.Leverancier).OpenContractShop();
+			World.Frames(2);
+			ContractShop.I.GetFirstEntry().GetChooseButton().onClick.Invoke();
+			Read();
+		}
+		Assert.True(tutorial.wanden1.IsTriggeredBefore());
+		Plan(BuildingMaterial.PrefabWanden, (new Date(0, Weekday.Monday), 5), (new Date(0, Weekday.Wednesday), 5), (new Date(0, Weekday.Friday), 5));
+		Assert.True(new[] { tutorial.wanden2, tutorial.wanden3, tutorial.wanden4, tutorial.wanden5, tutorial.wanden6, tutorial.isolatie1 }.All(s => s.IsTriggeredBefore()));
+
+		// Insulation that leaves the building unfinished is refused; the full plan goes on to the facade
+		Plan(BuildingMaterial.Isolatie, (new Date(0, Weekday.Tuesday), 5));
+		Assert.True(tutorial.isolatieFail.IsTriggeredBefore() && !tutorial.gevelstenen1.IsTriggeredBefore());
+		Plan(BuildingMaterial.Isolatie, (new Date(0, Weekday.Thursday), 5), (new Date(1, Weekday.Monday), 1), (new Date(1, Weekday.Tuesday), 4));
+		Assert.True(tutorial.gevelstenen1.IsTriggeredBefore() && GameClock.I.IsPaused);
+		World.EndRound();
 		AtTheMenu();
+	}
+
+	// Reads the stories told meanwhile to their end.
+	static void Read()
+	{
+		World.Frames(2);
+		Assert.True(World.FramesUntil(() => !GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition)));
+	}
+
+	// Plans a leverancier as the player does: scheduling its row, + on each day up to the amount, done.
+	static void Plan(BuildingMaterial material, params (Date date, int amount)[] plan)
+	{
+		var row = ScheduleUI.I.GetContractRow(material, ContractType.Leverancier);
+		row.StartScheduling();
+		Assert.True(World.FramesUntil(() => plan.All(p => row.ContractState.IsCapacityRevealed(p.date))));
+		Read();
+		foreach (var (date, amount) in plan)
+		{
+			var entry = ScheduleUI.I.GetContractRowMiddle(material, ContractType.Leverancier).GetContractRowEntry(date);
+			for (int pressed = row.ContractState.GetScheduleAt(date); pressed < amount; pressed++)
+			{
+				entry.IncreaseScheduled();
+				Read();
+			}
+		}
+		row.StopScheduling();
+		Read();
 	}
 
 	[Fact]

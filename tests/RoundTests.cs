@@ -125,6 +125,13 @@ public class RoundTests
 		World.Frames(1);
 		Assert.True(GameClock.I.DayProgress > progress);
 
+		// The contract shop opened and closed in the startup weeks leaves their speed.
+		ScheduleUI.I.GetContractRow(PW, ContractType.Leverancier).OpenContractShop();
+		World.Frames(2);
+		GTNavigation.I.CloseOverlay(World.Overlay("ContractShop").definition, false);
+		World.Frames(2);
+		Assert.Equal(GameState.I.Scenario.startupWeeksTimeScale, GameClock.I.TimeScale);
+
 		// Workload asked for in the startup weeks slows the clock from the execution phase on.
 		GameInput.I.StartWorkload();
 		Assert.Equal(GameState.I.Scenario.startupWeeksTimeScale, GameClock.I.TimeScale);
@@ -163,12 +170,12 @@ public class RoundTests
 		GameInput.I.ConfirmContract(GameInput.I.OpenContractShop(ContractType.Leverancier, PW).Last());
 		GameInput.I.CloseContractShop();
 		GameInput.I.ChangeSchedule(GameState.I.GetContractState(ContractType.Leverancier, PW), new Date(12), 1);
-		for (int i = 0; i < 40 && !GameSimulation.I.RoundEnded; i++) World.Console("nextday");
-		Assert.True(GameSimulation.I.RoundEnded);
+		World.EndRound();
 
-		// 10 build days after 20.
+		// 15 build days after 20.
 		Start("TutorialScenario.json", "Uitleg");
 		World.Frames(30);
+		World.EndRound();
 		lock (World.Log) Assert.DoesNotContain(World.Log.Skip(before), l => l.StartsWith("Error") || l.StartsWith("Exception"));
 	}
 

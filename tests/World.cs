@@ -53,6 +53,7 @@ public static class World
 
 	public static void Frames(int count, float deltaTime = Program.FrameTime)
 	{
+		_ = Root;
 		for (int i = 0; i < count; i++) StandInEngine.RunFrame(deltaTime);
 	}
 
@@ -123,6 +124,16 @@ public static class World
 		bool tutorial = file == ScenarioSelectorUI.I.tutorialPath;
 		Xunit.Assert.True(FramesUntil(() => tutorial ? !GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition) : !GameClock.I.IsPaused));
 		Frames(2);
+	}
+
+	/// <summary>
+	/// Ends the running round day by day, as the console's next-day jump does: a round's forecast follows the game's
+	/// events until its round ends, so a longer round left running meets the schedule of the next, shorter one.
+	/// </summary>
+	public static void EndRound()
+	{
+		for (int day = 0; day < 40 && !GameSimulation.I.RoundEnded; day++) Console("nextday");
+		Xunit.Assert.True(GameSimulation.I.RoundEnded);
 	}
 
 	public static string Console(string line)
