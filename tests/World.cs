@@ -89,7 +89,11 @@ public static class World
 	/// <summary>Back on the scenario selector screen (a story shown read to its end), no popup or menu overlay open.</summary>
 	public static GTScreenDefinition AtTheMenu()
 	{
+		// A round a test leaves running (a player leaves only an ended one) is paused, so it tells no story on the menu,
+		// where none is shown; a story it triggered last is shown at the end of the next frame and read.
 		_ = Root;
+		Console("pause");
+		Frames(1);
 		Xunit.Assert.True(FramesUntil(() => !GTNavigation.I.IsOverlayOpened(GTStory.I.storyOverlayDefinition)));
 		ClosePopups();
 		var selector = GTNavigation.I.startScreen;
