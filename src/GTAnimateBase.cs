@@ -258,13 +258,15 @@ public abstract class GTAnimateBase<T>: GTAnimateManaged, IScalableTime, IDelaya
 
 	/// <summary>
 	/// While an animation runs in play mode, only the latest value is kept for the render callback;
-	/// otherwise it is applied at once.
+	/// otherwise it is applied at once and kept too, so a callback still pending from a stopped
+	/// animation applies it rather than a stale value.
 	/// </summary>
 	private void QueueValue(T queueValue) {
 		if(UsePlayMode) {
 			if(animationRunning) {
 				_queueValue = queueValue;
 			} else {
+				_queueValue = queueValue;
 				ApplyValue(queueValue);
 			}
 		} else {
@@ -288,9 +290,9 @@ public abstract class GTAnimateBase<T>: GTAnimateManaged, IScalableTime, IDelaya
 		triggeredTriggers.Clear();
 		currentAnimationCurve = animationCurve;
 
-		// Example: repeat 2 without loop gives 3 plays.
+		// Example: repeat 2 without loop gives 3 plays; a loop plays on whatever the repeat.
 		int plays = loop ? int.MaxValue : 1;
-		if(repeat > 0) plays += repeat;
+		if(repeat > 0 && !loop) plays += repeat;
 
 		QueueValue(DetermineValue(currentAnimationCurve, 0));
 
@@ -403,7 +405,7 @@ public abstract class GTAnimateBase<T>: GTAnimateManaged, IScalableTime, IDelaya
 
 	private double GetTime() {
 		if(GTEditorCoroutines.IsRegularCorouteAvailable) return Time.time;
-		else return 0;
+		else return Time.realtimeSinceStartup;
 	}
 
 	private void InitializeDeltaTime() {

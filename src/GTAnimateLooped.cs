@@ -91,7 +91,7 @@ public class GTAnimateLooped : MonoBehaviour {
 	}
 
 	public void ResetStartPosition() {
-		positionStart = (Vector2) transform.localPosition;
+		positionStart = ( rectTransform != null ? rectTransform.anchoredPosition : (Vector2) transform.localPosition );
 	}
 
 	public void ResetStartRotation() {

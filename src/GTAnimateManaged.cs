@@ -121,12 +121,14 @@ public abstract class GTAnimateManaged : GTAnimateFiltered
 					break;
 				}
 				else if (advancedSettings.commandReading == AdvancedAnimationSettings.CommandReading.CountSameCommandCallsAndContinueOnlyWhenNewValidCommandsMatchCount) {
+					if (currentCommandCallCount > 0 && request.command != currentCommandStacking) { currentCommandCallCount--; } // Each other command takes back one counted call.
 					if (currentCommandCallCount == 0) { // Case for new commands.
 						currentCommandStacking = request.command;
 						currentCommandCallCount++;
 						this.ExecuteRequest(request);
 						continue;
 					}
+					if (request.command == currentCommandStacking) { currentCommandCallCount++; } // Case for the same command again.
 				}
 			} else {
 				if (advancedSettings.debugLogging) { Debug.Log($"@FRAME {Time.frameCount}: Skipped request as it was not allowed: {request}"); }

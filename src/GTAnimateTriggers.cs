@@ -128,7 +128,6 @@ public class GTAnimateTriggers : GTAnimateManaged, IScalableTime, IDelayable, IS
 			time = OnAnimationTimeChange(time, GetDeltaTime());
 		}
 		OnAnimationTimeChange(duration, 0);
-		onAnimationEnd.Invoke();
 
 		StopAnimationCoroutine(animationWasFullyCompleted:true);
 	}
@@ -183,7 +182,7 @@ public class GTAnimateTriggers : GTAnimateManaged, IScalableTime, IDelayable, IS
 		if (GTEditorCoroutines.IsRegularCorouteAvailable) {
 			return Time.time;
 		}
-		return 0;
+		return Time.realtimeSinceStartup;
 	}
 
 	void InitializeDeltaTime() {

@@ -68,8 +68,8 @@ public static class GTAnimationCurveExtension {
         while (v.keys.Length > 0) { v.RemoveKey(0); }
         Keyframe kStart = new Keyframe(0f * duration, start, Mathf.Infinity, Mathf.Infinity);
         // Infinite tangents hold each key's value until the next key, so the value jumps from
-        // start to end at stepPercent * duration. A stepPercent of 0 or 1 lands on an existing key
-        // time, and AddKey drops that key.
+        // start to end at stepPercent * duration. The step key goes in first: a stepPercent of 0
+        // or 1 lands on the start or end key's time, and AddKey drops that key, not the step.
         Keyframe kMid = new Keyframe(stepPercent * duration, end, Mathf.Infinity, Mathf.Infinity);
         Keyframe kEnd = new Keyframe(1f * duration, end, Mathf.Infinity, Mathf.Infinity);
 
@@ -77,8 +77,8 @@ public static class GTAnimationCurveExtension {
         kMid.tangentMode = 31;
         kEnd.tangentMode = 31;
 
-        v.AddKey(kStart);
         v.AddKey(kMid);
+        v.AddKey(kStart);
         v.AddKey(kEnd);
 
         return v;

@@ -67,7 +67,8 @@ public class GTScrollRectExtension : MonoBehaviour
         float startTime = Time.time;
         float endTime = startTime + totalTime;
         float startPos = _scrollRect.horizontalNormalizedPosition;
-        // A zero or negative time skips the loop, so nothing moves and nothing divides by zero.
+        // A zero or negative time skips the loop and goes straight to the target, so nothing divides
+        // by zero.
         while (Time.time < endTime)
         {
             // Curve input runs from 0 toward 1; 0.25s into a 0.5s scroll evaluates at 0.5.
@@ -75,6 +76,7 @@ public class GTScrollRectExtension : MonoBehaviour
             _scrollRect.horizontalNormalizedPosition = Mathf.Lerp(startPos, target, lerp);
             yield return null;
         }
+        _scrollRect.horizontalNormalizedPosition = target;
     }
     
     public void SetVerticalTarget(float target, float time)
@@ -98,6 +100,7 @@ public class GTScrollRectExtension : MonoBehaviour
             _scrollRect.verticalNormalizedPosition = Mathf.Lerp(startPos, target, lerp);
             yield return null;
         }
+        _scrollRect.verticalNormalizedPosition = target;
     }
 
     public ScrollRect GetScrollRect()

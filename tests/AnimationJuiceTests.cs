@@ -52,6 +52,20 @@ public class AnimationJuiceTests
 		panel.PlayTransitionIn().AddOnFullyCompletedListener(() => second++);
 		World.Frames(20);
 		Assert.Equal((1, 1), (first, second));
+
+		// Counted commands: a second play is counted, and a stop is served once as many stops as plays came.
+		var tweens = panel.GetComponents<GTAnimateManaged>();
+		foreach (var tween in tweens) tween.advancedSettings.commandReading = AdvancedAnimationSettings.CommandReading.CountSameCommandCallsAndContinueOnlyWhenNewValidCommandsMatchCount;
+		panel.PlayTransitionIn();
+		World.Frames(1);
+		panel.PlayTransitionIn();
+		World.Frames(1);
+		panel.StopTransitionIn();
+		World.Frames(1);
+		Assert.Equal(AnimationState.Playing, tweens[0].State);
+		panel.StopTransitionIn();
+		World.Frames(1);
+		Assert.Equal(AnimationState.Stopped, tweens[0].State);
 	}
 
 	[Fact]
@@ -85,6 +99,14 @@ public class AnimationJuiceTests
 		Assert.Equal(1f, image.color.a);
 		Assert.Equal(AnimationState.Stopped, inTween.State);
 
+		// Stopped while it plays, a transition-in rests at its end, not at the value it showed last.
+		o.PlayTransitionIn();
+		World.Frames(2);
+		Assert.InRange(image.color.a, 0.1f, 0.9f);
+		o.StopTransitionIn();
+		World.Frames(1);
+		Assert.Equal(1f, image.color.a);
+
 		// Nothing takes a transition: the object is shown or hidden, and the request completes at once.
 		var plain = NewObject("Plain", false);
 		int completed = 0;
@@ -113,6 +135,7 @@ public class AnimationJuiceTests
 		triggers.onAnimationStart.AddListener(() => started++);
 		o.SetActive(true);
 		padding.onAnimationEnd.AddListener(() => ended++);
+		triggers.onAnimationEnd.AddListener(() => ended++);
 
 		int done = 0;
 		o.PlayAnimations().AddOnFullyCompletedListener(() => done++);
@@ -127,7 +150,16 @@ public class AnimationJuiceTests
 		Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { layout.padding.left, layout.padding.top, layout.padding.right, layout.padding.bottom });
 		Assert.Equal(1, fired);
 		Assert.Equal(1, done);
+		Assert.Equal(2, ended); // the tween and the triggers end once each
 		Assert.Equal(AnimationState.PausedAtEnd, triggers.State);
+
+		// A loop plays on, whatever its repeat count.
+		padding.loop = true;
+		padding.PlayAnimation();
+		World.Frames(30);
+		Assert.Equal(AnimationState.Playing, padding.State);
+		padding.StopAnimation();
+		World.Frames(1);
 	}
 
 	[Fact]
@@ -180,6 +212,20 @@ public class AnimationJuiceTests
 		Assert.False(looper.IsPlaying());
 		Assert.Equal(Vector3.one, looper.transform.localScale);
 
+		// A looped move told to start where its element now stands returns there when disabled.
+		var moved = NewObject("Moved");
+		moved.transform.SetParent(NewObject("Moved parent").transform);
+		var looped = moved.AddComponent<GTAnimateLooped>();
+		looped.usePosition = true;
+		looped.positionCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		var rect = (RectTransform)moved.transform;
+		rect.anchorMin = rect.anchorMax = Vector2.zero;
+		rect.anchoredPosition = new Vector2(5, 5);
+		looped.ResetStartPosition();
+		World.Frames(3);
+		looped.enabled = false;
+		Assert.Equal(new Vector2(5, 5), rect.anchoredPosition);
+
 		float value = -1;
 		Transition.Animate(10f, 20f, Transition.AnimationType.EaseOut, 0.3f, v => value = v);
 		Assert.Equal(10f, value);
@@ -187,6 +233,16 @@ public class AnimationJuiceTests
 		Assert.InRange(value, 16f, 19.5f); // past the linear 15.6: the ease-out starts fast
 		World.Frames(6);
 		Assert.Equal(20f, value);
+
+		// A smooth scroll follows its curve and ends on its target.
+		var scroll = NewObject("Scroll").AddComponent<ScrollRect>();
+		var smooth = scroll.gameObject.AddComponent<GTScrollRectExtension>();
+		smooth.SetHorizontalTarget(1f, 0.25f, AnimationCurve.Linear(0, 0, 1, 1));
+		smooth.SetVerticalTarget(0f, 0.25f, AnimationCurve.Linear(0, 0, 1, 1));
+		World.Frames(4);
+		Assert.InRange(scroll.horizontalNormalizedPosition, 0.3f, 0.7f);
+		World.Frames(6);
+		Assert.Equal(new[] { 1f, 0f }, new[] { scroll.horizontalNormalizedPosition, scroll.verticalNormalizedPosition });
 	}
 
 	[Fact]
