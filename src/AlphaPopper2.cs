@@ -68,7 +68,7 @@ public class AlphaPopper2 : BasePopper
 
     private void Awake()
     {
-        if (skipFirst)
+        if (skipFirst && onAwake)
         {
             if (debug) Debug.Log("MovementPopper2.Awake(); Skipping first");
             skipFirst = false;
@@ -178,7 +178,7 @@ public class AlphaPopper2 : BasePopper
         float d = fwDelay;
 
         if (fwInvertChildDelay)
-            d += (transform.parent.childCount - transform.GetSiblingIndex()) * fwChildDelay;
+            d += (transform.parent != null ? transform.parent.childCount - 1 - transform.GetSiblingIndex() : 0) * fwChildDelay;
         else
             d += transform.GetSiblingIndex() * fwChildDelay;
 
@@ -205,7 +205,7 @@ public class AlphaPopper2 : BasePopper
         float d = rvDelay;
 
         if (rvInvertChildDelay)
-            d += (transform.parent.childCount - transform.GetSiblingIndex()) * rvChildDelay;
+            d += (transform.parent != null ? transform.parent.childCount - 1 - transform.GetSiblingIndex() : 0) * rvChildDelay;
         else
             d += transform.GetSiblingIndex() * rvChildDelay;
 

@@ -70,7 +70,7 @@ public class CursorManager : GTSingletonBehaviour<CursorManager>
             {
                 action = true;
 
-                close = currentObject.GetComponent<CloseArea>() != null;
+                close = currentObject.GetComponentInParent<CloseArea>() != null;
             }
 
             if (!action)

@@ -23,7 +23,7 @@ public class Follow : MonoBehaviour
         if (toFollow == null)
             return;
 
-        Vector3 newPosition = toFollow.position + transform.parent.TransformVector(offset);
+        Vector3 newPosition = toFollow.position + (transform.parent != null ? transform.parent.TransformVector(offset) : offset);
 
         if (!followX)
             newPosition.x = transform.position.x;

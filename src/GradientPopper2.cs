@@ -60,7 +60,7 @@ public class GradientPopper2 : BasePopper
 
 	void Awake()
 	{
-		if(skipFirst)
+		if(skipFirst && onAwake)
 		{
 			if(debug)
 			{

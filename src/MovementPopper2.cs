@@ -90,6 +90,7 @@ public class MovementPopper2 : BasePopper
 		AnimationCurve _curve = rvCurve;
 		float _delay = rvDelay;
 		float _childDelay = rvChildDelay;
+		bool _invertChildDelay = rvInvertChildDelay;
 		Vector3 _start = rvStart;
 		Vector3 _end = rvEnd;
 		float _duration = rvDuration;
@@ -97,6 +98,7 @@ public class MovementPopper2 : BasePopper
 		rvCurve = fwCurve;
 		rvDelay = fwDelay;
 		rvChildDelay = fwChildDelay;
+		rvInvertChildDelay = fwInvertChildDelay;
 		rvStart = fwStart;
 		rvEnd = fwEnd;
 		rvDuration = fwDuration;
@@ -104,6 +106,7 @@ public class MovementPopper2 : BasePopper
 		fwCurve = _curve;
 		fwDelay = _delay;
 		fwChildDelay = _childDelay;
+		fwInvertChildDelay = _invertChildDelay;
 		fwStart = _start;
 		fwEnd = _end;
 		fwDuration = _duration;
@@ -111,7 +114,7 @@ public class MovementPopper2 : BasePopper
 
 	void Awake()
 	{
-		if(skipFirst)
+		if(skipFirst && onAwake)
 		{
 			if(debug)
 			{
@@ -216,7 +219,7 @@ public class MovementPopper2 : BasePopper
 		float startDelayTime = fwDelay;
 		if (fwInvertChildDelay)
 		{
-			startDelayTime += (transform.parent.childCount - transform.GetSiblingIndex()) * fwChildDelay;
+			startDelayTime += (transform.parent != null ? transform.parent.childCount - 1 - transform.GetSiblingIndex() : 0) * fwChildDelay;
 		}
 		else
 		{
@@ -255,7 +258,7 @@ public class MovementPopper2 : BasePopper
 		float startDelayTime = rvDelay;
 		if (rvInvertChildDelay)
 		{
-			startDelayTime += (transform.parent.childCount - transform.GetSiblingIndex()) * rvChildDelay;
+			startDelayTime += (transform.parent != null ? transform.parent.childCount - 1 - transform.GetSiblingIndex() : 0) * rvChildDelay;
 		}
 		else
 		{

@@ -16,8 +16,10 @@ public static class ObjectPool<T>
         if(filler != null)
         {
             filler(FILL_RATE);
+            lock(pool) {
             if (pool.Count > 0) 
                 return pool.Pop();
+            }
         }
 
 		return System.Activator.CreateInstance<T>();

@@ -129,7 +129,7 @@ public class PositionXPopper2 : BasePopper {
 
 
     void Awake() {
-        if (skipFirst) {
+        if (skipFirst && onAwake) {
             skipFirst = false;
             return;
         }

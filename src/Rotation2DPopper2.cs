@@ -100,7 +100,7 @@ public class Rotation2DPopper2 : BasePopper {
 
 
     void Awake() {
-        if (skipFirst) {
+        if (skipFirst && onAwake) {
             skipFirst = false;
             return;
         }

@@ -128,7 +128,7 @@ public class RotationPopper2 : BasePopper {
     }
 
     void Awake() {
-        if (skipFirst) {
+        if (skipFirst && onAwake) {
             skipFirst = false;
             return;
         }

@@ -89,7 +89,7 @@ public class SFXPopper : BasePopper {
 
 
     void Awake() {
-        if (skipFirst) {
+        if (skipFirst && onAwake) {
             skipFirst = false;
             return;
         }

@@ -101,7 +101,7 @@ public class Scale3Popper2 : BasePopper {
 
 
     void Awake() {
-        if (skipFirst) {
+        if (skipFirst && onAwake) {
             skipFirst = false;
             return;
         }

@@ -44,7 +44,7 @@ public class ScalePopper2 : BasePopper {
 
 
     void Awake() {
-        if (skipFirst) {
+        if (skipFirst && onAwake) {
             skipFirst = false;
             return;
         }

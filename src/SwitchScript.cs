@@ -359,7 +359,7 @@ public class SwitchScript : MonoBehaviour
     void transitionForward()
     {
         target = 1;
-        time = 0f;
+        time = state * duration;
 
         gameObject.SetActive(true);
 
@@ -373,7 +373,7 @@ public class SwitchScript : MonoBehaviour
     void transitionBackward()
     {
         target = 0;
-        time = 0f;
+        time = (1f - state) * duration;
 
         gameObject.SetActive(true);
 
@@ -396,8 +396,8 @@ public class SwitchScript : MonoBehaviour
     public void TransitionForward()
     {
         if (propagateToChildren) {
-            foreach (SwitchScript script in GetComponentsInChildren<SwitchScript>()) {
-                script.transitionForward();
+            foreach (SwitchScript script in GetComponentsInChildren<SwitchScript>(true)) {
+                if (script != this) script.transitionForward();
             }
         }
 
@@ -408,8 +408,8 @@ public class SwitchScript : MonoBehaviour
     public void TransitionBackward()
     {
         if (propagateToChildren) {
-            foreach (SwitchScript script in GetComponentsInChildren<SwitchScript>()) {
-                script.transitionBackward();
+            foreach (SwitchScript script in GetComponentsInChildren<SwitchScript>(true)) {
+                if (script != this) script.transitionBackward();
             }
         }
 

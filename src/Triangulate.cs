@@ -273,6 +273,7 @@ public class Triangulate
         corners.Add(new Vector2Int(maxPos.x.RoundInt(), maxPos.y.RoundInt()));
         corners.Add(new Vector2Int(maxPos.x.RoundInt(), minPos.y.RoundInt()));
 
+        points = new List<Vector2Int>(points);
         points.Remove(corners[0]);
         points.Remove(corners[1]);
         points.Remove(corners[2]);

@@ -94,7 +94,7 @@ public class VibrationManager : MonoBehaviour
 			if(vibrationJobs[i].time <= Time.time)
 			{
 				Vibrate(vibrationJobs[i]);
-				vibrationJobs.RemoveAt(i);
+				vibrationJobs.RemoveAt(i--);
 			}
 		}
 	}

@@ -166,6 +166,19 @@ public class AnimationJuiceTests
 		World.Frames(10);
 		Assert.Equal(Vector3.one, o.transform.localScale);
 
+		// Skip-first with on-enable alone: the first activation pops nothing, the next one pops.
+		var skipping = NewObject("Skipping popper", false).AddComponent<MovementPopper2>();
+		skipping.fwCurve = AnimationCurve.Linear(0, 0, 1, 1);
+		skipping.fwStart = Vector3.one; skipping.fwEnd = Vector3.one * 2; skipping.fwDuration = 0.1f;
+		skipping.onEnable = skipping.skipFirst = true;
+		skipping.gameObject.SetActive(true);
+		World.Frames(5);
+		Assert.Equal(Vector3.zero, skipping.transform.localPosition);
+		skipping.gameObject.SetActive(false);
+		skipping.gameObject.SetActive(true);
+		World.Frames(5);
+		Assert.Equal(Vector3.one * 2, skipping.transform.localPosition);
+
 		var looper = NewObject("Looper").AddComponent<ScaleLooper>();
 		looper.scaleStart = Vector3.one;
 		looper.scaleEnd = Vector3.one * 3;
@@ -187,6 +200,46 @@ public class AnimationJuiceTests
 		Assert.InRange(value, 16f, 19.5f); // past the linear 15.6: the ease-out starts fast
 		World.Frames(6);
 		Assert.Equal(20f, value);
+	}
+
+	[Fact]
+	public void SwitchesReachEachChildSwitchOnceAndAFollowerWithoutParentFollows()
+	{
+		SwitchScript NewSwitch(GameObject o)
+		{
+			var s = o.AddComponent<SwitchScript>();
+			s.dummyState0 = s.dummyState1 = o;
+			s.positionTransition = new SwitchTransitionSettings();
+			s.rotationTransition = new SwitchTransitionSettings();
+			s.scaleTransition = new SwitchTransitionSettings();
+			s.events = new SwitchScript.TransitionEvents();
+			foreach (var field in typeof(SwitchScript.TransitionEvents).GetFields()) field.SetValue(s.events, new UnityEngine.Events.UnityEvent());
+			return s;
+		}
+		var parent = NewSwitch(NewObject("Switch"));
+		parent.propagateToChildren = true;
+		var childObject = NewObject("Child switch");
+		childObject.transform.SetParent(parent.transform);
+		var child = NewSwitch(childObject);
+		child.activeState0 = false;
+		int starts = 0;
+		parent.events.onTransitionStart.AddListener(() => starts++);
+		parent.TransitionForward();
+		Assert.Equal(1, starts);
+		// The child, made inactive at its state 0, is switched forward with its parent again.
+		parent.TransitionBackward();
+		Assert.False(childObject.activeSelf);
+		parent.TransitionForward();
+		Assert.True(childObject.activeSelf && child.IsForward());
+
+		var target = NewObject("Target");
+		target.transform.position = new Vector3(3, 4, 0);
+		var follower = new GameObject("Follower").AddComponent<Follow>();
+		follower.offset = Vector3.right;
+		follower.toFollow = target.transform;
+		World.Frames(1);
+		Assert.Equal(new Vector3(4, 4, 0), follower.transform.position);
+		Object.Destroy(follower.gameObject);
 	}
 
 	[Fact]
