@@ -26,6 +26,7 @@ public abstract class GTBaseAbstractSingletonBehaviour : SerializedMonoBehaviour
         if (!GTHierarchy.ExistsObjectInScene(this)) return;
         _RememberInstance();
         _Initialize();
+        _Begin();
     }
 
     protected void _RememberInstance()

@@ -83,7 +83,7 @@ public class GTNavigation : GTSingletonBehaviour<GTNavigation>, IGTOnAnyNavigati
         //find all overlay canvases in the loaded scenes
         //some idiot might create multiple overlays using the same definition
         //in that case we need to warn him and ignore all but one of the overlays
-        var groups = GTResources.FindObjectsOfTypeAll<GTOverlayCanvas>().GroupBy(c => c.definition);
+        var groups = GTResources.FindObjectsOfTypeAll<GTOverlayCanvas>().Where(c => GTHierarchy.ExistsObjectInScene(c)).GroupBy(c => c.definition);
         var overlayCanvasesInScenes = groups.Select((IGrouping<GTOverlayDefinition, GTOverlayCanvas> g) => {
             if (g.Count() > 1) {
                 Debug.LogWarning($"Multiple overlays using overlay definition {g.First().definition?.name}. Using the first one of: {string.Join(", ", g.Select((GTOverlayCanvas c) => c.name).ToList())}");

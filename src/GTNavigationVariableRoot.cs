@@ -27,7 +27,7 @@ public abstract class GTNavigationVariableRoot : ScriptableObject
 
 	protected void NotifyOnVariableChanged()
 	{
-		onVariableChange(this);
+		onVariableChange?.Invoke(this);
 	}
 
 	public void Initialize()

@@ -732,7 +732,8 @@ public class GTPopup : GTSingletonBehaviour<GTPopup>, IGTNavigationAllowedChecke
         /// </summary>
         public Setup AddDataVerifier(Func<GTForm.Data, bool> dataVerifier)
         {
-            this.dataVerifier += dataVerifier;
+            Func<GTForm.Data, bool> earlierVerifier = this.dataVerifier;
+            this.dataVerifier = earlierVerifier == null ? dataVerifier : data => earlierVerifier(data) && dataVerifier(data);
             return this;
         }
         
@@ -993,7 +994,9 @@ public class GTPopup : GTSingletonBehaviour<GTPopup>, IGTNavigationAllowedChecke
         private bool OnEscapeCommand(out bool passthrough)
         {
             passthrough = false;
-            return Close();
+            if (!Close()) return false;
+            onClose?.Invoke();
+            return true;
         }
     }
 }

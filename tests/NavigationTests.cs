@@ -166,6 +166,10 @@ public class NavigationTests
 
 		// Not listed as a source of the selector
 		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(selector, NavigationTriggerCause.FLOW));
+		// A variable made after the navigation began, so nobody listens to it, takes its value
+		var late = ScriptableObject.CreateInstance<GTNavigationBoolVariable>();
+		late.Value = true;
+		Assert.True(late.Value);
 
 		var popup = GTPopup.ShowNotificationPopup((GTFormattedLocalizedText)"Wait");
 		Assert.Equal(NavigationCheckValue.BLOCKED, GTNavigation.I.NavigateToScreen(World.BasicUIScreen, NavigationTriggerCause.BUTTON_PRESS));
@@ -180,13 +184,19 @@ public class NavigationTests
 	{
 		AtTheMenu();
 		Assert.True(GTNavigation.I.ShowOverlay(DifficultyOverlay));
-		GTPopup.ShowWarningPopup((GTFormattedLocalizedText)"First");
+		var dismissed = new List<string>();
+		GTPopup.ShowWarningPopup((GTFormattedLocalizedText)"First", () => dismissed.Add("warning"));
 		GTPopup.ShowErrorPopup((GTFormattedLocalizedText)"Second");
+		GTPopup.ShowConfirmPopup((GTFormattedLocalizedText)"Third", () => dismissed.Add("yes"), () => dismissed.Add("no"));
 
+		// Escape dismisses a popup as its close or cancel button does
+		Assert.True(Escape.Execute());
+		Assert.Equal(new[] { "no" }, dismissed);
 		Assert.True(Escape.Execute());
 		Assert.True(GTPopup.IsPopupActive());
 		Assert.True(Escape.Execute());
 		Assert.False(GTPopup.IsPopupActive());
+		Assert.Equal(new[] { "no", "warning" }, dismissed);
 		Assert.True(GTNavigation.I.IsOverlayOpened(DifficultyOverlay));
 
 		Assert.True(Escape.Execute());
@@ -210,6 +220,7 @@ public class NavigationTests
 			data => data["name"] != "", data => calls.Add("submit " + data["name"] + " " + data["agree"]), () => calls.Add("cancel"));
 		prompt.formHelper.AddTextField((GTFormattedLocalizedText)"Name", "name");
 		prompt.formHelper.AddCheckbox((GTFormattedLocalizedText)"Agree", "agree");
+		prompt.AddDataVerifier(data => true); // an added verifier does not overrule the first one's refusal
 		prompt.Show().PressSubmitButton();
 		Assert.True(prompt.IsShowing());
 		prompt.SetData("name", "Anna");

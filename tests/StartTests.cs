@@ -3,6 +3,13 @@ using Xunit;
 
 public class StartTests
 {
+	public class LateSingleton : GTSingletonBehaviour<LateSingleton>
+	{
+		public bool begun;
+		protected override void OnSingletonInitialize() { }
+		protected override void OnSingletonBegin() => begun = true;
+	}
+
 	[Fact]
 	public void TheMainSceneStartsItsSingletonsAndTheConsole()
 	{
@@ -14,6 +21,10 @@ public class StartTests
 		Assert.NotNull(LicenceManager.I.licence);
 		Assert.False(LicenceManager.I.licence.IsValid());
 		Assert.False(ScenarioSelectorUI.I.licenceActive.Value);
+		// A singleton made after the scene's singletons were gathered begins too
+		var late = new GameObject("Late singleton").AddComponent<LateSingleton>();
+		Assert.True(late.begun);
+		Object.Destroy(late.gameObject);
 
 		Assert.Contains("Date is", World.Console("date"));
 		Assert.Contains("Unknown command: nothing", World.Console("nothing"));
