@@ -132,6 +132,8 @@ public class GTStory : GTSingletonBehaviour<GTStory>
             }
         }
 
+        FinalizeAndReset(false);
+
         GTRun.LateUpdate(() =>
         {
             GTSingletonBehaviour<GTNavigation>.I.ShowOverlay(storyOverlayDefinition, true);
@@ -306,7 +308,7 @@ public class GTStory : GTSingletonBehaviour<GTStory>
     public void EndAnimated()
     {
         FinalizeAndReset();
-        StopAnimated();
+        if (activeScript == null) StopAnimated();
     }
 
     public void EndInstant()
@@ -321,14 +323,19 @@ public class GTStory : GTSingletonBehaviour<GTStory>
         if (activeScript == null) return;
 
         currentAudio?.Stop();
-        activePiece?.onEnd.Invoke();
-        activeScript?.onEnd.Invoke();
-        onFinished?.Invoke(success);
+        GTStoryPieceDefinition endedPiece = activePiece;
+        GTStoryScriptDefinition endedScript = activeScript;
+        Action<bool> endedOnFinished = onFinished;
 
+        // Reset before the callbacks, so that one of them may run the next script
         activeScript = null;
         previousPiece = null;
         activePiece = null;
         activeScriptPieceIndex = 0;
+
+        endedPiece?.onEnd.Invoke();
+        endedScript.onEnd.Invoke();
+        endedOnFinished?.Invoke(success);
     }
 
     private void StopAnimated()

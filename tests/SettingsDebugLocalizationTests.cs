@@ -286,6 +286,23 @@ public class SettingsDebugLocalizationTests
 		Assert.Equal(new[] { true, false }, results);
 		story.ResetProgress();
 		Assert.False(script.IsTriggeredBefore());
+
+		// A finish callback may run the next script, which is then told
+		var next = Asset<GTStoryScriptDefinition>("Next");
+		next.id = "next";
+		next.storyPieces = new System.Collections.Generic.List<GTStoryPieceDefinition> { Piece("Verder", GTStoryPieceSide.MIDDLE) };
+		script.Trigger(success => next.Trigger(results.Add));
+		World.Frames(2);
+		story.Next();
+		story.Next();
+		World.Frames(2);
+		Assert.True(story.IsActiveStoryScript(next) && GTNavigation.I.IsOverlayOpened(story.storyOverlayDefinition));
+		Assert.Equal("Verder", Spoken(story.middleStoryPiece));
+		story.Next();
+		World.Frames(30);
+		Assert.Equal(new[] { true, false, true }, results);
+		Assert.False(GTNavigation.I.IsOverlayOpened(story.storyOverlayDefinition));
+		story.ResetProgress();
 		UnityEngine.Object.Destroy(eventsObject);
 		World.Console("unpause");
 	}
