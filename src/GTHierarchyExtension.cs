@@ -35,7 +35,7 @@ public static class GTHierarchyExtension
         if ( type != other.GetType () )
             return default;
         BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Default | BindingFlags.DeclaredOnly;
-        while ( type != typeof ( MonoBehaviour ) ) //If they're monobehaviors don't bother with it. They likely require references to other objects in their OnEnable that won't call when copying the script.
+        while ( type != typeof ( MonoBehaviour ) && type != typeof ( Behaviour ) && type != typeof ( Component ) ) //If they're monobehaviors don't bother with it. They likely require references to other objects in their OnEnable that won't call when copying the script.
         {
             var pinfos = type.GetProperties ( flags );
             foreach ( var pinfo in pinfos )
@@ -135,16 +135,16 @@ public static class GTHierarchyExtension
         {
             return null;
         }
-        return go.transform.parent.GetChild ( index - 1 ).gameObject;
+        return go.transform.parent == null ? go.scene.GetRootGameObjects () [ index - 1 ] : go.transform.parent.GetChild ( index - 1 ).gameObject;
     }
     public static GameObject GetNextSibling ( this GameObject go )
     {
         int index = go.transform.GetSiblingIndex ();
-        if ( index >= go.transform.parent.childCount - 1 )
+        if ( index >= ( go.transform.parent == null ? go.scene.rootCount : go.transform.parent.childCount ) - 1 )
         {
             return null;
         }
-        return go.transform.parent.GetChild ( index + 1 ).gameObject;
+        return go.transform.parent == null ? go.scene.GetRootGameObjects () [ index + 1 ] : go.transform.parent.GetChild ( index + 1 ).gameObject;
     }
 
     public static GameObject GetPreviousSibling ( this Component component )
@@ -160,7 +160,7 @@ public static class GTHierarchyExtension
     {
         matcher.position = with.transform.position;
         matcher.rotation = with.transform.rotation;
-        matcher.localScale = matcher.parent.InverseTransformVector ( with.lossyScale );
+        matcher.localScale = matcher.parent == null ? with.lossyScale : matcher.parent.InverseTransformVector ( with.lossyScale );
     }
 
     static Random rng = new Random ();

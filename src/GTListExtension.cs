@@ -123,7 +123,7 @@ public static class GTListExtension
     {
         for ( int i = 0; i < list.Count; i++ )
         {
-            if ( list [ i ].Equals ( find ) )
+            if ( Equals ( list [ i ], find ) )
             {
                 list [ i ] = replace;
             }
@@ -475,6 +475,10 @@ public static class GTListExtension
     public static void OffsetLooped<T> ( this List<T> list, int offset )
     {
         var count = list.Count;
+        if ( count == 0 )
+        {
+            return;
+        }
         //Might as well not allocate another array as can just use the list to copy else where
         var original = ListPool<T>.Get ( list );
 

@@ -307,6 +307,20 @@ public class GeometryCollectionTests
 		Assert.False(counts.Contains2D("k", 1));
 		Assert.Empty(counts);
 
+		// Root objects are siblings in their scene; a root matches another; a copied built-in component stays on its own object
+		var first = new GameObject("First root");
+		var second = new GameObject("Second root");
+		Assert.Equal((first, second, (GameObject)null), (second.GetPreviousSibling(), first.GetNextSibling(), second.GetNextSibling()));
+		first.transform.localScale = new Vector3(2, 2, 2);
+		second.transform.Match(first.transform);
+		Assert.Equal(new Vector3(2, 2, 2), second.transform.localScale);
+		var group = first.AddComponent<CanvasGroup>();
+		group.alpha = 0.5f;
+		var copy = (CanvasGroup)second.AddComponent(group);
+		Assert.Equal((0.5f, second), (copy.alpha, copy.gameObject));
+		UnityEngine.Object.Destroy(first);
+		UnityEngine.Object.Destroy(second);
+
 		Assert.Equal(new List<Vector3> { new(0, 0, 0), new(3.2f, 0, 0) }, new List<Vector3> { new(0, 0, 0), new(0.5f, 0, 0), new(3, 0, 0), new(3.2f, 0, 0) }.Merge(1));
 		Assert.Equal(new List<Vector2> { new(0, -1), new(2.5f, -0.5f), new(3, 2) }, new List<Vector2> { new(0, 0), new(2, 0), new(2, 2) }.Offset(1));
 		var path = new List<Vector2> { new(0, 0), new(2, 0) };

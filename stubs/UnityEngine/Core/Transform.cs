@@ -191,7 +191,7 @@ namespace UnityEngine
 			child.parentTransform = null;
 		}
 
-		public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
+		public int GetSiblingIndex() => parentTransform == null ? Math.Max(0, Array.IndexOf(gameObject.scene.GetRootGameObjects(), gameObject)) : parentTransform.children.IndexOf(this);
 
 		public void SetSiblingIndex(int index)
 		{
