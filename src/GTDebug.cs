@@ -143,7 +143,7 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
                     File.Move(origin, destination);
                 }
 
-                screenshotFiles.RemoveAt(0);
+                screenshotFiles.RemoveAt(screenshotFiles.Count - 1);
                 screenshotTimes.RemoveAt(0);
             }
 
@@ -410,7 +410,7 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
             // clamp the averages to the target frame rate
             var targetFPS = Application.targetFrameRate <= 0 ? 60 : Application.targetFrameRate;
             var targetFPSTime = 1f / targetFPS;
-            runningAverageTime = Mathf.Min(targetFPSTime, runningAverageTime);
+            runningAverageTime = Mathf.Max(targetFPSTime, runningAverageTime);
             runningAverageFPS = Mathf.Min(targetFPS, runningAverageFPS);
 
             var nowTime = Time.unscaledDeltaTime;

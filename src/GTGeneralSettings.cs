@@ -57,9 +57,9 @@ public class GTGeneralSettings : GTSingletonBehaviour<GTGeneralSettings>
         }
     }
 
-    private void OnApplicationPause(bool value)
+    private void OnApplicationFocus(bool focused)
     {
-        if (quitOnUnfocus && value) //Application is starting to unfocus, quit the game.
+        if (quitOnUnfocus && !focused) //Application is starting to unfocus, quit the game.
         {
             GTSystem.Quit();
         }

@@ -76,7 +76,7 @@ public class GTLocalizationExporter : MonoBehaviour
             JObject target = (JObject)data[tableName];
             JArray live = (JArray)target["live"];
             // Example: subfolder "UI/Menu/" with key "title" gives "UI_Menu_title". If the same id
-            // is added twice, the entry is overwritten but the id is appended to live again.
+            // is added twice, the entry is overwritten and the id stays once in live.
             var id = assetSubfolder.Replace("/", "_") + localizationKey;
 
             var item = GenerateBaseDataEntryObject(id, tableName);
@@ -87,8 +87,8 @@ public class GTLocalizationExporter : MonoBehaviour
 
             // Entries sit beside the live, drafts and trash arrays in the same object, so an id
             // equal to one of those names would replace that array.
+            if (target[id] == null) live.Add(id);
             target[id] = item;
-            live.Add(id);
         }
 
         void CreateTable(string tableName)

@@ -84,6 +84,7 @@ public class GTTask<T> : IGTTask<T>
     public void SetFailed(string message, string extraDetails = "")
     {
         CurrentState = State.Failed;
+        ErrorMessage = message;
         Result = GTTaskResult<T>.ForFailure(message, requestContext);
 
         onCompletedListeners?.Invoke(Result);
