@@ -20,6 +20,9 @@ public class InvestmentState
     {
         _scenario = scenario;
         InvestmentCoinsLeft = scenario.availableInvestmentCoins;
+        _investmentsEnabled = scenario.investmentsEnabled;
+        _availableInvestmentCoins = scenario.availableInvestmentCoins;
+        _availableInvestments = scenario.investments.ToList();
 
         _purchasedInvestments = new List<Investment>();
     }

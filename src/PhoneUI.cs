@@ -192,6 +192,7 @@ public class PhoneUI : GTSingletonBehaviour<PhoneUI>
                 if (openTime >= statusRequestWaitTime)
                 {
                     messageReceived = true;
+                    requestingStatus = false;
                     OpenMessage(statusRequestMessage);
 
                     if (statusRequestMessage.message != standardResponse)

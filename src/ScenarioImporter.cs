@@ -91,6 +91,7 @@ public class ScenarioImporter : GTSingletonBehaviour<ScenarioImporter>
             }
             catch (Exception e)
             {
+                LoadedScenarioCollectionFileName = null;
                 Debug.LogException(e);
                 GTPopup.ShowConfirmPopup((GTFormattedLocalizedText)$"Failed to read scenario collection. The error message was: {e.Message}. Do you want to open the log file location?",
                     () =>
@@ -440,7 +441,7 @@ public class ScenarioImporter : GTSingletonBehaviour<ScenarioImporter>
                             {
                                 foreach (Incident incident in investment.incidentsAnnouncedImmediately)
                                 {
-                                    if (incident.startDate.isDynamic || incident.endDate.isDynamic)
+                                    if (incident.startDate?.isDynamic == true || incident.endDate?.isDynamic == true)
                                     {
                                         results.Add(new ScenarioValidationResult($"The incident '{incident.name}' with dynamic start/end date, is configured to be announced immediately for investment '{investment.name}' of type '{investment.investmentType}' in scenario {shortDescription}. Incidents for the informatiebron investment are not allowed to have a dynamic start/end date", ErrorLevel.Error));
                                     }
@@ -477,8 +478,8 @@ public class ScenarioImporter : GTSingletonBehaviour<ScenarioImporter>
     private int CalculateTotalCapacity(int buildingWeeks, Contract contract) {
         int totalDays = buildingWeeks * 5; // 5 work days per week
         int totalCapacity = 0;
-        // Loop over all the days
-        for (int i = 0; i < totalDays; i++) {
+        // Loop over all the days (no capacity at all if none is given per day)
+        for (int i = 0; i < totalDays && contract.capacityPerDay.Count > 0; i++) {
             // Calculate the capacity per day
             totalCapacity += contract.capacityPerDay[i % contract.capacityPerDay.Count];
         }

@@ -132,11 +132,17 @@ public class StorageSlotUI : MonoBehaviour
         if (missingQuantity > 0)
         {
             int newQuantity = Math.Min(missingQuantity, maxQuantity);
+            StorageSlot expected = expectedContent;
             SetContent(new StorageSlot
             {
                 buildingMaterial = expectedContent.buildingMaterial,
                 quantity = currentContent.quantity + newQuantity
             });
+            // a partial delivery leaves the rest of the expected content to later trucks and the morning check
+            if (newQuantity < missingQuantity)
+            {
+                expectedContent = expected;
+            }
 
             return maxQuantity - newQuantity;
         }

@@ -125,12 +125,19 @@ public class IncidentInvestmentTests
 		Assert.Equal(4, leverancier.GetScheduleAt(new Date(2)));
 		Assert.Equal(GameInput.ChangeScheduleResult.NOT_ENOUGH_CAPACITY_AT_LEVERANCIER, GameInput.I.ChangeSchedule(transport, new Date(1), 8));
 		Assert.Equal(4, transport.GetScheduleAt(new Date(1)));
+		GameInput.I.ChangeSchedule(transport, new Date(3), 4);
 
 		Until(3);
 		Assert.Equal(4, transport.GetScheduleAt(new Date(2)));
 		Assert.Equal(IncidentStatus.EndEmailSent, Incident("INC_WEG").Status);
 		Assert.Equal(new[] { "2 Omleiding geregeld: Dankzij het ketenoverleg rijden we om: de isolatie komt op tijd." },
 			Emails.Where(e => e.sender == "Transport Smit").Select(e => (int)e.date + " " + e.title + ": " + e.message));
+
+		// Today's transport called off after the production: what the leverancier made goes with the next one, which
+		// it does not make again
+		GameInput.I.ChangeSchedule(transport, new Date(4), 2);
+		GameInput.I.ChangeSchedule(transport, new Date(3), 0);
+		Assert.Equal(0, leverancier.GetScheduleAt(new Date(4)));
 	}
 
 	[Fact]
@@ -163,6 +170,12 @@ public class IncidentInvestmentTests
 		int workload = Kpi(KPI.Workload);
 		GameInput.I.RequestStatus(staff, out _);
 		Assert.Equal(workload, Kpi(KPI.Workload)); // a free status update
+
+		// A state made from the scenario alone buys and sells its investments as well.
+		var fromScenario = new InvestmentState(GameState.I.Scenario);
+		Assert.Equal(InvestmentState.BuyInvestmentResult.Success, fromScenario.BuyInvestment(Investment("I_KETEN")));
+		Assert.Equal(InvestmentState.SellInvestmentResult.Success, fromScenario.SellInvestment(Investment("I_KETEN")));
+		Assert.Equal(3, fromScenario.InvestmentCoinsLeft);
 
 		GameInput.I.CloseInvestmentShop();
 		Assert.False(GameClock.I.IsPaused);

@@ -109,6 +109,13 @@ public class ScenarioLoadingTests
 			var popup = Assert.Single(PopupTexts());
 			Assert.StartsWith(title, popup);
 			Assert.Contains(message, popup);
+			if (title != "confirmTitle") return;
+			// A file that failed is not taken as loaded: loaded again, it is read again
+			ClosePopups();
+			bool loaded = false;
+			ScenarioImporter.I.LoadScenarioCollection(file, () => loaded = true);
+			Assert.True(World.FramesUntil(() => loaded));
+			Assert.Contains(message, Assert.Single(PopupTexts()));
 		}
 		finally
 		{
@@ -128,7 +135,13 @@ public class ScenarioLoadingTests
 			json["arbeidskrachten"][2]["capacityPerDay"] = new JArray(0);
 			scenario["incidents"][0]["endDate"]["day"] = 1;
 			scenario["incidents"][2]["startDate"]["contractType"] = null;
-			json["investments"][0]["incidentsAnnouncedImmediatelyIDs"] = new JArray("INC_WEG", "INC_OPSLAG");
+			json["transporteurs"][1]["capacityPerDay"] = new JArray();
+			var open = (JObject)scenario["incidents"][1].DeepClone();
+			open["ID"] = "INC_OPEN";
+			open["name"] = "Open einde";
+			open.Remove("endDate");
+			((JArray)scenario["incidents"]).Add(open);
+			json["investments"][0]["incidentsAnnouncedImmediatelyIDs"] = new JArray("INC_WEG", "INC_OPSLAG", "INC_OPEN");
 			var second = (JObject)scenario.DeepClone();
 			second["investmentsEnabled"] = false;
 			second["incidents"] = new JArray();
@@ -146,6 +159,9 @@ public class ScenarioLoadingTests
 				("ERROR", "Not all building materials have a leverancier available in scenario Testproject"),
 				("WARNING", "Transporteur Transport Visser in scenario 1: 'Testproject' has no costs for transport 1 day ahead."),
 				("WARNING", "The arbeidskracht for gevelstenen in scenario 1: 'Testproject' has a too low total capacity to complete the build"),
+				("WARNING", "Transporteur Transport Smit in scenario 1: 'Testproject' has a too low total capacity to complete the build"),
+				("ERROR", "Incident 'Open einde' in scenario 1: 'Testproject' does not have an end date"),
+				("ERROR", "The incident 'Open einde' is configured to be announced immediately when investing in Bouwnieuwsbrief. However, it isn't guaranteed"),
 				("ERROR", "Incident 'Wegafsluiting' in scenario 1: 'Testproject' ends before it is started: starts in week 1, day 3 and ends in week 1, day 2"),
 				("ERROR", "Incident 'Machine kapot' in scenario 1: 'Testproject' has dynamic start date, but no contract type selected."),
 				("WARNING", "Incident 'Machine kapot' in scenario 1: 'Testproject' has dynamic start and end dates but their contract type is not the same"),

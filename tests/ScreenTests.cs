@@ -88,8 +88,8 @@ public class ScreenTests
 	public void StorageTrucksAndTheLeveranciersStockFollowTheDeliveries()
 	{
 		StartRound();
-		Plan(BuildingMaterial.PrefabWanden, ContractType.Leverancier, 4, 0);
-		Plan(BuildingMaterial.PrefabWanden, ContractType.Transporteur, 4, 0);
+		Plan(BuildingMaterial.PrefabWanden, ContractType.Leverancier, 3, 0, 1);
+		Plan(BuildingMaterial.PrefabWanden, ContractType.Transporteur, 3, 0, 1);
 		var slots = StorageUI.I.storageSlotsParent.GetComponentsInChildren<StorageSlotUI>(true);
 		Assert.Equal(GameState.I.Scenario.storageCapacity, slots.Length);
 		Assert.True(slots.All(s => !s.quantityContainer.activeSelf));
@@ -99,25 +99,36 @@ public class ScreenTests
 			&& GameClock.I.CurrentDayPart == part, 60);
 		var stock = World.Find<LeverancierStorageUI>().materialCountTexts[BuildingMaterial.PrefabWanden];
 		Assert.True(At(0, GameClock.DayPart.AFTERNOON));
-		Assert.True(World.FramesUntil(() => stock.text == "4"));
+		GameClock.I.TimeScale = 0.5f; // evenings long enough for each truck of the day (a test day lasts a second)
+		Assert.True(World.FramesUntil(() => stock.text == "3"));
 		Assert.Equal(GameClock.DayPart.AFTERNOON, GameClock.I.CurrentDayPart);
 		Assert.True(At(0, GameClock.DayPart.EVENING));
-		World.Frames(20);
+		World.Frames(2);
 		Assert.Equal("0", stock.text);
 		var truck = TrucksUI.I.trucksParent.GetComponentInChildren<DrivingTruck>();
 		Assert.Equal("2", truck.itemsCountText.text);
 		Assert.Same(GameStyle.I.GetSettings(BuildingMaterial.PrefabWanden).truckIcon, truck.truckImage.sprite);
-		int before = World.Log.Count;
-		Assert.True(At(1, GameClock.DayPart.MORNING));
-		World.Frames(2);
 		// The trucks brought what the storage holds, before the morning checks it
-		lock (World.Log) Assert.DoesNotContain(World.Log.Skip(before), l => l.Contains("Expected delivery not received"));
-		for (int i = 0; i < slots.Length; i++)
+		void CheckMorning(int day)
 		{
-			var content = GameState.I.StorageState.GetSlot(i);
-			Assert.Equal(content.quantity.ToString(), slots[i].quantityText.text);
-			Assert.Equal(content.quantity > 0, slots[i].prefabWandenVisual.activeSelf);
+			int before = World.Log.Count;
+			Assert.True(At(day, GameClock.DayPart.MORNING));
+			World.Frames(2);
+			lock (World.Log) Assert.DoesNotContain(World.Log.Skip(before), l => l.Contains("Expected delivery not received") || l.Contains("Could not find storage slot"));
+			for (int i = 0; i < slots.Length; i++)
+			{
+				var content = GameState.I.StorageState.GetSlot(i);
+				Assert.Equal(content.quantity.ToString(), slots[i].quantityText.text);
+				Assert.Equal(content.quantity > 0, slots[i].prefabWandenVisual.activeSelf);
+			}
 		}
+		CheckMorning(1);
+		// Day 1: the first truck, arriving first, fills the slot left half full and half of the next; the second the rest
+		Assert.True(At(1, GameClock.DayPart.EVENING));
+		DrivingTruck first = null;
+		Assert.True(World.FramesUntil(() => (first = TrucksUI.I.trucksParent.GetComponentInChildren<DrivingTruck>()) != null));
+		first.FinishDelivery();
+		CheckMorning(2);
 	}
 
 	[Fact]
@@ -160,6 +171,22 @@ public class ScreenTests
 		Assert.Equal(email.title, EmailUI.I.titleText.text);
 		Assert.Equal(email.message, EmailUI.I.messageText.text);
 		GTNavigation.I.CloseOverlay(World.Overlay("Email").definition, false);
+
+		// A capacity request called while a status answer is shown ends the call; the answered status request
+		// does not take it over (here the capacity takes longer to come than the status)
+		World.EndRound();
+		World.StartRound("ScenarioCollection.json", 0, "Beginner");
+		ScheduleUI.I.GetContractRow(BuildingMaterial.PrefabWanden, ContractType.Arbeidskracht).RequestStatus();
+		Assert.True(World.FramesUntil(() => phone.messageUI.activeSelf));
+		GameInput.I.ConfirmContract(GameInput.I.OpenContractShop(ContractType.Leverancier, BuildingMaterial.PrefabWanden).Last());
+		GameInput.I.CloseContractShop();
+		var leverancier = ScheduleUI.I.GetContractRow(BuildingMaterial.PrefabWanden, ContractType.Leverancier);
+		leverancier.StartScheduling();
+		Assert.True(phone.callingUI.activeSelf);
+		Assert.True(World.FramesUntil(() => !World.Overlay("Phone").IsOpen()));
+		Assert.True(leverancier.ContractState.IsCapacityRevealed(new Date(0)));
+		leverancier.StopScheduling();
+		World.EndRound();
 	}
 
 	[Fact]
