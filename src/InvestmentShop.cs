@@ -64,6 +64,8 @@ public class InvestmentShop : GTSingletonBehaviour<InvestmentShop>
   {
     _firstTime = true;
     GTSingletonBehaviour<GameEvents>.I.onRoundStarted += OnRoundStarted;
+    GTSingletonBehaviour<GameEvents>.I.onInvestmentBought += _ => UpdateAvailableBudget();
+    GTSingletonBehaviour<GameEvents>.I.onInvestmentSold += _ => UpdateAvailableBudget();
   }
 
   private void OnRoundStarted()
@@ -75,8 +77,6 @@ public class InvestmentShop : GTSingletonBehaviour<InvestmentShop>
   public void OnOpen()
   {
     _investments = GTSingletonBehaviour<GameInput>.I.OpenInvestmentShop();
-    GTSingletonBehaviour<GameEvents>.I.onInvestmentBought += _ => UpdateAvailableBudget();
-    GTSingletonBehaviour<GameEvents>.I.onInvestmentSold += _ => UpdateAvailableBudget();
     _selectedInvestment = null;
 
     // Refreshing the entire view to ensure it is showing the latest progress

@@ -58,6 +58,8 @@ public class ScheduleLine : MonoBehaviour
         {
             Destroy(l.gameObject);
         }
+        lineObjects.Clear();
+        indicatorObjects.Clear();
 
         if (contractType == ContractType.Transporteur)
         {

@@ -13,6 +13,15 @@ public class StorageHelper : ScheduleRowMiddle
         GTSingletonBehaviour<GameEvents>.I.onPredictionChanged += OnPredictionChanged;
     }
 
+    private void OnDestroy()
+    {
+        if (GTSingletonBehaviour<GameEvents>.HasInstance)
+        {
+            GTSingletonBehaviour<GameEvents>.I.onRoundStarted -= OnRoundStarted;
+            GTSingletonBehaviour<GameEvents>.I.onPredictionChanged -= OnPredictionChanged;
+        }
+    }
+
     protected override void OnRoundStarted()
     {
         helperEnabled = GTSingletonBehaviour<GameState>.I.Difficulty.enableStorageHelper;
