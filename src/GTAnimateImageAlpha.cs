@@ -11,9 +11,9 @@ public class GTAnimateImageAlpha : GTAnimateBase<float> {
 	protected override void ApplyValue(float value) {
 		// Color is a struct, so a copy is changed and assigned back. Only alpha changes; RGB
 		// stays.
-		Color tem = component.color;
-		tem.a = value;
-		component.color = tem;
+		Color color = component.color;
+		color.a = value;
+		component.color = color;
 	}
 
 	protected override float ReadValue() {

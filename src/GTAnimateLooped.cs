@@ -99,7 +99,7 @@ public class GTAnimateLooped : MonoBehaviour {
 	}
 
 	public void ResetStartScale() {
-		scaleStart = (Vector2) transform.localScale;
+		scaleStart = transform.localScale;
 	}
 
 	void LateUpdate() {
@@ -135,11 +135,10 @@ public class GTAnimateLooped : MonoBehaviour {
 		if(usePosition) {
 			positionTime.x += increment * positionSpeed.x;
 			float newXPosition = positionStart.x + positionEffect.x * positionCurve.Evaluate(positionTime.x);
-			float newYPosition = newXPosition;
 
 			// Position always uses both axes; separateAxis has no effect here.
 			positionTime.y += increment * positionSpeed.y;
-			newYPosition = positionStart.y + positionEffect.y * positionCurve.Evaluate(positionTime.y);
+			float newYPosition = positionStart.y + positionEffect.y * positionCurve.Evaluate(positionTime.y);
 
 			if(rectTransform != null) {
 				rectTransform.anchoredPosition = new Vector2(newXPosition, newYPosition);

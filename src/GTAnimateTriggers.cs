@@ -135,7 +135,7 @@ public class GTAnimateTriggers : GTAnimateManaged, IScalableTime, IDelayable, IS
 	void StopAnimationCoroutine(bool animationWasFullyCompleted) {
 		if (animationRunning) {
 			GTEditorCoroutines.Stop(lastEditorCoroutineID);
-			if ((UnityEngine.Object)this != null) { // Check in case the object has been destroyed.
+			if (this != null) { // Check in case the object has been destroyed.
 				var request = activeRequest;
 				animationRunning = false;
 				activeRequest = null;

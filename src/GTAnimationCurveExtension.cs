@@ -50,10 +50,10 @@ public static class GTAnimationCurveExtension {
         while (v.keys.Length > 0) { v.RemoveKey(0); }
         // This is the slope of the straight line: start 0, end 10 and duration 2 give 5. A
         // duration of 0 makes it infinite or NaN and puts both keys at time 0.
-        float Cos = (end - start) / duration;
+        float slope = (end - start) / duration;
 
-        Keyframe kStart = new Keyframe(0f, start, Cos, Cos);
-        Keyframe kEnd = new Keyframe(duration, end, Cos, Cos);
+        Keyframe kStart = new Keyframe(0f, start, slope, slope);
+        Keyframe kEnd = new Keyframe(duration, end, slope, slope);
 
         kStart.tangentMode = 10;
         kEnd.tangentMode = 10;
@@ -332,10 +332,10 @@ public static class GTAnimationCurveExtension {
         // The first sample is compared with the first key's value, not with an evaluated value.
         float lastValue = animationCurve.keys[0].value;
         for (int step = 0; step <= 50; step++) {
-            float i = step / 50f;
-            float value = animationCurve.Evaluate(i);
+            float time = step / 50f;
+            float value = animationCurve.Evaluate(time);
             // Time and value are swapped here. Only times 0 to 1 are sampled, in 51 steps of 0.02.
-            var keyframe = new Keyframe(value, i);
+            var keyframe = new Keyframe(value, time);
             keyframes.Add(keyframe);
             // Equal neighbouring values pass this check; only a strict drop throws.
             if (value < lastValue) {
@@ -399,12 +399,12 @@ public static class GTAnimationCurveExtension {
             Keyframe begin = trueCurve.keys[i];
             Keyframe end = trueCurve.keys[i + 1];
             float timeOffset = end.time - begin.time;
-            float extraPoints = begin.time;
+            float sampleTime = begin.time;
             // Four samples per key segment: keys at 0 and 1 give 0, 0.25, 0.5 and 0.75, and the
             // last key time then adds 1. Keys sharing a time add no samples.
-            while (extraPoints < end.time) {
-                samples.Add(extraPoints);
-                extraPoints += timeOffset / pointsPerKeyframe;
+            while (sampleTime < end.time) {
+                samples.Add(sampleTime);
+                sampleTime += timeOffset / pointsPerKeyframe;
             }
         }
         // trueCurve needs at least one key; with none this index is -1 and throws.

@@ -81,7 +81,7 @@ public abstract class GTBaseJuiceEffectDefinition : ScriptableObject{
 	}
 	
 	private void AddRunner(IGTJuiceEffectRunner runner) {
-		if ((AllowOnlyOneAtATime()) && (runningFeatureEffects.GetOrDefault(effectFeatureTag)? .IsNullOrEmpty() == false)) {
+		if ((AllowOnlyOneAtATime()) && (runningFeatureEffects.GetOrDefault(effectFeatureTag)?.IsNullOrEmpty() == false)) {
 			StopEffectsWithSameJuiceFeature();
 		} 
 		runningFeatureEffects[effectFeatureTag].Add(runner);

@@ -28,7 +28,7 @@ public class GTCanvasEffectDefinition : GTBaseJuiceEffectDefinition {
 	}
 
 	protected override IGTJuiceEffectRunner CreateRunner(GTJuiceEffectConfiguration configuration) {
-		return new GTCanvasEffectRunner(this, configuration);;
+		return new GTCanvasEffectRunner(this, configuration);
 	}
 
 	protected override void OnRunnerStarted(IGTJuiceEffectRunner runner) {

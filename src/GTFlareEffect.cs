@@ -16,8 +16,8 @@ public class GTFlareEffect : GTBaseCanvasEffect
     
     public override void SetTime(float time, float percent)
     {
-        float o = configuration.color.a;
+        float opacity = configuration.color.a;
         transform.localScale = Vector3.one * (sizeCurve.Evaluate(percent) * configuration.size);
-        image.color = image.color.seta(o * opacityCurve.Evaluate(percent));
+        image.color = image.color.seta(opacity * opacityCurve.Evaluate(percent));
     }
 }

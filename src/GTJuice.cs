@@ -103,7 +103,7 @@ public class GTJuice : GTSingletonBehaviour<GTJuice>
         for (var i = 0; i < juiceDefinition.effects.Count; i++)
         {
             var outputConfigurationManipulator = configurationManipulator.Apply(juiceDefinition.effects[i].configurationManipulator);
-            var onFinishedMultiCheckEffect = (Action)null;
+            Action onFinishedMultiCheckEffect = null;
             
             if (juiceDefinition.effects[i].isOnFinishedContributor)
             {

@@ -65,8 +65,7 @@ public class GTOffsetEffectDefinition : GTBasePostProcessingEffectDefinition{
 		}
 
 		public override void OnUpdateTiming() {
-			float percent = Percent;
-			definition.postProcessing.SetFloat(definition._offsetStrengthShaderProperty, definition.strengthCurve.Evaluate(percent) * configuration.strength);
+			definition.postProcessing.SetFloat(definition._offsetStrengthShaderProperty, definition.strengthCurve.Evaluate(Percent) * configuration.strength);
 		}
 	}
 }

@@ -150,7 +150,7 @@ public class GTPostProcessing : GTSingletonBehaviour<GTPostProcessing>
         // _verticalFactor is replaced on the next resize.
         SetTexture(previousFrameShaderProperty, previousFrame);
         // this allows us to know the aspect ratio to adjust the smoothness value on the shader. This is unique to the motion blur.
-        SetFloat(verticalFactorShaderProperty, (float)Screen.width / (float)Screen.height);
+        SetFloat(verticalFactorShaderProperty, (float)Screen.width / Screen.height);
     }
 
     private void LateUpdate()

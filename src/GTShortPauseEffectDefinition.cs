@@ -18,7 +18,7 @@ public class GTShortPauseEffectDefinition : GTBaseJuiceEffectDefinition {
 	}
 
 	protected override IGTJuiceEffectRunner CreateRunner(GTJuiceEffectConfiguration configuration) {
-		return new GTShortPauseEffectRunner(this, configuration);;
+		return new GTShortPauseEffectRunner(this, configuration);
 	}
 
 	protected override void OnRunnerStarted(IGTJuiceEffectRunner runner) {

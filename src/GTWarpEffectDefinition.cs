@@ -66,8 +66,7 @@ public class GTWarpEffectDefinition : GTBasePostProcessingEffectDefinition
 
         public override void OnUpdateTiming()
         {
-            var percent = Percent;
-            definition.postProcessing.SetFloat(definition._warpStrengthShaderProperty, definition.strengthCurve.Evaluate(percent) * configuration.strength);
+            definition.postProcessing.SetFloat(definition._warpStrengthShaderProperty, definition.strengthCurve.Evaluate(Percent) * configuration.strength);
         }
     }
 }
