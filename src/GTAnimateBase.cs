@@ -223,7 +223,7 @@ public abstract class GTAnimateBase<T>: GTAnimateManaged, IScalableTime, IDelaya
 	}
 
 	private bool UsePlayMode { get {
-		return GTEditorCoroutines.IsRegularCorouteAvailable;
+		return GTEditorCoroutines.IsRegularCoroutineAvailable;
 	} }
 
 	/// <summary>
@@ -404,7 +404,7 @@ public abstract class GTAnimateBase<T>: GTAnimateManaged, IScalableTime, IDelaya
 	double previousTime = 0;
 
 	private double GetTime() {
-		if(GTEditorCoroutines.IsRegularCorouteAvailable) return Time.time;
+		if(GTEditorCoroutines.IsRegularCoroutineAvailable) return Time.time;
 		else return Time.realtimeSinceStartup;
 	}
 

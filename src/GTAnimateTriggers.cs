@@ -69,7 +69,7 @@ public class GTAnimateTriggers : GTAnimateManaged, IScalableTime, IDelayable, IS
 		StopAnimationCoroutine(animationWasFullyCompleted:false);
 		switch (command) {
 			case AnimationCommand.PlayAnimation         :
-				if (GTEditorCoroutines.IsRegularCorouteAvailable) { 
+				if (GTEditorCoroutines.IsRegularCoroutineAvailable) { 
 					StartCoroutine(animationCoroutine(sourceRequest)); 
 				} else {
 					lastEditorCoroutineID = GTEditorCoroutines.Run(animationCoroutine(sourceRequest)); 
@@ -179,7 +179,7 @@ public class GTAnimateTriggers : GTAnimateManaged, IScalableTime, IDelayable, IS
 
 
 	double GetTime() {
-		if (GTEditorCoroutines.IsRegularCorouteAvailable) {
+		if (GTEditorCoroutines.IsRegularCoroutineAvailable) {
 			return Time.time;
 		}
 		return Time.realtimeSinceStartup;

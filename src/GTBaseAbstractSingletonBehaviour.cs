@@ -7,7 +7,7 @@ using Sirenix.OdinInspector;
 public abstract class GTBaseAbstractSingletonBehaviour : SerializedMonoBehaviour
 {
     protected static bool allSingletonsGathered = false;
-    protected static bool quiting = false;
+    protected static bool quitting = false;
 
     [System.NonSerialized]
     bool _initialized = false;
@@ -61,7 +61,7 @@ public abstract class GTBaseAbstractSingletonBehaviour : SerializedMonoBehaviour
 
     protected void OnApplicationQuit()
     {
-        quiting = true;
+        quitting = true;
     }
 
     protected static void FindAllSingletons()

@@ -66,9 +66,7 @@ public class GTCanvasSortingHelper : MonoBehaviour
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			var canvas = transform.GetChild(i).GetComponent<Canvas>();
-			var isCanvas = canvas != null;
-
-			if (!isCanvas)
+			if (canvas == null)
 			{
 				continue;
 			}
@@ -90,12 +88,12 @@ public class GTCanvasSortingHelper : MonoBehaviour
 		}
 
 		// After everything is processed, fix anything here.
-		foreach (var obj in canvasObjectsToProcessLater)
+		foreach (var canvasGT in canvasObjectsToProcessLater)
 		{
-			var objCanvas = obj.GetComponent<Canvas>();
+			var canvas = canvasGT.GetComponent<Canvas>();
 			// Adding half a step puts the canvas just above its reference, below the next regular
 			// step.
-			objCanvas.sortingOrder = obj.forceOrderAboveCanvas.sortingOrder + stepsize / 2;
+			canvas.sortingOrder = canvasGT.forceOrderAboveCanvas.sortingOrder + stepsize / 2;
 		}
 		canvasObjectsToProcessLater.Clear();
 

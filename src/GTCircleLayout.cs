@@ -12,18 +12,18 @@ public class GTCircleLayout : MonoBehaviour
     public float startPhase = 0f;
     void Update()
     {
-        int num = items.Count(i=>i.gameObject.activeSelf);
+        int activeCount = items.Count(i=>i.gameObject.activeSelf);
         Vector2 pos = new Vector2(diameter, 0);
         pos = Quaternion.AngleAxis(startPhase, Vector3.forward) * pos;
 
         // Returning here keeps the divisions below from using a zero count.
-        if (num == 0) return;
+        if (activeCount == 0) return;
         
         // Scale runs from midScale with one item toward 1 as more show; midScale 3 with 2 items
         // gives 2.
-        Vector3 scale = Vector3.one * (1 + (midScale - 1) / num);
+        Vector3 scale = Vector3.one * (1 + (midScale - 1) / activeCount);
 
-        if (num == 1)
+        if (activeCount == 1)
         {
             pos = Vector2.zero;
         }
@@ -34,7 +34,7 @@ public class GTCircleLayout : MonoBehaviour
             {
                 i.anchoredPosition = pos;
                 i.localScale = scale;
-                pos = Quaternion.AngleAxis(360f / num, Vector3.forward) * pos;
+                pos = Quaternion.AngleAxis(360f / activeCount, Vector3.forward) * pos;
             }
         }
     }

@@ -261,13 +261,13 @@ public class GTCursor : GTSingletonBehaviour<GTCursor>
     void HandleWorldCursor()
     {
         // Only 2D colliders are hit, and Camera.main must exist.
-        RaycastHit2D ray = Physics2D.GetRayIntersection(Camera.main.ScreenPointToRay(Input.mousePosition), Mathf.Infinity);
-        if (ray)
+        RaycastHit2D hit = Physics2D.GetRayIntersection(Camera.main.ScreenPointToRay(Input.mousePosition), Mathf.Infinity);
+        if (hit)
         {
             // World hits check only the hit object itself, not its parents as the UI path does.
-            GTCursorArea cursorArea = ray.transform.GetComponent<GTCursorArea>();
+            GTCursorArea cursorArea = hit.transform.GetComponent<GTCursorArea>();
             HandleCursorArea(cursorArea);
-            GTTooltipArea tooltipArea = ray.transform.GetComponent<GTTooltipArea>();
+            GTTooltipArea tooltipArea = hit.transform.GetComponent<GTTooltipArea>();
             HandleTooltip(tooltipArea);
         }
         else
@@ -324,7 +324,7 @@ public class GTCursor : GTSingletonBehaviour<GTCursor>
                 tooltipHintContainer.SetActive(false);
                 // Each new tooltip starts centred; the edge checks below may shift it in this same
                 // frame.
-                tooltipContainer.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                tooltipContainer.anchoredPosition = Vector2.zero;
             }
             else
             {

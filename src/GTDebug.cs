@@ -190,8 +190,8 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
         float now = Time.realtimeSinceStartup;
         if (lastReportTime + timePerReport > now)
         {
-            var minutes = Mathf.RoundToInt((lastReportTime + timePerReport) - now);
-            GTPopup.MakeNotificationPopup(Description_AlreadySentReportBefore.Format(minutes.ToString()), null).Show();
+            var secondsLeft = Mathf.RoundToInt((lastReportTime + timePerReport) - now);
+            GTPopup.MakeNotificationPopup(Description_AlreadySentReportBefore.Format(secondsLeft.ToString()), null).Show();
             return;
         }
 
@@ -211,10 +211,10 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
         });
 
         // generate report, to get the size
-        var genReport = GenerateReport();
+        var report = GenerateReport();
 
         // serialize the report, to get the total size
-        var jsonReport = genReport.ToJson();
+        var jsonReport = report.ToJson();
 
         // convert to string of bytes, get size in kb
         var totalSizeKB = GTPrimitiveExtenstion.ToNumberString(ASCIIEncoding.ASCII.GetByteCount(jsonReport) / 1024f, 1);
@@ -305,21 +305,21 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
 
     private BaseLog CreateLogEntry()
     {
-        var obj = new BaseLog();
-        obj.time = DateTime.Now;
-        obj.realtimeSinceStartup = Time.realtimeSinceStartup;
-        obj.runningAverageTime = runningAverageTime;
-        obj.runningAverageFPS = runningAverageFPS;
+        var log = new BaseLog();
+        log.time = DateTime.Now;
+        log.realtimeSinceStartup = Time.realtimeSinceStartup;
+        log.runningAverageTime = runningAverageTime;
+        log.runningAverageFPS = runningAverageFPS;
 
         if (Application.isPlaying)
         {
-            obj.currentHoverObject = GTSingletonBehaviour<GTCursor>.I.GetCurrentObjectPath();
-            obj.lastInteractedObject = GTSingletonBehaviour<GTCursor>.I.GetLastInteractedObjectPath();
-            obj.lastInteractionSecondsAgo = Time.realtimeSinceStartup - GTSingletonBehaviour<GTCursor>.I.GetLastInteractionTime();
-            obj.screenName = GTSingletonBehaviour<GTNavigation>.I.GetCurrentScreen()?.name;
+            log.currentHoverObject = GTSingletonBehaviour<GTCursor>.I.GetCurrentObjectPath();
+            log.lastInteractedObject = GTSingletonBehaviour<GTCursor>.I.GetLastInteractedObjectPath();
+            log.lastInteractionSecondsAgo = Time.realtimeSinceStartup - GTSingletonBehaviour<GTCursor>.I.GetLastInteractionTime();
+            log.screenName = GTSingletonBehaviour<GTNavigation>.I.GetCurrentScreen()?.name;
         }
 
-        return obj;
+        return log;
     }
 
     private void HandleLog(string logString, string stackTrace, LogType type)
@@ -432,7 +432,7 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
                     if (lastLowFPSWarning < Time.realtimeSinceStartup - 30)
                     {
                         lastLowFPSWarning = Time.realtimeSinceStartup;
-                        LogFPS($"FPSLow", nowTime);
+                        LogFPS("FPSLow", nowTime);
                     }
                 }
             }
@@ -459,7 +459,7 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
     public void LogRecordedScreen(byte[] imageBytes)
     {
 
-        string file = Path.Combine(GTFiles.DebugRecordingFolderName, string.Format(screenshotFile, recordingScreens.Count));
+        string file = Path.Combine(GTFiles.DebugRecordingFolder, string.Format(screenshotFile, recordingScreens.Count));
 
         if (File.Exists(file))
             File.Delete(file);
@@ -762,7 +762,7 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
         device["supportsVibration"] = SystemInfo.supportsVibration;
         device["graphicsDeviceName"] = SystemInfo.graphicsDeviceName;
 
-        JArray Displays = new JArray();
+        JArray displays = new JArray();
         for (int x = 0; x < Display.displays.Length; x++)
         {
             JObject display = new JObject();
@@ -772,17 +772,17 @@ public class GTDebug : GTSingletonBehaviour<GTDebug>
             display["systemHeight"] = Display.displays[x].systemHeight;
             display["systemWidth"] = Display.displays[x].systemWidth;
 
-            Displays.Add(display);
+            displays.Add(display);
         }
-        device["Display"] = Displays;
+        device["Display"] = displays;
 
 
-        JArray Resolutions = new JArray();
+        JArray resolutions = new JArray();
         for (int x = 0; x < Screen.resolutions.Length; x++)
         {
-            Resolutions.Add(JObject.FromObject(Screen.resolutions[x]));
+            resolutions.Add(JObject.FromObject(Screen.resolutions[x]));
         }
-        device["Resolutions"] = Resolutions;
+        device["Resolutions"] = resolutions;
         device["currentResolution"] = JObject.FromObject(Screen.currentResolution);
         device["gameWindowWidth"] = Screen.width;
         device["gameWindowHeight"] = Screen.height;

@@ -14,7 +14,7 @@ public static class GTEditorCoroutines
 	/// <summary>
 	/// Whether MonoBehaviour.StartCoroutine can be used, which is while the game plays.
 	/// </summary>
-	public static bool IsRegularCorouteAvailable => Application.isPlaying;
+	public static bool IsRegularCoroutineAvailable => Application.isPlaying;
 
 	/// <summary>
 	/// Starts the routine and returns the id to stop it with.

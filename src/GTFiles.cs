@@ -17,7 +17,7 @@ public static class GTFiles
     /// <summary>
     /// The folder the recorded screens are written to, inside <see cref="DebugReportFolder"/>; created when missing.
     /// </summary>
-    public static string DebugRecordingFolderName => GetFolder(Path.Combine(DebugReportFolder, "Recording"));
+    public static string DebugRecordingFolder => GetFolder(Path.Combine(DebugReportFolder, "Recording"));
 
     private static string GetFolder(string path)
     {

@@ -10,17 +10,17 @@ public class GTFormattedLocalizedText
     /// Starts with no format args. A text containing a placeholder like {0} would make ToString
     /// throw FormatException.
     /// </summary>
-    public static implicit operator GTFormattedLocalizedText(LocalizedText d)
+    public static implicit operator GTFormattedLocalizedText(LocalizedText asset)
     {
-        var p = new GTFormattedLocalizedText();
-        p.LocalizedAsset = d;
-        p.FormatArgs = new string[] { };
-        return p;
+        var formatted = new GTFormattedLocalizedText();
+        formatted.LocalizedAsset = asset;
+        formatted.FormatArgs = new string[] { };
+        return formatted;
     }
 
-    public static implicit operator GTFormattedLocalizedText(string d)
+    public static implicit operator GTFormattedLocalizedText(string text)
     {
-        return GTLocalization.Create(d);
+        return GTLocalization.Create(text);
     }
 
     public override string ToString()
@@ -32,17 +32,17 @@ public class GTFormattedLocalizedText
 
 public static class LocalizedTextExtenstions
 {
-    public static GTFormattedLocalizedText Format(this LocalizedText asset, params string[] text)
+    public static GTFormattedLocalizedText Format(this LocalizedText asset, params string[] args)
     {
         // The copy keeps later changes to an array the caller passed in from altering the stored
         // args.
-        string[] target = new string[text.Length];
-        text.CopyTo(target, 0);
+        string[] argsCopy = new string[args.Length];
+        args.CopyTo(argsCopy, 0);
 
         return new GTFormattedLocalizedText()
         {
             LocalizedAsset = asset,
-            FormatArgs = target
+            FormatArgs = argsCopy
         };
     }
 }

@@ -83,9 +83,9 @@ public static class GTHierarchyExtension
         component.transform.localRotation = Quaternion.identity;
     }
 
-    public static void ResetTransform ( this GameObject component )
+    public static void ResetTransform ( this GameObject gameObject )
     {
-        ResetTransform ( component.transform );
+        ResetTransform ( gameObject.transform );
     }
 
     public static Vector3 LocalPositionWithin ( this GameObject thisObject, Component otherObject )
@@ -158,8 +158,8 @@ public static class GTHierarchyExtension
 
     public static void Match ( this Transform matcher, Transform with )
     {
-        matcher.position = with.transform.position;
-        matcher.rotation = with.transform.rotation;
+        matcher.position = with.position;
+        matcher.rotation = with.rotation;
         matcher.localScale = matcher.parent == null ? with.lossyScale : matcher.parent.InverseTransformVector ( with.lossyScale );
     }
 

@@ -49,11 +49,11 @@ public static class GTListExtension
         }
     }
 
-    public static void SyncAdd<T> ( this ICollection<T> collection, T removable )
+    public static void SyncAdd<T> ( this ICollection<T> collection, T item )
     {
         lock ( collection )
         {
-            collection.Add ( removable );
+            collection.Add ( item );
         }
     }
 
@@ -65,12 +65,12 @@ public static class GTListExtension
         }
     }
 
-    public static List<T> Intersect<T> ( this List<T> list, List<T> intersectWtih )
+    public static List<T> Intersect<T> ( this List<T> list, List<T> intersectWith )
     {
         var intersections = ListPool<T>.Get ();
         for ( int i = 0; i < list.Count; i++ )
         {
-            if ( intersectWtih.Contains ( list [ i ] ) )
+            if ( intersectWith.Contains ( list [ i ] ) )
             {
                 intersections.Add ( list [ i ] );
             }
@@ -516,17 +516,17 @@ public static class GTListExtension
     public static float StandardDeviation<T> ( this IEnumerable<T> list, Func<T, float> floatGetter )
     {
         //Standard deviation, useful to check distribution of data
-        float averageHeight = list.Average ( floatGetter );
-        float sumOfDerivation = 0;
-        float tmp = 0;
+        float average = list.Average ( floatGetter );
+        float sumOfSquaredDeviations = 0;
+        float deviation = 0;
         int count = 0;
         foreach ( T item in list )
         {
-            tmp = floatGetter ( item ) - averageHeight;
-            sumOfDerivation += tmp * tmp;
+            deviation = floatGetter ( item ) - average;
+            sumOfSquaredDeviations += deviation * deviation;
             count++;
         }
-        return Mathf.Sqrt ( sumOfDerivation * ( 1.0f / count ) );
+        return Mathf.Sqrt ( sumOfSquaredDeviations * ( 1.0f / count ) );
     }
 
     /// <summary>

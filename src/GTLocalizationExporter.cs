@@ -116,7 +116,7 @@ public class GTLocalizationExporter : MonoBehaviour
         static JObject GenerateBaseDataEntryObject(string id, string tableID)
         {
             // draft false matches adding the id to the live list rather than drafts.
-            JObject entry = new JObject()
+            return new JObject()
             {
                 ["__id"] = id,
                 ["__meta"] = new JObject()
@@ -127,42 +127,36 @@ public class GTLocalizationExporter : MonoBehaviour
                     ["modification"] = 0
                 }
             };
-            return entry;
         }
 
         static JObject GenerateBaseTableDataObject()
         {
-            JObject obj = new JObject()
+            return new JObject()
             {
                 ["live"] = new JArray(),
                 ["drafts"] = new JArray(),
                 ["trash"] = new JArray(),
             };
-
-            return obj;
         }
 
         static JObject GenerateBaseSchemaObject(string name)
         {
-            JObject obj = new JObject();
-            JArray array = new JArray();
+            JObject schema = new JObject();
 
-            obj["name"] = name;
-            obj["tables"] = array;
+            schema["name"] = name;
+            schema["tables"] = new JArray();
 
-            return obj;
+            return schema;
         }
 
         static JObject GenerateBaseDataObject()
         {
-            JObject obj = new JObject();
-
-            return obj;
+            return new JObject();
         }
 
         static JObject GenerateBaseTableSchema(string id, string name, string sortColumn1, string sortColumn2)
         {
-            JObject obj = new JObject()
+            return new JObject()
             {
                 ["id"] = id,
                 ["icon"] = "zmdi zmdi-file-text",
@@ -175,7 +169,6 @@ public class GTLocalizationExporter : MonoBehaviour
                 ["sortColumn1"] = sortColumn1,
                 ["sortColumn2"] = sortColumn2,
             };
-            return obj;
         }
 
         static JObject GenerateTextSimpleColumnSchema(string id, string name, EditSetting editSetting)

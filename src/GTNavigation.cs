@@ -101,15 +101,15 @@ public class GTNavigation : GTSingletonBehaviour<GTNavigation>, IGTOnAnyNavigati
         });
 
         //find all variable definitions and add listeners to them
-        var varDefs = GTResources.FindObjectsOfTypeAll<GTNavigationVariableRoot>();
-        varDefs.ForEachItem(var => {
-            var nameOfVariable = var.variableName.Trim();
+        var variableRoots = GTResources.FindObjectsOfTypeAll<GTNavigationVariableRoot>();
+        variableRoots.ForEachItem(variable => {
+            var nameOfVariable = variable.variableName.Trim();
             if (!variableDefinitions.ContainsKey(nameOfVariable)) {
-                var.AddOnChangeListener(OnVariableChanged);
-                variableDefinitions.Add(nameOfVariable, var);
+                variable.AddOnChangeListener(OnVariableChanged);
+                variableDefinitions.Add(nameOfVariable, variable);
             } else {
-                var oldVar = variableDefinitions[nameOfVariable];
-                Debug.LogError($"Variable with name '{nameOfVariable}' already exists with asset name {oldVar.name}, ignoring asset with name {var.name}");
+                var existingVariable = variableDefinitions[nameOfVariable];
+                Debug.LogError($"Variable with name '{nameOfVariable}' already exists with asset name {existingVariable.name}, ignoring asset with name {variable.name}");
             }
         });
 
@@ -200,8 +200,8 @@ public class GTNavigation : GTSingletonBehaviour<GTNavigation>, IGTOnAnyNavigati
         //update back/forward button state
         if (!backForwardButtonsEnabled) return;
 
-        var backgroundMouseButtonPressed = GTInput.OnBackKeyboardShortcut() || GTInput.OnMouseBackButton();
-        if (!backgroundMouseButtonPressed) {
+        var backPressed = GTInput.OnBackKeyboardShortcut() || GTInput.OnMouseBackButton();
+        if (!backPressed) {
             GTInput.OnMouseForwardButton();
         }
     }
@@ -236,7 +236,7 @@ public class GTNavigation : GTSingletonBehaviour<GTNavigation>, IGTOnAnyNavigati
     private bool ShowScreen(GTScreenDefinition screen) {
         //if we don't have a screen to navigate to, then don't navigate
         if (screen == null) {
-            Debug.LogError($"Can't navigate to a null screen");
+            Debug.LogError("Can't navigate to a null screen");
             return false;
         }
 

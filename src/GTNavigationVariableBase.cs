@@ -34,15 +34,15 @@ public abstract class GTNavigationVariableBase<T> : GTNavigationVariableRoot
 
 		public void ApplyStateToVariable(GTNavigationVariableRoot variable)
 		{
-			var v = variable as GTNavigationVariableBase<T>;
-			if (v != null)
+			var target = variable as GTNavigationVariableBase<T>;
+			if (target != null)
 			{
-				v._value = _value;
-				v._consumedValue = _consumedValue;
-				v._consumedBy = _consumedBy;
-				v._isConsumed = _isConsumed;
-				v._isSet = _isSet;
-				v.NotifyOnVariableChanged();
+				target._value = _value;
+				target._consumedValue = _consumedValue;
+				target._consumedBy = _consumedBy;
+				target._isConsumed = _isConsumed;
+				target._isSet = _isSet;
+				target.NotifyOnVariableChanged();
 			}
 		}
 	}

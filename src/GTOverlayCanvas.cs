@@ -11,8 +11,7 @@ public class GTOverlayCanvas : GTBaseCanvas
 
     protected override bool CanBeOpened(GTNavigation navigationManager)
     {
-        GTScreenDefinition currentScreen = navigationManager.GetCurrentScreen();
-        return definition.CanOverlayBeOpenedForScreen(currentScreen);
+        return definition.CanOverlayBeOpenedForScreen(navigationManager.GetCurrentScreen());
     }
 
     public void CloseOverlay(bool animated)

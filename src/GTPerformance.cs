@@ -147,38 +147,38 @@ public class GTPerformance : GTSingletonBehaviour<GTPerformance>
 		{
 			if (current.width > suggestedResolutionLargeWidth || current.height > suggestedResolutionLargeHeight)
 			{
-				var a = GTPopup.MakeWarningPopup(Title_HighResolutionWarning,
+				var popup = GTPopup.MakeWarningPopup(Title_HighResolutionWarning,
 					Description_HighResolutionWarning.Format(current.width.ToString(), current.height.ToString(),
 						suggestedResolutionLargeWidth.ToString(), suggestedResolutionLargeHeight.ToString(),
 						suggestedResolutionMediumWidth.ToString(), suggestedResolutionMediumHeight.ToString())
 				);
-				a.formHelper.AddCheckbox(Label_DontShowWarningAgain, "hide", false);
-				a.RemoveButtons();
-				a.SetOnSubmit(data => {
+				popup.formHelper.AddCheckbox(Label_DontShowWarningAgain, "hide", false);
+				popup.RemoveButtons();
+				popup.SetOnSubmit(data => {
 					HasDismissedHighResolutionWarning.DeviceValue = data["hide"] == bool.TrueString;
 				});
-				a.AddSubmitButton(Label_Close);
-				a.AddSubmitButton(Label_OpenSettings, GTSettings.I.ShowSettings);
-				a.Show();
+				popup.AddSubmitButton(Label_Close);
+				popup.AddSubmitButton(Label_OpenSettings, GTSettings.I.ShowSettings);
+				popup.Show();
 				return;
 			}
 		}
 
-		bool nonUniform = nativeRatio - 0.05 < currentRatio && currentRatio < nativeRatio + 0.05;
-		if (!HasDismissedNonUniformResolutionWarning.DeviceValue && !nonUniform)
+		bool matchesNativeRatio = nativeRatio - 0.05 < currentRatio && currentRatio < nativeRatio + 0.05;
+		if (!HasDismissedNonUniformResolutionWarning.DeviceValue && !matchesNativeRatio)
 		{
-			var a = GTPopup.MakeWarningPopup(Title_NonUniformResolutionWarning,
+			var popup = GTPopup.MakeWarningPopup(Title_NonUniformResolutionWarning,
 				Description_NonUniformResolutionWarning.Format(current.width.ToString(), current.height.ToString(),
 					suggestedResolutionLargeWidth.ToString(), suggestedResolutionLargeHeight.ToString(),
 					suggestedResolutionMediumWidth.ToString(), suggestedResolutionMediumHeight.ToString()));
-			a.formHelper.AddCheckbox(Label_DontShowWarningAgain, "hide", false);
-			a.RemoveButtons();
-			a.SetOnSubmit(data => {
+			popup.formHelper.AddCheckbox(Label_DontShowWarningAgain, "hide", false);
+			popup.RemoveButtons();
+			popup.SetOnSubmit(data => {
 				HasDismissedNonUniformResolutionWarning.DeviceValue = data["hide"] == bool.TrueString;
 			});
-			a.AddSubmitButton(Label_Close);
-			a.AddSubmitButton(Label_OpenSettings, GTSettings.I.ShowSettings);
-			a.Show();
+			popup.AddSubmitButton(Label_Close);
+			popup.AddSubmitButton(Label_OpenSettings, GTSettings.I.ShowSettings);
+			popup.Show();
 		}
 	}
 
@@ -238,8 +238,7 @@ public class GTPerformance : GTSingletonBehaviour<GTPerformance>
 			// Mouse is moved, go
 			lastMoveTime = Time.realtimeSinceStartup;
 
-		float timeStart = lastMoveTime;
-		float timeblend = (Time.realtimeSinceStartup - timeStart) * renderSpeedMultiplier;
+		float timeblend = (Time.realtimeSinceStartup - lastMoveTime) * renderSpeedMultiplier;
 
 		currentTimeScale = timeScaleCurve.Evaluate(timeblend);
 		currentTargetFrameRate = fpsModifierCurve.Evaluate(timeblend) * renderFPSMultiplier;

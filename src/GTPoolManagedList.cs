@@ -68,9 +68,9 @@ public class GTPoolManagedList : MonoBehaviour
 
             if(instanceMapping.ContainsKey(id) == false) 
             {
-                var newFigure = CreateInstance<T>(id);
-                setupMethod?.Invoke(info, newFigure);
-                newFigure.transform.SetSiblingIndex(!reverseOrder? currentChild++ : currentChild);
+                var newInstance = CreateInstance<T>(id);
+                setupMethod?.Invoke(info, newInstance);
+                newInstance.transform.SetSiblingIndex(!reverseOrder? currentChild++ : currentChild);
             }
             else
             {
@@ -89,12 +89,12 @@ public class GTPoolManagedList : MonoBehaviour
 
     private T CreateInstance<T>(object id) where T : MonoBehaviour
     {
-        var newFigure = GTPool.placeCopy(prefab.GetComponent<T>(), this);
+        var newInstance = GTPool.placeCopy(prefab.GetComponent<T>(), this);
 
-        instanceMapping.Add(id, newFigure);
-        currentInstances.Add(newFigure);
+        instanceMapping.Add(id, newInstance);
+        currentInstances.Add(newInstance);
 
-        return newFigure;
+        return newInstance;
     }
 
     public void RemoveInstance(object id)

@@ -68,8 +68,8 @@ public static class GTPrimitiveExtenstion
     /// </summary>
     public static int PositiveMod(this int value, int modulus)
     {
-        int r = value % modulus;
-        return r < 0 ? r + modulus : r;
+        int remainder = value % modulus;
+        return remainder < 0 ? remainder + modulus : remainder;
     }
 
     /// <summary>

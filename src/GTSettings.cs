@@ -59,10 +59,10 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
     {
         GTSingletonBehaviour<GTPerformance>.I.InitializeSuggestedResolutions();
 
-        GTPopup.Setup p = GTPopup.MakeNotificationPopup((GTFormattedLocalizedText)Title_Settings, (GTFormattedLocalizedText)Description_Settings, null);
+        GTPopup.Setup popup = GTPopup.MakeNotificationPopup(Title_Settings, Description_Settings, null);
 
         // Both sub-menus reopen this popup when they close, so Back and Apply return here.
-        p.AddClosingButton((GTFormattedLocalizedText)Title_Resolution, () => { //Add resolution settings button
+        popup.AddClosingButton(Title_Resolution, () => { //Add resolution settings button
             ShowResolutionSettings(
                 () => {
                     ShowSettings();
@@ -70,7 +70,7 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
             );
         });
 
-        p.AddClosingButton((GTFormattedLocalizedText)Title_RenderSpeed, () => { //Add rendering speed settings button
+        popup.AddClosingButton(Title_RenderSpeed, () => { //Add rendering speed settings button
             ShowRenderSettings(
                 () => {
                     ShowSettings();
@@ -78,7 +78,7 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
             );
         });
 
-        p.Show();
+        popup.Show();
     }
 
     public void ShowRenderSettings(Action onClose = null)
@@ -86,7 +86,7 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
         GTSingletonBehaviour<GTPerformance>.I.InitializeSuggestedResolutions();
 
         // Apply runs ApplySettings and then onClose; Cancel runs only onClose.
-        GTPopup.Setup p = GTPopup.MakePromptPopup((GTFormattedLocalizedText)Title_RenderSpeed, (GTFormattedLocalizedText)Description_RenderSpeed, (data) =>
+        GTPopup.Setup popup = GTPopup.MakePromptPopup(Title_RenderSpeed, Description_RenderSpeed, (data) =>
         {
             this.ApplySettings(data);
             onClose?.Invoke();
@@ -104,7 +104,7 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
         speedOptions.Add(Tuple.Create("2", Label_LowAdaptiveRenderSpeed));
 
 
-        p.formHelper.AddRadioButtons<Tuple<string, LocalizedText>>
+        popup.formHelper.AddRadioButtons<Tuple<string, LocalizedText>>
                 (
                     null,
                     "renderSpeed",
@@ -115,22 +115,22 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
                 );
         
 
-        p.OverrideCloseButtonText((GTFormattedLocalizedText)this.Label_Back);
-        p.OverrideSubmitButtonText((GTFormattedLocalizedText)this.Label_Apply);
-        p.Show();
+        popup.OverrideCloseButtonText(Label_Back);
+        popup.OverrideSubmitButtonText(Label_Apply);
+        popup.Show();
 
         // If the current speed matches none of these, no option is preselected.
         if (GTSingletonBehaviour<GTPerformance>.I.GetRenderSpeed() == GTRenderSpeed.MAXIMUM)
         {
-            p.SetData("renderSpeed", "0"); //Set current render speed to maximum
+            popup.SetData("renderSpeed", "0"); //Set current render speed to maximum
         }
         else if(GTSingletonBehaviour<GTPerformance>.I.GetRenderSpeed() == GTRenderSpeed.LOW_ADAPTIVE)
         {
-            p.SetData("renderSpeed", "1"); //Set current render speed to adaptive
+            popup.SetData("renderSpeed", "1"); //Set current render speed to adaptive
         }
         else if (GTSingletonBehaviour<GTPerformance>.I.GetRenderSpeed() == GTRenderSpeed.TERRIBLE_ADAPTIVE)
         {
-            p.SetData("renderSpeed", "2"); //Set current render speed to low adaptive
+            popup.SetData("renderSpeed", "2"); //Set current render speed to low adaptive
         }
     }
 
@@ -138,7 +138,7 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
     {
         GTSingletonBehaviour<GTPerformance>.I.InitializeSuggestedResolutions();
 
-        GTPopup.Setup p = GTPopup.MakePromptPopup((GTFormattedLocalizedText)Title_Resolution, (GTFormattedLocalizedText)Description_Resolution, (data) =>
+        GTPopup.Setup popup = GTPopup.MakePromptPopup(Title_Resolution, Description_Resolution, (data) =>
         {
             this.ApplySettings(data);
             onClose?.Invoke();
@@ -163,7 +163,7 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
         resolutionOptions.Add(Tuple.Create("2", Label_MediumResolution.Format(GTSingletonBehaviour<GTPerformance>.I.suggestedResolutionMediumWidth.ToString(), GTSingletonBehaviour<GTPerformance>.I.suggestedResolutionMediumHeight.ToString())));
 
 
-        p.formHelper.AddRadioButtons<Tuple<string, GTFormattedLocalizedText>>
+        popup.formHelper.AddRadioButtons<Tuple<string, GTFormattedLocalizedText>>
                 (
                     null,
                     "resolution",
@@ -173,26 +173,26 @@ public class GTSettings : GTSingletonBehaviour<GTSettings>{
                     null
                 );
 
-        p.OverrideCloseButtonText((GTFormattedLocalizedText)this.Label_Back);
-        p.OverrideSubmitButtonText((GTFormattedLocalizedText)this.Label_Apply);
-        p.Show();
+        popup.OverrideCloseButtonText(Label_Back);
+        popup.OverrideSubmitButtonText(Label_Apply);
+        popup.Show();
 
         // Max is checked first, so a size matching several suggestions selects "0".
         if (GTSingletonBehaviour<GTPerformance>.I.IsMaxResolutionCurrent())
         {
-            p.SetData("resolution", "0"); //Set current resolution to max resolution
+            popup.SetData("resolution", "0"); //Set current resolution to max resolution
         }
         else if (GTSingletonBehaviour<GTPerformance>.I.IsLargeResolutionCurrent())
         {
-            p.SetData("resolution", "1"); //Set current resolution to large resolution
+            popup.SetData("resolution", "1"); //Set current resolution to large resolution
         }
         else if (GTSingletonBehaviour<GTPerformance>.I.IsMediumResolutionCurrent())
         {
-            p.SetData("resolution", "2"); //Set current resolution to medium resolution
+            popup.SetData("resolution", "2"); //Set current resolution to medium resolution
         }
         else if (GTSingletonBehaviour<GTPerformance>.I.IsCurrentResolutionSetToCustom())
         {
-            p.SetData("resolution", "-1"); //Set current resolution to custom
+            popup.SetData("resolution", "-1"); //Set current resolution to custom
         }
 
         

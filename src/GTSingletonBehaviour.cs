@@ -50,7 +50,7 @@ public abstract class GTSingletonBehaviour<T> : GTBaseAbstractSingletonBehaviour
 
             return ReturnUndestroyedAndEnabled(instances[0], thisTypeOnly);
         }
-        else if (!quiting)
+        else if (!quitting)
         {
             Debug.LogWarning("Instance of " + typeof(T) + " does not exist or the component is inactive!");
         }
@@ -65,7 +65,7 @@ public abstract class GTSingletonBehaviour<T> : GTBaseAbstractSingletonBehaviour
         instances.RemoveAll((instance) => { return instance == null; });
         instances.RemoveAll((instance) => { return !instance.enabled; });
 
-        if (!quiting)
+        if (!quitting)
         {
             Debug.LogWarning("Instance of " + typeof(T) + " was destroyed or the component deactivated! Trying to find a new one");
             return GetInstance(thisTypeOnly);

@@ -18,9 +18,9 @@ public struct SerializableVector2
         this.y = y;
     }
 
-    public static implicit operator Vector2(SerializableVector2 tp)
+    public static implicit operator Vector2(SerializableVector2 value)
     {
-        return new Vector2(tp.x, tp.y);
+        return new Vector2(value.x, value.y);
     }
     public static implicit operator SerializableVector2(Vector2 v)
     {
@@ -40,9 +40,9 @@ public struct SerializableVector3
         this.z = z;
     }
 
-    public static implicit operator Vector3(SerializableVector3 tp)
+    public static implicit operator Vector3(SerializableVector3 value)
     {
-        return new Vector3(tp.x, tp.y, tp.z);
+        return new Vector3(value.x, value.y, value.z);
     }
     public static implicit operator SerializableVector3(Vector3 v)
     {

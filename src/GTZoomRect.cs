@@ -64,8 +64,8 @@ public class GTZoomRect : ScrollRect
 
             content.localScale = Vector3.Lerp(content.localScale, Vector3.one * _currentZoom, settings.zoomLerpSpeed * Time.deltaTime);
 
-            Vector3 pinchCenterPositionToScreen = content.LocalPointWithin(_startPinchCenterPosition, myRect);
-            content.localPosition += (lastPinchCenterPositionToRect - pinchCenterPositionToScreen);
+            Vector3 pinchCenterPositionToRect = content.LocalPointWithin(_startPinchCenterPosition, myRect);
+            content.localPosition += (lastPinchCenterPositionToRect - pinchCenterPositionToRect);
         }
     }
 
