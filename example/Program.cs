@@ -236,16 +236,16 @@ public static class Program
 	/// </summary>
 	static void BuildGameScreen(GameObject root)
 	{
-		var t = Make<Canvas>("Game Screen", root.transform).transform;
-		var shopCanvas = Overlay(t, "ContractShop");
-		var cardCanvas = Overlay(t, "ContractCardViewer");
-		var phoneCanvas = Overlay(t, "Phone");
-		var emailCanvas = Overlay(t, "Email");
-		var investCanvas = Overlay(t, "InvestmentShop");
+		var gameScreen = Make<Canvas>("Game Screen", root.transform).transform;
+		var shopCanvas = Overlay(gameScreen, "ContractShop");
+		var cardCanvas = Overlay(gameScreen, "ContractCardViewer");
+		var phoneCanvas = Overlay(gameScreen, "Phone");
+		var emailCanvas = Overlay(gameScreen, "Email");
+		var investCanvas = Overlay(gameScreen, "InvestmentShop");
 		Variable<GTNavigationObjectVariable>("contractVariable").allowedType = nameof(Contract);
 
 		// Styles: a colour and blank sprites per material, an icon per contract type
-		var style = Make<GameStyle>("Game Style", t);
+		var style = Make<GameStyle>("Game Style", gameScreen);
 		style.contractTypeStyles = Enum.GetValues(typeof(ContractType)).Cast<ContractType>()
 			.Select(c => new GameStyle.ContractTypeStyle { contractType = c, generalIcon = Blank(c + " icon") }).ToList();
 		style.buildingMaterialStyles = Enum.GetValues(typeof(BuildingMaterial)).Cast<BuildingMaterial>()
@@ -256,7 +256,7 @@ public static class Program
 			}).ToList();
 
 		// Planning board: left rows, middle rows of day entries, right count helpers, flow lines and the time
-		var schedule = Make<ScheduleUI>("Schedule", t, fill: false);
+		var schedule = Make<ScheduleUI>("Schedule", gameScreen, fill: false);
 		schedule.leftPanelWidth = 100; schedule.rightPanelWidth = 50; schedule.dayWidth = 40;
 		var middle = schedule.scheduleMiddle = Make<ScheduleMiddleUI>("Middle", schedule.transform, fill: false);
 		middle.scrollRect = Make<ScrollRect>("Scroll", middle.transform);
@@ -302,19 +302,19 @@ public static class Program
 		shopCanvas.onClose.AddListener(shop.OnClose);
 
 		// Storage, trucks, the leveranciers' stock
-		var storage = Make<StorageUI>("Storage", t, fill: false);
+		var storage = Make<StorageUI>("Storage", gameScreen, fill: false);
 		var slot = Prefab<StorageSlotUI>("Storage Slot");
 		for (int i = 0; i < 3; i++) Make<Image>("Iso " + i, slot.isolatieVisual.transform);
 		storage.storageSlotPrefab = slot.transform.gameObject;
 		Fill(storage);
-		var trucks = Make<TrucksUI>("Trucks", t, fill: false);
+		var trucks = Make<TrucksUI>("Trucks", gameScreen, fill: false);
 		trucks.truckPrefab = Prefab<DrivingTruck>("Truck");
 		trucks.truckPrefab.alphaCurce = trucks.truckPrefab.positionCurve = AnimationCurve.Linear(0, 0, 1, 1);
 		Fill(trucks);
-		var leverancier = Make<LeverancierStorageUI>("Leverancier Storage", t);
+		var leverancier = Make<LeverancierStorageUI>("Leverancier Storage", gameScreen);
 		leverancier.materialCountTexts = Enum.GetValues(typeof(BuildingMaterial)).Cast<BuildingMaterial>()
 			.ToDictionary(m => m, m => (TMP_Text)Make<TextMeshProUGUI>(m + " count", leverancier.transform));
-		Make<RatioPanel>("Ratio Panel", t);
+		Make<RatioPanel>("Ratio Panel", gameScreen);
 
 		// Phone, mail and the tools that open them
 		var inbox = Make<PhoneInboxUI>("Inbox", phoneCanvas.transform, fill: false);
@@ -327,9 +327,9 @@ public static class Program
 		Fill(phone);
 		phoneCanvas.onOpen.AddListener(phone.OnOpen);
 		phoneCanvas.onClose.AddListener(phone.OnClose);
-		Make<OfficePhoneUI>("Office Phone", t);
+		Make<OfficePhoneUI>("Office Phone", gameScreen);
 		Make<EmailUI>("Email", emailCanvas.transform);
-		Make<ToolsUI>("Tools", t);
+		Make<ToolsUI>("Tools", gameScreen);
 
 		// Investment shop: it opens as a round with investments begins
 		var invest = Make<InvestmentShop>("Investments", investCanvas.transform, fill: false);
@@ -345,14 +345,14 @@ public static class Program
 		basicUI.onOpen.AddListener(() => { if (GameState.I.Scenario.investmentsEnabled) GTNavigation.I.ShowOverlay(investCanvas.definition); });
 
 		// Displays
-		Make<TimeUI>("Time", t);
-		Make<DateViewer>("Date", t);
-		var scoring = Make<ScoringUI>("Scoring", t, fill: false);
+		Make<TimeUI>("Time", gameScreen);
+		Make<DateViewer>("Date", gameScreen);
+		var scoring = Make<ScoringUI>("Scoring", gameScreen, fill: false);
 		scoring.juiceDelay = 0;
 		scoring.workloadIcon = Workload("Workload", scoring.transform);
 		Fill(scoring);
-		Make<DayNightCycle>("Day Night Cycle", t).skyColorOverTime = new Gradient();
-		Make<DaytimeWindow>("Daytime Window", t);
+		Make<DayNightCycle>("Day Night Cycle", gameScreen).skyColorOverTime = new Gradient();
+		Make<DaytimeWindow>("Daytime Window", gameScreen);
 	}
 
 	static WorkloadIcon Workload(string name, Transform parent)
@@ -562,8 +562,8 @@ public static class Program
 
 	/// <summary>
 	/// The assets a scene references (texts, navigation variables and definitions, preferences) are created here,
-	/// each named after the field that holds it; a text's value is then its name (a placeholder: the texts are
-	/// not in the first commit). The escape command is left to GTCommands, which makes it.
+	/// each named after the field that holds it; a text's value is then its name (a placeholder). The escape
+	/// command is left to GTCommands, which makes it.
 	/// </summary>
 	static void CreateReferencedAssets(Component component)
 	{

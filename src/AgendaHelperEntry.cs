@@ -75,7 +75,7 @@ public class AgendaHelperEntry : ScheduleRowEntry
         return agendaElements.Exists(e => e.incidentState == incidentState && e.isEndOfIncident == isEnd);
     }
 
-    private void OnDayStarted(Date date1)
+    private void OnDayStarted(Date date)
     {
         if (!agendaElements.IsNullOrEmpty())
             UpdateTooltip();

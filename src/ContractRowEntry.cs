@@ -45,7 +45,7 @@ public class ContractRowEntry : ScheduleRowEntry
         public GTJuiceDefinition unsuccessfulEffect;
         public GTJuiceDefinition incidentAltersScheduleEffect;
 
-        private ContractRowMiddle contractRow;
+        private ContractRowMiddle contractRowMiddle;
         private int scheduled;
         private int unsuccessful;
         private int capacity;
@@ -65,13 +65,13 @@ public class ContractRowEntry : ScheduleRowEntry
         {
             base.Setup(scheduleRow, date);
 
-            contractRow = (ContractRowMiddle) scheduleRow;
+            contractRowMiddle = (ContractRowMiddle) scheduleRow;
 
             scheduleHelperEnabled = GameState.I.Difficulty.enableScheduleHelper;
             flowEnabled = GameState.I.Difficulty.enableFlow;
             warningPreventsFlow = false;
             
-            var color = GameStyle.I.GetSettings(contractRow.BuildingMaterial).normalColor;
+            var color = GameStyle.I.GetSettings(contractRowMiddle.BuildingMaterial).normalColor;
             flowImage.color = color;
             if (setScheduledImageColor)
             {
@@ -84,7 +84,7 @@ public class ContractRowEntry : ScheduleRowEntry
             unsuccessfulObject.SetActive(false);
             alteredObject.SetActive(false);
             warningIcon.SetActive(false);
-            emptyCellImage.sprite = GameStyle.I.GetSettings(contractRow.BuildingMaterial).pattern;
+            emptyCellImage.sprite = GameStyle.I.GetSettings(contractRowMiddle.BuildingMaterial).pattern;
         }
 
         public void OnRoundStarted()
@@ -101,14 +101,14 @@ public class ContractRowEntry : ScheduleRowEntry
             this.scheduled = scheduled;
             scheduledText.text = (this.scheduled - unsuccessful).ToString();
 
-            if (contractRow.ContractType == ContractType.Transporteur)
+            if (contractRowMiddle.ContractType == ContractType.Transporteur)
             {
                 if (scheduledVehiclesText == null)
                 {
                     Debug.LogError("Please set ScheduledVehiclesText in the transporteur prefab variant");
                 }
                 
-                float unitsPerSlot = GameSimulation.I.GetMaterialUnitsPerSlot(contractRow.BuildingMaterial);
+                float unitsPerSlot = GameSimulation.I.GetMaterialUnitsPerSlot(contractRowMiddle.BuildingMaterial);
                 scheduledVehiclesText.text = Mathf.CeilToInt(this.scheduled / unitsPerSlot).ToString();
             }
             
@@ -190,7 +190,7 @@ public class ContractRowEntry : ScheduleRowEntry
             
             scheduled++;
             ShowButtonsIfPossible();
-            contractRow.ChangeSchedule(date, scheduled);
+            contractRowMiddle.ChangeSchedule(date, scheduled);
         }
 
         public void DecreaseScheduled()
@@ -202,7 +202,7 @@ public class ContractRowEntry : ScheduleRowEntry
             
             scheduled--;
             ShowButtonsIfPossible();
-            contractRow.ChangeSchedule(date, scheduled);
+            contractRowMiddle.ChangeSchedule(date, scheduled);
         }
 
         private void ShowButtonsIfPossible()
@@ -213,15 +213,15 @@ public class ContractRowEntry : ScheduleRowEntry
 
         public void UpdatePrediction(GameStateDayPrediction dayPrediction)
         {
-            if (contractRow.ContractType == ContractType.Arbeidskracht)
+            if (contractRowMiddle.ContractType == ContractType.Arbeidskracht)
             {
-                workResult = dayPrediction.GetWorkResult(contractRow.BuildingMaterial);
+                workResult = dayPrediction.GetWorkResult(contractRowMiddle.BuildingMaterial);
                 UpdateScheduleHelper();
             }
-            else if (contractRow.ContractType == ContractType.Transporteur ||
-                     contractRow.ContractType == ContractType.Leverancier)
+            else if (contractRowMiddle.ContractType == ContractType.Transporteur ||
+                     contractRowMiddle.ContractType == ContractType.Leverancier)
             {
-                transportResult = dayPrediction.GetTransportResult(contractRow.BuildingMaterial);
+                transportResult = dayPrediction.GetTransportResult(contractRowMiddle.BuildingMaterial);
                 UpdateScheduleHelper();
             }
         }
@@ -239,10 +239,10 @@ public class ContractRowEntry : ScheduleRowEntry
 
             if (GameClock.I.Date == date)
             {
-                if (contractRow.ContractType == ContractType.Arbeidskracht &&
+                if (contractRowMiddle.ContractType == ContractType.Arbeidskracht &&
                     GameClock.I.IsMorningAnnounced ||
-                    (contractRow.ContractType == ContractType.Leverancier && GameState.I.Scenario.leveranciersHandleTransport && GameClock.I.IsEveningAnnounced) ||
-                    (contractRow.ContractType == ContractType.Transporteur && GameClock.I.IsEveningAnnounced))
+                    (contractRowMiddle.ContractType == ContractType.Leverancier && GameState.I.Scenario.leveranciersHandleTransport && GameClock.I.IsEveningAnnounced) ||
+                    (contractRowMiddle.ContractType == ContractType.Transporteur && GameClock.I.IsEveningAnnounced))
                 {
                     warningIcon.SetActive(false);
                     return;
@@ -251,8 +251,8 @@ public class ContractRowEntry : ScheduleRowEntry
             
             warningPreventsFlow = scheduled > 0;
 
-            string materialName = GameLocalization.I.Localize(contractRow.BuildingMaterial).Value;
-            if (workResult != null && contractRow.ContractType == ContractType.Arbeidskracht)
+            string materialName = GameLocalization.I.Localize(contractRowMiddle.BuildingMaterial).Value;
+            if (workResult != null && contractRowMiddle.ContractType == ContractType.Arbeidskracht)
             {
                 if (workResult.errorAlreadyPlacedAll > 0)
                 {
@@ -266,12 +266,12 @@ public class ContractRowEntry : ScheduleRowEntry
                 else if (workResult.errorPrerequisite > 0)
                 {
                     string prerequisiteMaterialName = "";
-                    if (contractRow.BuildingMaterial == BuildingMaterial.Isolatie)
+                    if (contractRowMiddle.BuildingMaterial == BuildingMaterial.Isolatie)
                     {
                         prerequisiteMaterialName = GameLocalization.I.Localize(BuildingMaterial.PrefabWanden).Value;
                     }
 
-                    if (contractRow.BuildingMaterial == BuildingMaterial.Gevelstenen)
+                    if (contractRowMiddle.BuildingMaterial == BuildingMaterial.Gevelstenen)
                     {
                         prerequisiteMaterialName = GameLocalization.I.Localize(BuildingMaterial.Isolatie).Value;
                     }
@@ -289,15 +289,15 @@ public class ContractRowEntry : ScheduleRowEntry
                     warningTooltipArea.tooltipText = noMaterialsInStorageWarning;
                     warningTooltipArea.arguments = new[]
                     {
-                        GameLocalization.I.Localize(contractRow.BuildingMaterial).Value
+                        GameLocalization.I.Localize(contractRowMiddle.BuildingMaterial).Value
                     };
                 }
 
                 warningPreventsFlow = workResult.placed == 0;
             }
 
-            if (transportResult != null && (contractRow.ContractType == ContractType.Transporteur || (
-                    contractRow.ContractType == ContractType.Leverancier && GameState.I.Scenario.leveranciersHandleTransport)))
+            if (transportResult != null && (contractRowMiddle.ContractType == ContractType.Transporteur || (
+                    contractRowMiddle.ContractType == ContractType.Leverancier && GameState.I.Scenario.leveranciersHandleTransport)))
             {
                 if (transportResult.errorStorageFull > 0)
                 {
@@ -319,7 +319,7 @@ public class ContractRowEntry : ScheduleRowEntry
 
                 warningPreventsFlow = transportResult.transported == 0;
             }         
-            else if (contractRow.ContractType == ContractType.Leverancier)
+            else if (contractRowMiddle.ContractType == ContractType.Leverancier)
             {
                 warningPreventsFlow = false;
             }

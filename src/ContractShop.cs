@@ -36,8 +36,8 @@ public class ContractShop : GTSingletonBehaviour<ContractShop>
 
     foreach (Contract contract in contracts)
     {
-      var prefab = Instantiate(contractShopEntryPrefab.gameObject, contractShopEntriesParent);
-      ContractShopEntry entry = prefab.GetComponent<ContractShopEntry>();
+      var entryObject = Instantiate(contractShopEntryPrefab.gameObject, contractShopEntriesParent);
+      ContractShopEntry entry = entryObject.GetComponent<ContractShopEntry>();
       entry.Setup(contract);
       _entries.Add(entry);
     }

@@ -114,20 +114,20 @@ public class ContractState
         {
             float materialCapacity = GameSimulation.I.GetMaterialUnitsPerSlot(Contract.buildingMaterial);
             
-            var unitsFromOldPlan = Mathf.CeilToInt(oldPlannedMaterialCount / materialCapacity);
-            var unitsFromNewPlan = Mathf.CeilToInt(newSchedule / materialCapacity);
+            var vehiclesForOldPlan = Mathf.CeilToInt(oldPlannedMaterialCount / materialCapacity);
+            var vehiclesForNewPlan = Mathf.CeilToInt(newSchedule / materialCapacity);
             
-            if (unitsFromNewPlan > unitsFromOldPlan)
+            if (vehiclesForNewPlan > vehiclesForOldPlan)
             {
-                for (int i = unitsFromOldPlan; i < unitsFromNewPlan; ++i)
+                for (int i = vehiclesForOldPlan; i < vehiclesForNewPlan; ++i)
                 {
                     vehicleSchedulingDates[date].Add(new Date(GameClock.I.Date));
                 }
             }
 
-            if (unitsFromNewPlan < unitsFromOldPlan)
+            if (vehiclesForNewPlan < vehiclesForOldPlan)
             {
-                for (int i = unitsFromNewPlan; i < unitsFromOldPlan; ++i)
+                for (int i = vehiclesForNewPlan; i < vehiclesForOldPlan; ++i)
                 {
                     vehicleSchedulingDates[date].RemoveAt(vehicleSchedulingDates[date].Count - 1);
                 }
@@ -273,7 +273,7 @@ public class ContractState
 
         revealedCapacityWeek += 1;
 
-        for (int weekday = 0; weekday < 5; ++weekday)
+        for (int weekday = 0; weekday < Date.DaysInAWeek; ++weekday)
         {
             var newlyRevealedDate = new Date(revealedCapacityWeek, (Weekday)weekday);
             GameEvents.I.onContractCapacityRevealed?.Invoke(this, newlyRevealedDate, GetCapacityAt(newlyRevealedDate));
@@ -300,7 +300,7 @@ public class ContractState
 
         for (int i = oldWeek + 1; i <= revealedCapacityWeek; ++i)
         {
-            for (int weekday = 0; weekday < 5; ++weekday)
+            for (int weekday = 0; weekday < Date.DaysInAWeek; ++weekday)
             {
                 var newlyRevealedDate = new Date(i, (Weekday)weekday);
                 GameEvents.I.onContractCapacityRevealed?.Invoke(this, newlyRevealedDate, GetCapacityAt(newlyRevealedDate));

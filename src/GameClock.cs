@@ -44,7 +44,7 @@ public class GameClock : GTSingletonBehaviour<GameClock> {
 	public void Setup(ScenarioCollection scenarioCollection, Scenario scenario) {
 		Date = new Date(-scenarioCollection.startupWeeks, Weekday.Monday);
 		TimeScale = scenario.startupWeeksTimeScale;
-		dayDuration = scenarioCollection.weekInSeconds / 5f;
+		dayDuration = scenarioCollection.weekInSeconds / Date.DaysInAWeek;
 		dayProgressRate = 1f / dayDuration;
 		DayProgress = 0f;
 		CurrentDayPart = DayPart.UNDEFINED;
@@ -59,7 +59,7 @@ public class GameClock : GTSingletonBehaviour<GameClock> {
 		
 		RequestPause(this);
 		
-		TotalBuildDays = scenarioCollection.buildWeeks * 5;
+		TotalBuildDays = scenarioCollection.buildWeeks * Date.DaysInAWeek;
 	}
 
 	public void StartSimulation() {

@@ -36,7 +36,7 @@ public class GameConsoleCommands : MonoBehaviour {
 
 	private void Test(string args) {
 		string[] parts = args.Split();
-		print(Mathf.FloorToInt(int.Parse(parts[1]) / 5f));
+		print(Mathf.FloorToInt(int.Parse(parts[1]) / (float)Date.DaysInAWeek));
 	}
 
 	private void PauseSimulation(string args) {

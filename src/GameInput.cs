@@ -127,22 +127,22 @@ public class GameInput : GTSingletonBehaviour<GameInput>
 
 		if (oldScheduled < newScheduled)
 		{
-			var timeBudget = (int)(date - GameClock.I.Date);
+			var daysAhead = (int)(date - GameClock.I.Date);
 			var baseReliability = 5 - contractState.Contract.reliability;
 
-			int daysNumber;
+			int planAheadWorkload;
 			var regellast = GameState.I.ScenarioCollection.regellastConfig;
-			if (timeBudget > 2)
+			if (daysAhead > 2)
 			{
-				daysNumber = regellast.planMoreDaysAhead;
+				planAheadWorkload = regellast.planMoreDaysAhead;
 			}
-			else if (timeBudget > 1)
+			else if (daysAhead > 1)
 			{
-				daysNumber = regellast.plan2DaysAhead;
+				planAheadWorkload = regellast.plan2DaysAhead;
 			}
 			else
 			{
-				daysNumber = regellast.plan1DayAhead;
+				planAheadWorkload = regellast.plan1DayAhead;
 			}
 
 			int regellastInvestmentReduction = 0;
@@ -156,7 +156,7 @@ public class GameInput : GTSingletonBehaviour<GameInput>
 			}
 
 			GameScoring.I.AddWorkload(contractState.Contract.buildingMaterial,
-				Mathf.Clamp(daysNumber + baseReliability + regellastInvestmentReduction, 0, int.MaxValue));
+				Mathf.Clamp(planAheadWorkload + baseReliability + regellastInvestmentReduction, 0, int.MaxValue));
 		}
 
 		if (ketensamenwerking != null 

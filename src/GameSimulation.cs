@@ -176,7 +176,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
             int countBlocked = 0;
             int countNoMaterialsInStorage = 0;
 
-            for (int upgrade = 0; upgrade < scheduledCount; upgrade++)
+            for (int unit = 0; unit < scheduledCount; unit++)
             {
                 if (storageState.Remove(buildingMaterial))
                 {
@@ -455,10 +455,10 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
                 continue;
             }
 
-            var quanitity = GameState.I.LeverancierStorageState.GetStored(buildingMaterial);
+            var quantity = GameState.I.LeverancierStorageState.GetStored(buildingMaterial);
             var storageCostPerNight = ((LeverancierContract) contractState.Contract).storageCostPerNight;
 
-            GameScoring.I.AddProductionCost(buildingMaterial, quanitity * storageCostPerNight);
+            GameScoring.I.AddProductionCost(buildingMaterial, quantity * storageCostPerNight);
         }
     }
 
@@ -470,7 +470,7 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
     {
         var newContracts = new List<Contract>();
 
-        foreach (var buildingMaterials in GetOrderedBuildingMaterials())
+        foreach (var buildingMaterial in GetOrderedBuildingMaterials())
         {
             foreach (ContractType contractType in Enum.GetValues(typeof(ContractType)))
             {
@@ -481,12 +481,12 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
                     continue;
                 }
                 
-                if (GameState.I.GetContractState(contractType, buildingMaterials) == null)
+                if (GameState.I.GetContractState(contractType, buildingMaterial) == null)
                 {
-                    var newContractStates = GameInput.I.OpenContractShop(contractType, buildingMaterials);
-                    GameInput.I.ConfirmContract(newContractStates[0]);
+                    var contracts = GameInput.I.OpenContractShop(contractType, buildingMaterial);
+                    GameInput.I.ConfirmContract(contracts[0]);
                     GameInput.I.CloseContractShop();
-                    newContracts.Add(newContractStates[0]);
+                    newContracts.Add(contracts[0]);
                 }
             }
         }
@@ -768,13 +768,11 @@ public class GameSimulation : GTSingletonBehaviour<GameSimulation>
         }
         else if (investment.investmentType == InvestmentType.HelpdeskContact)
         {
-            var helpdeskInvestment = investment;
-
             // Find the contract(s) that have capacity for the given building material
-            var helpdeskContracts = GameState.I.GetContractStates(helpdeskInvestment.helpdeskBuildingMaterial.Value);
+            var helpdeskContracts = GameState.I.GetContractStates(investment.helpdeskBuildingMaterial.Value);
             foreach (var helpdeskContractState in helpdeskContracts)
             {
-                helpdeskContractState.HandleHelpdeskInvestmentPurchase(helpdeskInvestment);
+                helpdeskContractState.HandleHelpdeskInvestmentPurchase(investment);
             }
         }
         else if(investment.investmentType == InvestmentType.Ketensamenwerking)

@@ -199,13 +199,11 @@ public class GameState : GTSingletonBehaviour<GameState>
         }
 
         // Get the purchased investment 
-        var investment = incident.contracts
+        return incident.contracts
             .Select(c => c.buildingMaterial)
             .Distinct()
             .Select(bm => InvestmentState.GetPurchasedKetensamenwerking(bm))
             .FirstOrDefault(i => i != null);
-
-        return investment;
     }
 
     #endregion

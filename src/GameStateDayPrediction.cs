@@ -101,8 +101,7 @@ public class GameStateDayPrediction
 
         // 2. Configure the blocked storage slots
 
-        var blockedSlots = statePrediction.GetBlockedStorageSlotsAt(Date, out var unsureNumberOfSlots);
-        unsureNumberOfStorageSlots = unsureNumberOfSlots;
+        var blockedSlots = statePrediction.GetBlockedStorageSlotsAt(Date, out unsureNumberOfStorageSlots);
 
         // 3. If not finalized, calculate things as predicted
         if (Date == GameClock.I.Date && GameClock.I.IsMorningAnnounced && GameClock.I.IsEveningAnnounced == false)

@@ -138,18 +138,16 @@ public class GameStatePrediction
     /// </param>
     public List<int> GetBlockedStorageSlotsAt(Date date, out bool unsure)
     {
-        var list = new List<int>();
+        var blockedSlots = new List<int>();
 
         unsure = false;
-        foreach (var kvp in knownBlockedStorageIncidents)
+        foreach (var incidentState in knownBlockedStorageIncidents)
         {
-            var incidentState = kvp;
-
             if (date >= incidentState.StartDate)
             {
                 if (!endDateKnown[incidentState] || date < incidentState.EndDate)
                 {
-                    list.AddRangeUnique(incidentState.Incident.blockedStorageSlots);
+                    blockedSlots.AddRangeUnique(incidentState.Incident.blockedStorageSlots);
 
                     if (!endDateKnown[incidentState])
                         unsure = true;
@@ -160,6 +158,6 @@ public class GameStatePrediction
         if (unsure && date < GameClock.I.Date)
             unsure = false;
 
-        return list;
+        return blockedSlots;
     }
 }

@@ -139,12 +139,12 @@ public class IncidentState
 
         for (int day = (int)StartDate; day <= (int)EndDate; day++)
         {
-            var dateTime = new Date(day);
+            var date = new Date(day);
 
             // apply logic for each active contract state
             foreach (var contractState in activeContractStates)
             {
-                int reducedBy = contractState.ReduceScheduleByIncident(dateTime, Incident.percentage);
+                int reducedBy = contractState.ReduceScheduleByIncident(date, Incident.percentage);
 
                 var buildingMaterial = contractState.Contract.buildingMaterial;
                 GameScoring.I.AddNotDelivered(buildingMaterial, Math.Abs(reducedBy));
@@ -153,7 +153,7 @@ public class IncidentState
                 {
                     float unitsPerSlot = GameSimulation.I.GetMaterialUnitsPerSlot(contractState.Contract.buildingMaterial);
 
-                    int oldScheduled = contractState.GetScheduleAt(dateTime) + reducedBy;
+                    int oldScheduled = contractState.GetScheduleAt(date) + reducedBy;
                     int newScheduled = oldScheduled - reducedBy;
 
                     int oldSlots = Mathf.CeilToInt(oldScheduled / unitsPerSlot);
@@ -165,7 +165,7 @@ public class IncidentState
                             GameScoring.I.AddStaffCost(buildingMaterial, arbeidskrachtContract.costPerTeam * reducedBy);
                             break;
                         case TransporteurContract transporteurContract:
-                            GameScoring.I.AddTransportCost(buildingMaterial, transporteurContract.GetTransportCost(GameClock.I.Date, dateTime));
+                            GameScoring.I.AddTransportCost(buildingMaterial, transporteurContract.GetTransportCost(GameClock.I.Date, date));
                             GameScoring.I.AddRides(buildingMaterial, oldSlots - newSlots);
                             break;
                         case LeverancierContract leverancierContract:
@@ -300,8 +300,7 @@ public class IncidentState
 
         if (Incident.skippedBecauseInvestmentEmail != null && !Incident.skippedBecauseInvestmentEmail.message.IsBlank())
         {
-            var email = Incident.skippedBecauseInvestmentEmail;
-            SkippedBecauseInvestmentEmail = email.Prepare(this, new Dictionary<string, string> { { "{investment}", investmentPreventingIncident.name } });
+            SkippedBecauseInvestmentEmail = Incident.skippedBecauseInvestmentEmail.Prepare(this, new Dictionary<string, string> { { "{investment}", investmentPreventingIncident.name } });
             SkippedBecauseInvestmentEmail.Send();
         }
     }
@@ -346,23 +345,23 @@ public class IncidentState
 
     public string GetNextPhoneMessage()
     {
-        var list = GetPhoneMessagesList();
+        var phoneMessages = GetPhoneMessagesList();
 
-        if (list.IsNullOrEmpty())
+        if (phoneMessages.IsNullOrEmpty())
             return "";
 
-        string value = (phoneMessageIndex + 1 < list.Count) ? list[phoneMessageIndex + 1] : ((phoneMessageIndex > -1) ? list[phoneMessageIndex] : "");
+        string value = (phoneMessageIndex + 1 < phoneMessages.Count) ? phoneMessages[phoneMessageIndex + 1] : ((phoneMessageIndex > -1) ? phoneMessages[phoneMessageIndex] : "");
         return ReplaceVariables(value);
     }
 
     public void IncreasePhoneMessageIndex()
     {
-        var list = GetPhoneMessagesList();
+        var phoneMessages = GetPhoneMessagesList();
 
-        if (list.IsNullOrEmpty())
+        if (phoneMessages.IsNullOrEmpty())
             return;
 
-        if (phoneMessageIndex + 1 < list.Count)
+        if (phoneMessageIndex + 1 < phoneMessages.Count)
         {
             phoneMessageIndex++;
         }
@@ -370,12 +369,12 @@ public class IncidentState
 
     public bool SentLastPhoneMessage()
     {
-        var list = GetPhoneMessagesList();
+        var phoneMessages = GetPhoneMessagesList();
 
-        if (list.IsNullOrEmpty())
+        if (phoneMessages.IsNullOrEmpty())
             return true;
 
-        return phoneMessageIndex == list.Count - 1;
+        return phoneMessageIndex == phoneMessages.Count - 1;
     }
 
     public string ReplaceVariables(string value, Dictionary<string, string> additionalReplacements = null)

@@ -108,17 +108,17 @@ public class InvestmentShop : GTSingletonBehaviour<InvestmentShop>
     // Create an entry for es ery available investment
     foreach (Investment investment in _investments)
     {
-      var prefab = Instantiate(investmentSelectItemPrefab.gameObject,
+      var itemObject = Instantiate(investmentSelectItemPrefab.gameObject,
                                investmentSelectItemsParent);
-      InvestmentSelectItem invesmentSelectItem =
-        prefab.GetComponent<InvestmentSelectItem>();
-      invesmentSelectItem.Setup(investment);
+      InvestmentSelectItem investmentSelectItem =
+        itemObject.GetComponent<InvestmentSelectItem>();
+      investmentSelectItem.Setup(investment);
       GTRun.NextFrame(() =>
       {
-        invesmentSelectItem.selected.AddListener(SelectInvestment);
+        investmentSelectItem.selected.AddListener(SelectInvestment);
       });
 
-      _investmentSelectItems[investment] = invesmentSelectItem;
+      _investmentSelectItems[investment] = investmentSelectItem;
     }
 
     budgetLeftContainer.SetActive(_investmentsActive);
@@ -132,14 +132,14 @@ public class InvestmentShop : GTSingletonBehaviour<InvestmentShop>
   /// </summary>
   public void SelectInvestment(Investment investment)
   {
-    InvestmentSelectItem devider = _investmentSelectItems[investment];
-    if (devider == null)
+    InvestmentSelectItem selectItem = _investmentSelectItems[investment];
+    if (selectItem == null)
     {
       throw new NullReferenceException("Selected an investment that does not exist?? Name = " +
                                        investment.name);
     }
 
-    devider.Select(instant: false);
+    selectItem.Select(instant: false);
 
     detailPage.Setup(investment);
 

@@ -45,9 +45,9 @@ public class PhoneInboxUI : GTSingletonBehaviour<PhoneInboxUI>
     {
       if (inboxEntries[0].Date.Week != GTSingletonBehaviour<GameClock>.I.Date.Week)
       {
-        GameObject instance = Instantiate(weekDividerPrefab, inboxEntryParent);
-        instance.transform.SetSiblingIndex(0);
-        instance.GetComponent<PhoneWeekDivider>().Setup(GTSingletonBehaviour<GameClock>.I.Date.Week);
+        GameObject weekDivider = Instantiate(weekDividerPrefab, inboxEntryParent);
+        weekDivider.transform.SetSiblingIndex(0);
+        weekDivider.GetComponent<PhoneWeekDivider>().Setup(GTSingletonBehaviour<GameClock>.I.Date.Week);
       }
     }
     phoneMessages.Insert(0, phoneMessage);
@@ -55,9 +55,9 @@ public class PhoneInboxUI : GTSingletonBehaviour<PhoneInboxUI>
     {
       unreadMessages.Add(phoneMessage);
     }
-    GameObject instance2 = Instantiate(inboxEntryPrefab, inboxEntryParent);
-    instance2.transform.SetSiblingIndex(0);
-    PhoneInboxEntry entry = instance2.GetComponent<PhoneInboxEntry>();
+    GameObject entryObject = Instantiate(inboxEntryPrefab, inboxEntryParent);
+    entryObject.transform.SetSiblingIndex(0);
+    PhoneInboxEntry entry = entryObject.GetComponent<PhoneInboxEntry>();
     entry.Setup(phoneMessage);
     entry.MarkAsRead(!markAsUnread);
     inboxEntries.Insert(0, entry);

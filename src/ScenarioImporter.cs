@@ -476,7 +476,7 @@ public class ScenarioImporter : GTSingletonBehaviour<ScenarioImporter>
     }
 
     private int CalculateTotalCapacity(int buildingWeeks, Contract contract) {
-        int totalDays = buildingWeeks * 5; // 5 work days per week
+        int totalDays = buildingWeeks * Date.DaysInAWeek;
         int totalCapacity = 0;
         // Loop over all the days (no capacity at all if none is given per day)
         for (int i = 0; i < totalDays && contract.capacityPerDay.Count > 0; i++) {
@@ -486,11 +486,11 @@ public class ScenarioImporter : GTSingletonBehaviour<ScenarioImporter>
         return totalCapacity;
     }
 
-    public void StartScenario(int index, string difficultyID)
+    public void StartScenario(int index, string difficultyName)
     {
         ScenarioID = index;
         Scenario selectedScenario = ScenarioCollection.scenarios[ScenarioID];
-        var selectedDifficulty = selectedScenario.difficulties.Find(d => d.name == difficultyID);
+        var selectedDifficulty = selectedScenario.difficulties.Find(d => d.name == difficultyName);
         GameSimulation.I.StartScenario(ScenarioCollection, selectedScenario, selectedDifficulty);
     }
 

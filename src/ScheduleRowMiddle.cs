@@ -42,7 +42,7 @@ public class ScheduleRowMiddle : MonoBehaviour
             entries.Add(entry);
 
             // Skip the last day of the week
-            if (!skipWeekendSpacers && i % 5 == 4 && i != GTSingletonBehaviour<GameClock>.I.TotalBuildDays - 1)
+            if (!skipWeekendSpacers && i % Date.DaysInAWeek == Date.DaysInAWeek - 1 && i != GTSingletonBehaviour<GameClock>.I.TotalBuildDays - 1)
             {
                 Instantiate(weekendSpacerPrefab, entryParent);
             }

@@ -24,15 +24,15 @@ public class StorageHelperEntry : ScheduleRowEntry
         // add up the slots that were missing for all materials
         if(numberOfFreeSlots == 0)
         {
-            var maxErrorSlots = 0;
+            var missingSlots = 0;
             foreach (var buildingMaterial in GTSingletonBehaviour<GameSimulation>.I.GetOrderedBuildingMaterials())
             {
                 var materialUnitsPerSlot = GTSingletonBehaviour<GameSimulation>.I.GetMaterialUnitsPerSlot(buildingMaterial);
                 var result = dayPrediction.GetTransportResult(buildingMaterial);
                 if(result != null)
-                    maxErrorSlots += UnityEngine.Mathf.CeilToInt(result.errorStorageFull / (float) materialUnitsPerSlot);
+                    missingSlots += UnityEngine.Mathf.CeilToInt(result.errorStorageFull / (float) materialUnitsPerSlot);
             }
-            numberOfFreeSlots = -maxErrorSlots;
+            numberOfFreeSlots = -missingSlots;
         }
 
         var unsure = dayPrediction.IsUnsureAboutNumberOfStorageSlots();

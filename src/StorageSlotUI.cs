@@ -238,17 +238,17 @@ public class StorageSlotUI : MonoBehaviour
     /// That means that activation still happens through the GameObject, but things like transition states will be automatically triggered.
     /// (This is possible because of default GTAnimationer behaviour that triggers upon activation with an animator present.)
     /// </summary>
-    /// <param name="gameObject">The GameObject.</param>
+    /// <param name="target">The GameObject.</param>
     /// <param name="enable">Whether this should be activated or deactivated.</param>
-    private void ToggleWithAnimation(GameObject gameObject, bool enable)
+    private void ToggleWithAnimation(GameObject target, bool enable)
     {
         if (enable)
         {
-            gameObject.SetActive(true);
+            target.SetActive(true);
         }
-        else if (gameObject.activeSelf)
+        else if (target.activeSelf)
         {
-            GTAnimate.PlayTransitionOut(gameObject).AddOnFullyCompletedListener(() => gameObject.SetActive(false));
+            GTAnimate.PlayTransitionOut(target).AddOnFullyCompletedListener(() => target.SetActive(false));
         }
     }
 

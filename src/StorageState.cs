@@ -214,19 +214,19 @@ public class StorageState {
 	}
 
 	public int SpaceForMaterial(BuildingMaterial buildingMaterial) {
-		int ret = 0;
-		int GematerialsPerSlot = GTSingletonBehaviour<GameSimulation>.I.GetMaterialUnitsPerSlot(buildingMaterial);
+		int space = 0;
+		int materialUnitsPerSlot = GTSingletonBehaviour<GameSimulation>.I.GetMaterialUnitsPerSlot(buildingMaterial);
 
 		foreach (StorageSlot slot in slots) {
 			if (slot.buildingMaterial == buildingMaterial || slot.quantity == 0) {
 				if (slot.isBlocked == false)
 				{
-					ret += GematerialsPerSlot - slot.quantity;
+					space += materialUnitsPerSlot - slot.quantity;
 				}
 			}
 		}
 
-		return ret;
+		return space;
 	}
 
 	public override string ToString() {
