@@ -70,16 +70,16 @@ public abstract class BasePopper : MonoBehaviour, IPoppable
         }
     }
 
-    private bool CanPerformTransition(string method, Transition.TransitionState stateTocheck)
+    private bool CanPerformTransition(string method, Transition.TransitionState stateToCheck)
     {
         if (debug)
         {
-            bool bblocked = Transition.IsBlocked(blocker);
-            bool wronglabel = !Transition.IsTransitionLabelActive(transitionLabel);
-            bool conflictingstate = toggleOnlyMechanism && state == stateTocheck;
+            bool blocked = Transition.IsBlocked(blocker);
+            bool wrongLabel = !Transition.IsTransitionLabelActive(transitionLabel);
+            bool conflictingState = toggleOnlyMechanism && state == stateToCheck;
 
-            if (bblocked || wronglabel || conflictingstate)
-                Debug.Log("BasePopper." + method + "(); BLOCK!! Blocked by Popper Blocker? " + bblocked + "; Wrong Label? " + Transition.activeTransitionLabel + " != " + this.transitionLabel + "? " + wronglabel + "; State conflicted? " + conflictingstate);
+            if (blocked || wrongLabel || conflictingState)
+                Debug.Log("BasePopper." + method + "(); BLOCK!! Blocked by Popper Blocker? " + blocked + "; Wrong Label? " + Transition.activeTransitionLabel + " != " + this.transitionLabel + "? " + wrongLabel + "; State conflicted? " + conflictingState);
             else
                 Debug.Log("BasePopper." + method + "(); Allowed!");
         }
@@ -92,7 +92,7 @@ public abstract class BasePopper : MonoBehaviour, IPoppable
         if (!Transition.IsTransitionLabelActive(transitionLabel))
             return false;
 
-        if (toggleOnlyMechanism && state == stateTocheck)
+        if (toggleOnlyMechanism && state == stateToCheck)
             return false;
 
         return true;

@@ -85,15 +85,15 @@ public class BooleanBits
 
 	public int GetNumRaisedBits()
 	{
-		int num = 0;
+		int count = 0;
 
 		for (int index = 0; index < numBits; index++)
 		{
 			if (Get(index) == true)
-				num++;
+				count++;
 		}
 
-		return num;
+		return count;
 	}
 
 	public int GetNumUnraisedBits()
@@ -105,7 +105,7 @@ public class BooleanBits
 	{
 		// Max(numBits, 1) avoids dividing by zero when numBits is 0. For example, 3 raised bits
 		// out of 8 gives 0.375.
-		return (float)GetNumRaisedBits() / (float)Mathf.Max(numBits, 1);
+		return (float)GetNumRaisedBits() / Mathf.Max(numBits, 1);
 	}
 
 	public void Clear()

@@ -83,11 +83,11 @@ public class CursorManager : GTSingletonBehaviour<CursorManager>
 
             if (GTSingletonBehaviour<TooltipManager>.HasInstance)
             {
-                BaseTooltipArea areagery = currentObject.GetComponentInParent<BaseTooltipArea>();
+                BaseTooltipArea tooltipArea = currentObject.GetComponentInParent<BaseTooltipArea>();
 
-                GTSingletonBehaviour<TooltipManager>.I.SetMouseHovering(areagery);
+                GTSingletonBehaviour<TooltipManager>.I.SetMouseHovering(tooltipArea);
 
-                info = areagery != null && areagery.GetText() != null && areagery.GetText().Length > 0;
+                info = tooltipArea != null && tooltipArea.GetText() != null && tooltipArea.GetText().Length > 0;
             }
 
             loading = currentObject.GetComponentInParent<LoadingArea>() != null;

@@ -39,14 +39,14 @@ public class DictionaryPool<T, W>
 
     public static void ReplaceCopy(ref Dictionary<T, W> variable, Dictionary<T, W> copyFrom)
     {
-        DictionaryPool<T, W>.Put(ref variable);
-        variable = DictionaryPool<T, W>.Get(copyFrom);
+        Put(ref variable);
+        variable = Get(copyFrom);
     }
 
     public static void Replace(ref Dictionary<T, W> variable)
     {
-        DictionaryPool<T, W>.Put(ref variable);
-        variable = DictionaryPool<T, W>.Get();
+        Put(ref variable);
+        variable = Get();
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ public class DictionaryPool<T, W>
     /// </summary>
     public static void Put(ref Dictionary<T, W> dict)
     {
-        DictionaryPool<T, W>.Put(dict);
+        Put(dict);
         dict = null;
     }
 
@@ -62,7 +62,7 @@ public class DictionaryPool<T, W>
     {
         foreach (Dictionary<T, W> d in listsOfDictionaries)
         {
-            DictionaryPool<T, W>.Put(d);
+            Put(d);
         }
         // Cleared so the same dictionaries can't be returned to the pool twice through this list.
         listsOfDictionaries.Clear();
@@ -77,7 +77,7 @@ public class DictionaryPool<T, W>
 
             // Emptied here so Get always hands out an empty dictionary.
             dict.Clear();
-            pool.SyncPush<Dictionary<T, W>>(dict);
+            pool.SyncPush(dict);
         }
     }
 }

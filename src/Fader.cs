@@ -7,7 +7,7 @@ public class Fader : MonoBehaviour
     public float speed = 1.5f;
     private Image fadingForeground;
 
-    private float a;
+    private float alpha;
 
     private void Awake()
     {
@@ -16,22 +16,22 @@ public class Fader : MonoBehaviour
 
     private void OnEnable()
     {
-        a = startAlpha;
+        alpha = startAlpha;
     }
 
     private void Update()
     {
-        if (a < 0.0001f)
+        if (alpha < 0.0001f)
             return;
 
-        a -= Time.deltaTime * speed;
+        alpha -= Time.deltaTime * speed;
 
-        fadingForeground.color = fadingForeground.color.seta(a);
+        fadingForeground.color = fadingForeground.color.seta(alpha);
 
-        if (a < 0.0001f)
+        if (alpha < 0.0001f)
         {
-            a = 0;
-            fadingForeground.color = fadingForeground.color.seta(a);
+            alpha = 0;
+            fadingForeground.color = fadingForeground.color.seta(alpha);
         }
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public abstract class GridCell {
-    private Grid g;
+    private Grid grid;
     private int x;
     private int y;
 
@@ -14,15 +14,15 @@ public abstract class GridCell {
     /// Adding Width before the modulo keeps x - 1 non-negative, so x = 0 wraps to Width - 1; the
     /// other three getters wrap the same way.
     /// </summary>
-    public GridCell GetLeft() => g[new Vector2Int((x- 1 + g.Width) % g.Width, y)];
-    public GridCell GetRight() => g[new Vector2Int((x + 1) % g.Width, y)];
-    public GridCell GetTop() => g[new Vector2Int(x, (y + 1) % g.Height)];
-    public GridCell GetBottom() => g[new Vector2Int(x, (y - 1 + g.Height) % g.Height)];
+    public GridCell GetLeft() => grid[new Vector2Int((x- 1 + grid.Width) % grid.Width, y)];
+    public GridCell GetRight() => grid[new Vector2Int((x + 1) % grid.Width, y)];
+    public GridCell GetTop() => grid[new Vector2Int(x, (y + 1) % grid.Height)];
+    public GridCell GetBottom() => grid[new Vector2Int(x, (y - 1 + grid.Height) % grid.Height)];
 
     protected abstract GridCell clone();
-    public GridCell Clone(Grid g, int x, int y) {
+    public GridCell Clone(Grid grid, int x, int y) {
         GridCell gridCell = clone();
-        gridCell.g = g;
+        gridCell.grid = grid;
         gridCell.x = x;
         gridCell.y = y;
         return gridCell;

@@ -25,9 +25,9 @@ public class IOBits {
 
     public byte[] ToBytes() => bytes.ToArray();
     public static IOBits FromBytes(byte[] bytes) {
-        IOBits iOBits = new IOBits();
-        iOBits.bytes.AddRange(bytes);
-        return iOBits;
+        IOBits ioBits = new IOBits();
+        ioBits.bytes.AddRange(bytes);
+        return ioBits;
     }
 
     public void SetCurrentPointer(int bitIndex) => pointer = bitIndex;

@@ -186,13 +186,13 @@ public class MovementPopper2 : BasePopper
 			Debug.Log("    fwCurve.Evaluate(percent) = "+fwCurve.Evaluate(percent));
 		}
 
-		Vector3 modifiedPercent = fwStart.Lerp(fwEnd, fwCurve.Evaluate(percent));
+		Vector3 position = fwStart.Lerp(fwEnd, fwCurve.Evaluate(percent));
 		if(debug)
 		{
-			Debug.Log("    fwStart.lerp(fwEnd, fwCurve.Evaluate(modifiedPercent)) = " + modifiedPercent);
+			Debug.Log("    fwStart.lerp(fwEnd, fwCurve.Evaluate(modifiedPercent)) = " + position);
 		}
 
-		transform.localPosition = modifiedPercent;
+		transform.localPosition = position;
 	}
 
 	public override void SetUnpopping(float percent)
@@ -202,9 +202,7 @@ public class MovementPopper2 : BasePopper
 			Debug.Log("MovementPopper2.SetUnpopping(" + percent + ")");
 		}
 
-		Vector3 modifiedPercent = rvStart.Lerp(rvEnd, rvCurve.Evaluate(percent));
-
-		transform.localPosition = modifiedPercent;
+		transform.localPosition = rvStart.Lerp(rvEnd, rvCurve.Evaluate(percent));
 	}
 
 

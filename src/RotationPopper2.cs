@@ -152,13 +152,11 @@ public class RotationPopper2 : BasePopper {
     }
 
     public override void SetPopping(float percent) {
-        var vector = fwStart.Lerp(fwEnd, fwCurve.Evaluate(percent));
-        transform.localEulerAngles = vector;
+        transform.localEulerAngles = fwStart.Lerp(fwEnd, fwCurve.Evaluate(percent));
     }
 
     public override void SetUnpopping(float percent) {
-        var vector = rvStart.Lerp(rvEnd, rvCurve.Evaluate(percent));
-        transform.localEulerAngles = vector;
+        transform.localEulerAngles = rvStart.Lerp(rvEnd, rvCurve.Evaluate(percent));
     }
 
     IEnumerator popSequence() {

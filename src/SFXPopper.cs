@@ -68,7 +68,7 @@ public class SFXPopper : BasePopper {
         var rvDelay = this.rvDelay;
         var rvChildDelay = this.rvChildDelay;
         var rvClips = this.rvClips;
-        var rvRandompitch = this.rvRandomPitch;
+        var rvRandomPitch = this.rvRandomPitch;
         var rvVolume = this.rvVolume;
 
         this.rvDelay = fwDelay;
@@ -80,7 +80,7 @@ public class SFXPopper : BasePopper {
         this.fwDelay = rvDelay;
         this.fwChildDelay = rvChildDelay;
         this.fwClips = rvClips;
-        this.fwRandomPitch = rvRandompitch;
+        this.fwRandomPitch = rvRandomPitch;
         this.fwVolume = rvVolume;
     }
 

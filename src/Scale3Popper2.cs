@@ -127,13 +127,11 @@ public class Scale3Popper2 : BasePopper {
     }
 
     public override void SetPopping(float percent) {
-        var vector = fwStart.Lerp(fwEnd, fwScaleCurve.Evaluate(percent));
-        transform.localScale = vector;
+        transform.localScale = fwStart.Lerp(fwEnd, fwScaleCurve.Evaluate(percent));
     }
 
     public override void SetUnpopping(float percent) {
-        var vector = rvStart.Lerp(rvEnd, rvScaleCurve.Evaluate(percent));
-        transform.localScale = vector;
+        transform.localScale = rvStart.Lerp(rvEnd, rvScaleCurve.Evaluate(percent));
     }
 
     IEnumerator popSequence() {

@@ -176,12 +176,12 @@ where TKey : IComparable<TKey> {
             listLevel = level;
         }
 
-        Node n = new Node(level, key);
+        Node node = new Node(level, key);
         for (int index = 0; index < level; ++index) {
             // The successor is read before the predecessor is redirected. The other order would
             // lose the rest of that level.
-            n.forward[index] = update[index].forward[index];
-            update[index].forward[index] = n;
+            node.forward[index] = update[index].forward[index];
+            update[index].forward[index] = node;
         }
 
         ++count;
@@ -203,9 +203,9 @@ where TKey : IComparable<TKey> {
     public void Clear() {
         Node curr = header.forward[0];
         while (curr != header) {
-            Node next = curr;
+            Node node = curr;
             curr = curr.forward[0];
-            next.Dispose();
+            node.Dispose();
         }
 
         Initialize();

@@ -8,8 +8,8 @@ public class SortedSetNode<T> where T : IComparable<T> {
     public SortedSetNode<T> left;
     public SortedSetNode<T> right;
 
-    public SortedSetNode(T name) {
-        obj = name;
+    public SortedSetNode(T obj) {
+        this.obj = obj;
         left = null;
         right = null;
     }

@@ -165,17 +165,17 @@ public class Transition : GTSingletonBehaviour<Transition>
 		if (go.activeSelf == false)
 			go.SetActive (true);
 	}
-	public static void Activate(Component go){
-		if (go.gameObject.activeSelf == false)
-			go.gameObject.SetActive (true);
+	public static void Activate(Component component){
+		if (component.gameObject.activeSelf == false)
+			component.gameObject.SetActive (true);
 	}
 	public static void Deactivate(GameObject go){
 		if (go.activeSelf == true)
 			go.SetActive (false);
 	}
-	public static void Deactivate(Component go){
-		if (go.gameObject.activeSelf == true)
-			go.gameObject.SetActive (false);
+	public static void Deactivate(Component component){
+		if (component.gameObject.activeSelf == true)
+			component.gameObject.SetActive (false);
 	}
 
 	/// <summary>
@@ -442,16 +442,16 @@ public class Transition : GTSingletonBehaviour<Transition>
 
 		if (duration > 0) {
 			var percent = 0f;
-			// Despite its name this is the rate in percent per second. For duration 0.5 it is 2,
+			// The rate in percent per second: for duration 0.5 it is 2,
 			// so at 60 frames a second percent grows by about 0.033 a frame and the tween takes
 			// about 30 frames.
-			float deltaTime = 1f / duration;
+			float percentPerSecond = 1f / duration;
 
 			valueSetter(min + diff * curve.Evaluate(0f));
 
 			while (percent < 1f) {
 				yield return null;
-				percent += Time.deltaTime * deltaTime;
+				percent += Time.deltaTime * percentPerSecond;
 				valueSetter(min + diff * curve.Evaluate(percent));
 			}	
 		}
@@ -475,13 +475,13 @@ public class Transition : GTSingletonBehaviour<Transition>
 
 		if (duration > 0) {
 			var percent = 0f;
-			float deltaTime = 1f / duration;
+			float percentPerSecond = 1f / duration;
 			
 			valueSetter(min + (diff * curve.Evaluate(0f)).RoundInt());
 			
 			while (percent < 1f) {
 				yield return null;
-				percent += Time.deltaTime * deltaTime;
+				percent += Time.deltaTime * percentPerSecond;
 				valueSetter(min + (diff * curve.Evaluate(percent)).RoundInt() );
 			}	
 		}
@@ -501,13 +501,13 @@ public class Transition : GTSingletonBehaviour<Transition>
 
 		if (duration > 0) {
 			var percent = 0f;
-			float deltaTime = 1f / duration;
+			float percentPerSecond = 1f / duration;
 			
 			valueSetter(min + (diff * curve.Evaluate(0f)));
 			
 			while (percent < 1f) {
 				yield return null;
-				percent += Time.deltaTime * deltaTime;
+				percent += Time.deltaTime * percentPerSecond;
 				valueSetter(min + (diff * curve.Evaluate(percent)));
 			}	
 		}
@@ -527,13 +527,13 @@ public class Transition : GTSingletonBehaviour<Transition>
 
 		if (duration > 0) {
 			var percent = 0f;
-			float deltaTime = 1f / duration;
+			float percentPerSecond = 1f / duration;
 			
 			valueSetter(min + (diff * curve.Evaluate(0f)));
 			
 			while (percent < 1f) {
 				yield return null;
-				percent += Time.deltaTime * deltaTime;
+				percent += Time.deltaTime * percentPerSecond;
 				valueSetter(min + (diff * curve.Evaluate(percent)));
 			}	
 		}
@@ -557,13 +557,13 @@ public class Transition : GTSingletonBehaviour<Transition>
 
 		if (duration > 0) {
 			var percent = 0f;
-			float deltaTime = 1f / duration;
+			float percentPerSecond = 1f / duration;
 			
 			valueSetter(min + (diff * curve.Evaluate(0f)));
 			
 			while (percent < 1f) {
 				yield return null;
-				percent += Time.deltaTime * deltaTime;
+				percent += Time.deltaTime * percentPerSecond;
 				valueSetter(min + (diff * curve.Evaluate(percent)));
 			}	
 		}
@@ -587,13 +587,13 @@ public class Transition : GTSingletonBehaviour<Transition>
 		
 		if (duration > 0) {
 			var percent = 0f;
-			float deltaTime = 1f / duration;
+			float percentPerSecond = 1f / duration;
 			
 			valueSetter(min + (diff * curve.Evaluate(0f)));
 			
 			while (percent < 1f) {
 				yield return null;
-				percent += Time.deltaTime * deltaTime;
+				percent += Time.deltaTime * percentPerSecond;
 				valueSetter(min + (diff * curve.Evaluate(percent)));
 			}	
 		}
@@ -654,10 +654,10 @@ public class TransitionSettings {
 	/// Logs the index, time, value and both tangents of each key, for copying a hand-tuned curve.
 	/// </summary>
 	public void Print() {
-		int a = 0;
+		int index = 0;
 		foreach (var kf in transition.keys) {
-			Debug.Log("kf(" + a + "); t = " + kf.time + "; v = " + kf.value + "; it =" + kf.inTangent + "; ot = " + kf.outTangent);
-			a++;
+			Debug.Log("kf(" + index + "); t = " + kf.time + "; v = " + kf.value + "; it =" + kf.inTangent + "; ot = " + kf.outTangent);
+			index++;
 		}
 	}
 

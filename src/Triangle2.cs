@@ -68,10 +68,10 @@ public class Triangle2
         Vector3 diff1 = clockwise ? (v2 - v1).PerpendicularR() : (v2 - v1).PerpendicularR();
         Vector3 diff2 = clockwise ? (v3 - v2).PerpendicularR() : (v3 - v2).PerpendicularR();
 
-        Line2 line = new Line2(midpoint1, midpoint1 + diff1);
-        Line2 line2 = new Line2(midpoint2, midpoint2 + diff2);
+        Line2 bisector1 = new Line2(midpoint1, midpoint1 + diff1);
+        Line2 bisector2 = new Line2(midpoint2, midpoint2 + diff2);
 
-        return line.IntersectUnbounded(line2);
+        return bisector1.IntersectUnbounded(bisector2);
     }
 
     public float GetCircumscribedCircleSize()
@@ -91,20 +91,20 @@ public class Triangle2
 
     public float GetLowestCosineOfAngleOfCorners()
     {
-        Vector2 normalized = (v1 - v2).normalized;
-        Vector2 normalized2 = (v2 - v3).normalized;
-        Vector2 normalized3 = (v3 - v1).normalized;
+        Vector2 edgeDirection12 = (v1 - v2).normalized;
+        Vector2 edgeDirection23 = (v2 - v3).normalized;
+        Vector2 edgeDirection31 = (v3 - v1).normalized;
 
-        return Mathf.Min(Vector2.Dot(-normalized, normalized2), Vector2.Dot(-normalized2, normalized3), Vector2.Dot(-normalized3, normalized));
+        return Mathf.Min(Vector2.Dot(-edgeDirection12, edgeDirection23), Vector2.Dot(-edgeDirection23, edgeDirection31), Vector2.Dot(-edgeDirection31, edgeDirection12));
     }
 
     public float GetLargestCosineOfAngleOfCorners()
     {
-        Vector2 normalized = (v1 - v2).normalized;
-        Vector2 normalized2 = (v2 - v3).normalized;
-        Vector2 normalized3 = (v3 - v1).normalized;
+        Vector2 edgeDirection12 = (v1 - v2).normalized;
+        Vector2 edgeDirection23 = (v2 - v3).normalized;
+        Vector2 edgeDirection31 = (v3 - v1).normalized;
 
-        return Mathf.Max(Vector2.Dot(-normalized, normalized2), Vector2.Dot(-normalized2, normalized3), Vector2.Dot(-normalized3, normalized));
+        return Mathf.Max(Vector2.Dot(-edgeDirection12, edgeDirection23), Vector2.Dot(-edgeDirection23, edgeDirection31), Vector2.Dot(-edgeDirection31, edgeDirection12));
     }
 
     public Vertex2 GetOpposingVertex(Vertex2 other1, Vertex2 other2)

@@ -71,19 +71,19 @@ public class TrianglesHashSet<T>
         {
             if (!(obj is Triangle)) return false;
             if (obj == null) return false;
-            Triangle s = (Triangle)obj;
+            Triangle other = (Triangle)obj;
             // Equal vertex sets have equal hashes and so the same flag, which makes a flag
             // mismatch a valid early reject.
-            if (problemTriangle != s.problemTriangle) return false;
+            if (problemTriangle != other.problemTriangle) return false;
 
-            if (!problemTriangle) return v1.Equals(s.v1) && v2.Equals(s.v2) && v3.Equals(s.v3);//order is reliable, compare directly
+            if (!problemTriangle) return v1.Equals(other.v1) && v2.Equals(other.v2) && v3.Equals(other.v3);//order is reliable, compare directly
 
             //order isn't reliable, compare every arrangement
-            if (v1.Equals(s.v1)) return v2.Equals(s.v2) ? v3.Equals(s.v3) : v2.Equals(s.v3) ? v3.Equals(s.v2) : false;
+            if (v1.Equals(other.v1)) return v2.Equals(other.v2) ? v3.Equals(other.v3) : v2.Equals(other.v3) ? v3.Equals(other.v2) : false;
             else
-                if (v1.Equals(s.v2)) return v2.Equals(s.v1) ? v3.Equals(s.v3) : v2.Equals(s.v3) ? v3.Equals(s.v1) : false;
+                if (v1.Equals(other.v2)) return v2.Equals(other.v1) ? v3.Equals(other.v3) : v2.Equals(other.v3) ? v3.Equals(other.v1) : false;
             else
-                    if (v1.Equals(s.v3)) return v2.Equals(s.v2) ? v3.Equals(s.v1) : v2.Equals(s.v1) ? v3.Equals(s.v2) : false;
+                    if (v1.Equals(other.v3)) return v2.Equals(other.v2) ? v3.Equals(other.v1) : v2.Equals(other.v1) ? v3.Equals(other.v2) : false;
 
             return false;
         }

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
-using Vector2 = UnityEngine.Vector2;
-using Vector3 = UnityEngine.Vector3;
 
 public class Triangulate
 {
@@ -156,8 +153,8 @@ public class Triangulate
             // calculate new triangles
             _Vertex2 v1 = (_Vertex2)edge.v1;
             _Vertex2 v2 = (_Vertex2)edge.v2;
-            _Vertex2 v3 = (_Vertex2)(_Vertex2)triangles.one.GetOpposingVertex(edge);
-            _Vertex2 v4 = (_Vertex2)(_Vertex2)triangles.two.GetOpposingVertex(edge);
+            _Vertex2 v3 = (_Vertex2)triangles.one.GetOpposingVertex(edge);
+            _Vertex2 v4 = (_Vertex2)triangles.two.GetOpposingVertex(edge);
 
             _Triangle2 newTriangle1 = new _Triangle2(v3, v4, v1);
             _Triangle2 newTriangle2 = new _Triangle2(v3, v4, v2);
@@ -167,8 +164,8 @@ public class Triangulate
             float newMaxCircleSize = Mathf.Max(newTriangle1.GetCircumscribedCircleSize(), newTriangle2.GetCircumscribedCircleSize());
 
             //check if the old edge crosses the new edge
-            Line2 oldEdge = new Line2((Vertex2) edge.v1, (Vertex2) edge.v2);
-            Line2 newEdge = new Line2((Vertex2) v3, (Vertex2) v4);
+            Line2 oldEdge = new Line2(edge.v1, edge.v2);
+            Line2 newEdge = new Line2(v3, v4);
             
             if (newMaxCircleSize < currentMaxCircleSize && newEdge.length > 0 && oldEdge.Intersects(newEdge)) {
                 safety--;

@@ -21,9 +21,9 @@ public class VibrationManager : MonoBehaviour
 		public int repeat;
 	}
 
-	static FakeAndroidJavaClass unityPlayer;
-	static FakeAndroidJavaObject currentActivity;
-	static FakeAndroidJavaObject vibrator;
+	static AndroidJavaClass unityPlayer;
+	static AndroidJavaObject currentActivity;
+	static AndroidJavaObject vibrator;
 	static bool initialized;
 	static bool success;
 	static bool quit;
@@ -54,7 +54,7 @@ public class VibrationManager : MonoBehaviour
 
 		initialized = true;
 
-		unityPlayer = new FakeAndroidJavaClass("com.unity3d.player.UnityPlayer");
+		unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
 		if(unityPlayer == null)
 		{
@@ -62,7 +62,7 @@ public class VibrationManager : MonoBehaviour
 			return;
 		}
 
-		currentActivity = unityPlayer.GetStatic<FakeAndroidJavaObject>("currentActivity");
+		currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
 		if(currentActivity == null)
 		{
@@ -70,7 +70,7 @@ public class VibrationManager : MonoBehaviour
 			return;
 		}
 
-		vibrator = currentActivity.Call<FakeAndroidJavaObject>("getSystemService", "vibrator");
+		vibrator = currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
 
 		if(vibrator == null)
 		{
@@ -109,8 +109,8 @@ public class VibrationManager : MonoBehaviour
 
 		if(job is PatternedVibrationJob)
 		{
-			PatternedVibrationJob pjob = job as PatternedVibrationJob;
-			Vibrate(pjob.pattern, pjob.repeat);
+			PatternedVibrationJob patternedJob = job as PatternedVibrationJob;
+			Vibrate(patternedJob.pattern, patternedJob.repeat);
 			return;
 		}
 
@@ -233,48 +233,4 @@ public class VibrationManager : MonoBehaviour
 		return false;
 #endif
 	}
-}
-
-public class FakeAndroidJavaClass
-{
-    public FakeAndroidJavaClass(string p)
-    {
-
-    }
-
-    internal FakeAndroidJavaObject GetStatic<T1>(string v)
-    {
-        return null;
-    }
-}
-
-public class FakeAndroidJavaObject
-{
-    internal FakeAndroidJavaObject Call<T1>(string v, string v2)
-    {
-        return null;
-    }
-
-    internal void Call(string v)
-    {
-
-    }
-
-    internal void Call(string v, long milliseconds)
-    {
-
-    }
-
-    internal void Call(string v, long[] pattern, int repeat)
-    {
-
-    }
-}
-
-public class Handheld
-{
-    internal static void Vibrate()
-    {
-        
-    }
 }
